@@ -1,0 +1,27 @@
+using System;
+using Microsoft.Xna.Framework.Graphics;
+
+internal sealed class AnimationClip {
+    private Texture2D m_spriteSheet;
+    private int m_iFrames;
+    private string m_createdBy;
+    private int m_iFramesPerSecond;
+    private TimeSpan m_frameLength;
+
+    /// <summary>
+    /// Defaults to 60 frames per second.
+    /// </summary>
+    public AnimationClip(Texture2D p_spriteSheet, int p_iFrames, string p_createdBy) : this(p_spriteSheet, p_iFrames, 60, p_createdBy) {
+    }
+
+    public AnimationClip(Texture2D p_spriteSheet, int p_iFrames, int p_iFramesPerSecond, string p_createdBy) {
+        m_spriteSheet = p_spriteSheet;
+        m_iFrames = p_iFrames;
+        m_createdBy = p_createdBy;
+        m_iFramesPerSecond = p_iFramesPerSecond;
+        // 10000000 is ticks per second, so this is the length of the whole clip. For example, 8
+        // frames at 16 fps give 5,000,000 ticks, which is half a second. A frame rate of zero
+        // throws.
+        m_frameLength = new TimeSpan(10000000L * p_iFrames / m_iFramesPerSecond);
+    }
+}

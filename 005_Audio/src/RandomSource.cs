@@ -1,0 +1,5 @@
+using System;
+
+internal sealed class RandomSource {
+    private static Random random = new Random();
+}

@@ -1,0 +1,26 @@
+using EvriVia.Assets2D;
+using EvriVia.Core_new;
+using EvriVia.Graphics;
+using EvriVia.Text;
+using EvriVia.Utils;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.GamerServices;
+using EvriVia.Avatars;
+
+/// <summary>
+/// Pairs a body part ID with its avatar bone array; the array reference is stored, not copied.
+/// </summary>
+internal struct BodyPartBones
+{
+    public AnimationBodyPartID bodyPartId;
+    public AvatarBone[] bones;
+    public BodyPartBones(AnimationBodyPartID animType, AvatarBone[] avatarBones)
+    {
+
+        this.bodyPartId = animType;
+        this.bones = avatarBones;
+    }
+
+
+}

@@ -1,0 +1,11 @@
+namespace EvriVia.PureHelpers
+{
+	public static class InitPureHelpers
+	{
+		public static void SetLogging(ILogging log)
+		{
+			// Stores the process-wide logger; call this before code that logs through c.s.
+			c.s = log;
+		}
+	}
+}

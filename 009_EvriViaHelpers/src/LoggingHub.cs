@@ -1,0 +1,7 @@
+internal static class LoggingHub
+{
+    /// <summary>
+    /// Shared static logger; it stays null until something assigns it.
+    /// </summary>
+    public static EvriVia.PureHelpers.ILogging Logger;
+}

@@ -1,0 +1,13 @@
+namespace EvriVia.Menu
+{
+    public static class InitMenu
+    {
+        /// <summary>
+        /// Replaces the shared logger on h used by the framework helpers.
+        /// </summary>
+        public static void SetLogging(PureHelpers.ILogging log)
+        {
+            h.log = log;
+        }
+    }
+}
