@@ -65,7 +65,7 @@ namespace EvriVia.PureHelpers
             {
                 // The reader returns int.MaxValue only for a FailAction value that neither
                 // defaults nor throws.
-                iReturn = ProcessMissingValueCase(failAction, iDefault, d.ad(123255719) + szElementName);
+                iReturn = ProcessMissingValueCase(failAction, iDefault, IntegrityGuard.ad(123255719) + szElementName);
             }
             else
             {
@@ -93,14 +93,14 @@ namespace EvriVia.PureHelpers
             var attributeString = (string) root.Attribute(szAttributeName);
             if (attributeString == null)
             {
-                iReturn = ProcessMissingValueCase(failAction, iDefault, d.ad(123255800) + szAttributeName);
+                iReturn = ProcessMissingValueCase(failAction, iDefault, IntegrityGuard.ad(123255800) + szAttributeName);
             }
 
             // A missing attribute passes null here; the parse result then overwrites the value
             // chosen above, so the fallback or exception below decides the outcome.
             if (!HELPGENERIC.TryParseStringToInt(attributeString, out iReturn))
             {
-                iReturn = ProcessMissingValueCase(failAction, iDefault, d.ad(123255763) + attributeString + d.ad(123255746));
+                iReturn = ProcessMissingValueCase(failAction, iDefault, IntegrityGuard.ad(123255763) + attributeString + IntegrityGuard.ad(123255746));
             }
 
             return iReturn;
@@ -142,7 +142,7 @@ namespace EvriVia.PureHelpers
 
             if (szText == null)
             {
-                szText = ProcessMissingValueCase(failAction, null, d.ad(123255800) + szElementName);
+                szText = ProcessMissingValueCase(failAction, null, IntegrityGuard.ad(123255800) + szElementName);
             }
 
             return szText;
@@ -163,7 +163,7 @@ namespace EvriVia.PureHelpers
 
             if (szText == null)
             {
-                szText = ProcessMissingValueCase(failAction, null, d.ad(123255800) + szElementName);
+                szText = ProcessMissingValueCase(failAction, null, IntegrityGuard.ad(123255800) + szElementName);
             }
 
             return szText;
@@ -199,12 +199,12 @@ namespace EvriVia.PureHelpers
             // both callers check.
             var lowerValue = stringValue.ToLower();
 
-            if (lowerValue == d.ad(123254816) || lowerValue == d.ad(123254814))
+            if (lowerValue == IntegrityGuard.ad(123254816) || lowerValue == IntegrityGuard.ad(123254814))
             {
                 return true;
             }
 
-            if (lowerValue == d.ad(123254805) || lowerValue == d.ad(123254786))
+            if (lowerValue == IntegrityGuard.ad(123254805) || lowerValue == IntegrityGuard.ad(123254786))
             {
                 return false;
             }

@@ -4,8 +4,8 @@ namespace EvriVia.PureHelpers
 	{
 		public static void SetLogging(ILogging log)
 		{
-			// Stores the process-wide logger; call this before code that logs through c.s.
-			c.s = log;
+			// Stores the process-wide logger; call this before code that logs through LogContext.Logger.
+			LogContext.Logger = log;
 		}
 	}
 }

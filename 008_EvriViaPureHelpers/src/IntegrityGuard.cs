@@ -85,6 +85,15 @@ internal static partial class IntegrityGuard
 		s_checkValue += iCheck;
 	}
 	
+	/// <summary>
+	/// Looks up one of the assembly's hidden strings by id. Their data is not in the tree, so the
+	/// lookup finds nothing and gives string.Empty.
+	/// </summary>
+	internal static string ad(int iId)
+	{
+		return s_cache.GetValue(iId) ?? string.Empty;
+	}
+	
 	private sealed class BinaryStreamReader
 	{
 		private Stream m_stream ;

@@ -74,7 +74,7 @@ namespace EvriVia.PureHelpers
 				// announced once per call and still printed.
 				if (!categories.TryGetValue(szLower, out bShouldPrint))  
 				{
-					WriteLineInternal( BUILTINCATEGORY, iLogLevel, d.ad(123254887) + szCat + d.ad(123254970) );
+					WriteLineInternal( BUILTINCATEGORY, iLogLevel, IntegrityGuard.ad(123254887) + szCat + IntegrityGuard.ad(123254970) );
 					bShouldPrint = true;
 				}
 			}
@@ -117,7 +117,7 @@ namespace EvriVia.PureHelpers
 				else
 					szPadding = szPadding.PadRight(numPadding, ' ');
 
-				szPadding += d.ad(123255030);
+				szPadding += IntegrityGuard.ad(123255030);
 			}
 
 			// Higher levels are more verbose: with the default of 2, levels 0 to 2 pass and 3 is
@@ -128,6 +128,8 @@ namespace EvriVia.PureHelpers
 				{
 					Indent();
 				}
+
+				Trace.WriteLine(szPadding + szString);
 
 				if (iLogLevel <= 1) 
 				{
@@ -174,7 +176,7 @@ namespace EvriVia.PureHelpers
 		{
 			if (!bCondition)
 			{
-				WriteLine( 0, d.ad(123255023) );
+				WriteLine( 0, IntegrityGuard.ad(123255023) );
                 Debugger.Break();
             }
 		}
@@ -187,21 +189,21 @@ namespace EvriVia.PureHelpers
         [Conditional("DEBUG")]
 		private void LogGenericExceptionDebug(System.Exception e)
 		{
-			WriteLine( 2, d.ad(123254999) );
-			WriteLine( 2, d.ad(123255085) );
-			WriteLine( 2, d.ad(123254999) );
-			WriteLine( 2, d.ad(123255163) );
+			WriteLine( 2, IntegrityGuard.ad(123254999) );
+			WriteLine( 2, IntegrityGuard.ad(123255085) );
+			WriteLine( 2, IntegrityGuard.ad(123254999) );
+			WriteLine( 2, IntegrityGuard.ad(123255163) );
 			WriteLine( 2, e.Message );
 			if (e.InnerException != null)
 			{
-				WriteLine( 2, d.ad(123254999) );
-				WriteLine( 2, d.ad(123255146) );
+				WriteLine( 2, IntegrityGuard.ad(123254999) );
+				WriteLine( 2, IntegrityGuard.ad(123255146) );
 				WriteLine( 2, e.InnerException.Message );
 			}
-			WriteLine( 2, d.ad(123254999) );
-			WriteLine( 2, d.ad(123255133) );
+			WriteLine( 2, IntegrityGuard.ad(123254999) );
+			WriteLine( 2, IntegrityGuard.ad(123255133) );
 			WriteLine( 2, e.StackTrace );
-			WriteLine( 2, d.ad(123255118) );
+			WriteLine( 2, IntegrityGuard.ad(123255118) );
 		}
 
 		public void EnableCategoryLogging()
@@ -243,14 +245,14 @@ namespace EvriVia.PureHelpers
 				categories.Add(categoryString.ToLower(), true);
 			}
 
-			categories.Add( BUILTINCATEGORY, true );
+			categories.Add( BUILTINCATEGORY.ToLower(), true );
 		}
 
         void SetEnableOnAllLoggingCategories(bool bShouldBeEnabled)
 		{
 			if (categories==null)
 			{
-				WriteLine( 0, d.ad(123255205) );
+				WriteLine( 0, IntegrityGuard.ad(123255205) );
 				return;
 			}
 
@@ -292,7 +294,7 @@ namespace EvriVia.PureHelpers
 			// nothing to toggle.
 			if (categories==null)
 			{
-				WriteLine( 0, d.ad(123255260) + szCategory + d.ad(123255450) + bShouldBeEnabled + d.ad(123256382) );
+				WriteLine( 0, IntegrityGuard.ad(123255260) + szCategory + IntegrityGuard.ad(123255450) + bShouldBeEnabled + IntegrityGuard.ad(123256382) );
 				return;
 			}
 
@@ -301,7 +303,7 @@ namespace EvriVia.PureHelpers
 			// rather than added.
 			if (!categories.ContainsKey(szLower))
 			{
-				WriteLine( 0, d.ad(123255260) + szCategory + d.ad(123255450) + bShouldBeEnabled + d.ad(123256334) + szCategory + d.ad(123256416) );
+				WriteLine( 0, IntegrityGuard.ad(123255260) + szCategory + IntegrityGuard.ad(123255450) + bShouldBeEnabled + IntegrityGuard.ad(123256334) + szCategory + IntegrityGuard.ad(123256416) );
 				return;
 			}
 			categories[szLower] = bShouldBeEnabled;

@@ -16,11 +16,11 @@ namespace EvriVia.PureHelpers
 
 		public static IThreadW CreateThread(System.Action<object> action, object state)
 		{
-			return new ThreadBaseW(action, state);
+			return new ThreadWrapper(action, state);
 		}
 		public static IThreadW CreateThread(System.Action action)
 		{
-			return new ThreadBaseW(action);
+			return new ThreadWrapper(action);
 		}
 
 		public static void Sleep(int iMS)
