@@ -13,7 +13,7 @@ namespace EvriVia.Helpers
 		
 		public static Vector3 GetVector3(XContainer root, string szElementName, VectorType vType)
 		{
-			return GetVector3(root, szElementName, vType == VectorType.Color);
+			return GetVector3(root, szElementName, vType == VectorType.RGB);
 		}
 		
 		public static Vector3 GetVector3(XContainer root, string szElementName, bool bIsColorOrVector)
@@ -33,8 +33,8 @@ namespace EvriVia.Helpers
 		
 		public static bool TryGetVector3FromString(XContainer e, string szElementName, bool bAssertOnFail, out Vector3 p_v)
 		{
-			// Expects text such as "1,2,3"; a missing element gives null and Split throws.
-			string sz = (string)(e.Element(szElementName));
+			// Expects text such as "1,2,3"; a missing element reads as empty text and fails.
+			string sz = (string)(e.Element(szElementName)) ?? string.Empty;
 			string[] parts = sz.Split(new char[] { ',' });
 			bool bSuccess = false;
 			float[] value = new float[3];

@@ -93,9 +93,13 @@ namespace EvriVia.Helpers
 				iTotalRunningTime += m_TimerValues[k];
 			}
 
+			// The measured times become the weights; with no time measured they stay as they are.
+			if (iTotalRunningTime == 0)
+				return;
+
 			for (int k = 0; k < m_TimerValues.Length; k++)
 			{
-				float f = 100f * m_TimerValues[k] / iTotalRunningTime;
+				m_listItems[k] = 100f * m_TimerValues[k] / iTotalRunningTime;
 			}
 		}
 		
@@ -127,6 +131,12 @@ namespace EvriVia.Helpers
 			foreach (float f in listItemPercentages)
 			{
 				fTotal += (float) f;
+			}
+
+			// Scales the weights so that they total 100.
+			for (int k = 0; k < listItemPercentages.Count; k++)
+			{
+				listItemPercentages[k] = listItemPercentages[k] * 100f / fTotal;
 			}
 		}
 	}

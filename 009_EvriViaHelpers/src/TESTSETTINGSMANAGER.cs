@@ -287,8 +287,12 @@ namespace EvriVia.Helpers
             string szTempStringHolder = string.Empty;
             if (ParseParamPerName(_Source, _Reference, ref szTempStringHolder))
             {
-                if (HELPGENERIC.TryParseStringToInt(szTempStringHolder, ref _ReturnParam))
+                int iValue;
+                if (HELPGENERIC.TryParseStringToInt(szTempStringHolder, out iValue))
+                {
+                    _ReturnParam = iValue;
                     return true;
+                }
             }
             return false;
         }
@@ -299,8 +303,12 @@ namespace EvriVia.Helpers
             string szTempStringHolder = string.Empty;
             if (ParseParamPerName(_Source, _Reference, ref szTempStringHolder))
             {
-                if (HELPGENERIC.TryParseStringToDouble(szTempStringHolder, ref _ReturnParam))
+                double fValue;
+                if (HELPGENERIC.TryParseStringToDouble(szTempStringHolder, out fValue))
+                {
+                    _ReturnParam = fValue;
                     return true;
+                }
             }
             return false;
         }

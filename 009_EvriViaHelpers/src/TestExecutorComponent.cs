@@ -155,6 +155,9 @@ namespace EvriVia.Helpers
                 // treat the FindTestExecutor result as non-null.
                 RemoveUnimplementedTests();
 
+                // Immediate commands (logging switches) take effect now; the deferred ones stay.
+                ExecuteAndRemoveImmediateTasks();
+
                 m_bExecutingTests = false;
 
                 m_Timer = null;
@@ -187,8 +190,6 @@ namespace EvriVia.Helpers
                         // Only the first parameter is passed; a second ":"-separated value is
                         // stored but never read here.
                         bResult = TE.Handler(m_TestCommandList[iTestNumber].szParam[0]);
-                        if (bResult)
-                            m_iNextTestToExecute++;
 
                     } while (bResult == false);
 
@@ -382,7 +383,7 @@ namespace EvriVia.Helpers
             {
                 m_Timer = new EvriVia.PureHelpers.Timer();
                 // Use the given timeout, or the default one if none could be read
-                if (!HELPGENERIC.TryParseStringToInt(szTimeoutMS, ref m_iTimeToWaitUntilIsDoneMakingSelection))
+                if (!HELPGENERIC.TryParseStringToInt(szTimeoutMS, out m_iTimeToWaitUntilIsDoneMakingSelection))
                     m_iTimeToWaitUntilIsDoneMakingSelection = WaitForGamerTimeout;
                 return false;
             }
@@ -421,10 +422,13 @@ namespace EvriVia.Helpers
         /// <returns></returns>
         bool WaitNumberOfSeconds(string szParam)
         {
-            // The wait length comes from m_iTimeToWaitBeforeExecutingNextTest, not from szParam.
+            // The first call reads the wait length, szParam seconds (0 if it does not parse).
             if (m_Timer == null)
             {
                 m_Timer = new EvriVia.PureHelpers.Timer();
+                int iSeconds;
+                HELPGENERIC.TryParseStringToInt(szParam, out iSeconds);
+                m_iTimeToWaitBeforeExecutingNextTest = iSeconds * 1000;
                 return false;
             }
             else
