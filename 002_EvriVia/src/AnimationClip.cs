@@ -24,4 +24,12 @@ internal sealed class AnimationClip {
         // throws.
         m_frameLength = new TimeSpan(10000000L * p_iFrames / m_iFramesPerSecond);
     }
+
+    public TimeSpan GetFrameLength() { return m_frameLength; }
+    public int GetFramesPerSecond() { return m_iFramesPerSecond; }
+    public Texture2D GetSpriteSheet() { return m_spriteSheet; }
+    /// <summary>
+    /// The rate the three-argument constructor uses.
+    /// </summary>
+    public static int GetDefaultFramesPerSecond() { return 60; }
 }

@@ -10,6 +10,18 @@ public enum eFonts
 	Pescadero_Bold,
 	Swansea,
 	Wickhop,
+	Morpheus,
+	Vera,
+	scoreFont,
+	eFONT_0,
+	/// <summary>
+	/// FONT_14..FONT_18 stay together in this order: DisplayXMLScreen walks them by value.
+	/// </summary>
+	FONT_14,
+	FONT_15,
+	FONT_16,
+	FONT_17,
+	FONT_18,
 	/// <summary>
 	/// MAX counts the fonts above it. Keep it last when adding fonts.
 	/// </summary>

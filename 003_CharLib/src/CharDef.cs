@@ -856,7 +856,7 @@ if (p.IsInitialized)
             if (!bCreateDefaultFeatures) // some detritus exists in the system; or default features might not be initialized, 
             {
                 // The layout is: the count, then one frame ref per head, then, for each ref that
-                // is not -1, NUM_FEATURE_TYPES lists of count plus parts. LoadCommon reads three
+                // is not -1, FeatureType.MAX lists of count plus parts. LoadCommon reads three
                 // lists per frame, so the number of feature types must match that.
                 binWriter.Write(frameRefs.Length);
 
@@ -872,7 +872,7 @@ if (p.IsInitialized)
                 {
                     if (frameRefs[i]!= -1)
                     {
-                        for (FeatureType t = 0; t < FeatureType.NUM_FEATURE_TYPES; ++t)
+                        for (FeatureType t = 0; t < FeatureType.MAX; ++t)
                         {
                             int iFrame = frameRefs[i];
                             List<Part> partArray = m_frame[iFrame].GetAllFeaturesEditor(t);

@@ -56,7 +56,7 @@ namespace CharLib
         public string GetScript(int idx)
         {
             // Empty and null scripts both come back as null.
-            if (scripts[idx].IsEmptyOrNull())
+            if (HELPGENERIC.IsEmptyOrNull(scripts[idx]))
             {
                 //Nothing to add
                 return null;

@@ -110,7 +110,7 @@ namespace CharLib
                 {
                     // Lines that are blank or start with ';' are skipped.
                     string szLine = sDataRead[j].Trim();
-                    if (!szLine.IsEmptyOrNull() && szLine[0] != ';')
+                    if (!HELPGENERIC.IsEmptyOrNull(szLine) && szLine[0] != ';')
                     {
                         //Header π\Game/Face0013.png // Comments π\Sprites/Head/001.png NS Normal smile
                         string[] szSplit = szLine.Split(new char[] { '\\' });
@@ -147,8 +147,8 @@ namespace CharLib
                 {
                     XElement p = listParts.ElementAt(i);
 
-                    string szPartName = p.GetString("Name", true);
-                    string szCords = p.GetString("CordsInSheetInPixels", true);
+                    string szPartName = HELPXML.GetString(p, "Name", true);
+                    string szCords = HELPXML.GetString(p, "CordsInSheetInPixels", true);
 
                     string[] szCordSplit = szCords.Split(new char[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
 
@@ -161,7 +161,7 @@ namespace CharLib
                     for (int i1 = 0; i1 < 4; i1++)
                     {
                         // Values that fail to parse stay 0.
-                        szCordSplit[i1].TryParseStringToInt(ref cCoords[i1]);
+                        HELPGENERIC.TryParseStringToInt(szCordSplit[i1], out cCoords[i1]);
                     }
 
 

@@ -135,7 +135,7 @@ namespace EvriVia.Awards
         public static void DrawAwardNotification(SpriteBatch spriteBatch, AWARDDESC awardDesc, AWARDINFODISPLAY displayInfo, FloatRect m_frActual, float m_fAlpha, bool bIsActive)
         {
             Texture2D icon = bIsActive ? awardDesc.ActiveTexture : awardDesc.InactiveTexture;
-            Color colWhiteFade = Color.White.ApplyAlphaToColor(m_fAlpha);
+            Color colWhiteFade = HELPXNA.ApplyAlphaToColor(Color.White, m_fAlpha);
             // The icon is a square fitted to the height less a border on both sides; height 100
             // with border 10 gives 80.
             float fIconSize = m_frActual.Height - (displayInfo.BorderBitmap * 2);
@@ -178,10 +178,10 @@ namespace EvriVia.Awards
             }
 
             // Draw Background.
-            spriteBatch.DrawSprite(displayInfo.TexBG, m_frActual, 0f, SpriteEffects.None, colWhiteFade);
+            HELPSPRITE.DrawSprite(spriteBatch, displayInfo.TexBG, m_frActual, 0f, SpriteEffects.None, colWhiteFade);
 
             // Draw icon.
-            spriteBatch.DrawSpriteH(icon, fIconSize, m_v_BitmapCenter, 0f, SpriteEffects.None, colWhiteFade);
+            HELPSPRITE.DrawSpriteH(spriteBatch, icon, fIconSize, m_v_BitmapCenter, 0f, SpriteEffects.None, colWhiteFade);
 
             // Draw Text.
             Vector2 v_Position = new Vector2(v_TextCenter.X, m_frActual.Y + displayInfo.BorderText.Y);

@@ -59,9 +59,15 @@ internal sealed class AudioState : ThrottledValue<bool>
     {
     }
 
+    // Music may play only while the game has control of the media player.
     protected override void OnRefresh()
     {
-        CachedValue = false;
+        CachedValue = Microsoft.Xna.Framework.Media.MediaPlayer.GameHasControl;
+    }
+
+    public bool IsMusicEnabled()
+    {
+        return Get();
     }
 }
 
@@ -90,6 +96,18 @@ internal sealed class DelayTimer
         this.value = value;
         this.lastCalcMS = new System.TimeSpan(0);
         this.init = true;
+    }
+
+    // Advances the timer by the game time elapsed since the last frame.
+    public void Update(Microsoft.Xna.Framework.GameTime gameTime)
+    {
+        this.lastCalcMS += gameTime.ElapsedGameTime;
+    }
+
+    // Has the delay (in milliseconds) passed? A timer made without a value never expires.
+    public bool IsExpired()
+    {
+        return this.init && this.lastCalcMS.TotalMilliseconds >= this.value;
     }
 }
 
@@ -203,7 +221,7 @@ internal sealed class SoundInstanceFactory : IAudioControl, IPlayableSound
     }
 
     // Stops and disposes the underlying SoundEffectInstance.
-    public void ReleaseInstance()
+    public void Release()
     {
         if (this.instance != null)
         {
@@ -477,31 +495,31 @@ internal sealed class SoundInstanceFactory : IAudioControl, IPlayableSound
             
         return this.instance.State;
     }
-    public Microsoft.Xna.Framework.Audio.SoundState GetStateValue()
+    public bool IsPlaying()
     {
-        return GetState1();
+        return GetState1() == Microsoft.Xna.Framework.Audio.SoundState.Playing;
     }
     public bool GetInstantiatedInstances()
     {
         return !(this.instance == null);
     }
-    public bool GetMustBeAutoDisposed()
+    public bool IsOneShot()
     {
         return this.autoDispose;
     }
-    public PlaybackState GetRemovalRequest()
+    public PlaybackState GetPlaybackState()
     {
         return this.removalRequest;
     }
         
     // Returns the Id given by the Emitter.
-    public int GetId()
+    public int GetReferenceId()
     {
         return this.id;
     }
 
     // Disposes the underlying SoundEffectInstance once a played sound has stopped.
-    public void CheckAndOptionallyDisposeUnusedSound()
+    public void Update()
     {
         if (this.hasPlayed && this.instance.State == Microsoft.Xna.Framework.Audio.SoundState.Stopped)
         {

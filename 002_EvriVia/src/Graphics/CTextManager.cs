@@ -283,6 +283,10 @@ namespace EvriVia.Graphics
                     case eAlignHoriz.Left:
                         zero.X = vector5.X;
                         break;
+
+                    case eAlignHoriz.Right:
+                        zero.X = vector5.X - (vector.X * height);
+                        break;
                 }
                 switch (AlignVert)
                 {
@@ -292,6 +296,10 @@ namespace EvriVia.Graphics
 
                     case eAlignVert.Top:
                         zero.Y = vector5.Y;
+                        break;
+
+                    case eAlignVert.Bottom:
+                        zero.Y = vector5.Y - (vector.Y * height);
                         break;
                 }
                 if (SpriteBatchBeginEnd)

@@ -73,6 +73,8 @@ namespace EvriVia.Graphics
             bool bLogicalOrScreenCoordinates)
             : base(game)
         {
+            m_PrimitiveBatch = p_PrimitiveBatch;
+            DrawOrder = iDrawOrder;
             m_GridParams = new GRIDPARAMS();
             m_GridParams.bLogicalOrScreenCoordinates = bLogicalOrScreenCoordinates;
             if (bLogicalOrScreenCoordinates)
@@ -87,7 +89,8 @@ namespace EvriVia.Graphics
 
         public override void Initialize()
         {
-
+            base.Initialize();
+            m_SpriteBatch = new SpriteBatch(GraphicsDevice);
         }
 
         public override void Update(GameTime gameTime)
@@ -245,8 +248,27 @@ namespace EvriVia.Graphics
             }
         }
 
+        /// <summary>
+        /// Draws only while bDrawGrid is set: the lines through the PrimitiveBatch, then their
+        /// labels in one sprite batch.
+        /// </summary>
         public override void Draw(GameTime gameTime)
         {
+            if (!m_bDrawGrid)
+                return;
+            bool bLogical = m_GridParams.bLogicalOrScreenCoordinates;
+            m_PrimitiveBatch.Begin(PrimitiveType.LineList, bLogical);
+            if (bLogical)
+                DrawVertexGridLogicalCoordinates();
+            else
+                DrawVertexGridScreenCoordinates();
+            m_PrimitiveBatch.End();
+            m_SpriteBatch.Begin();
+            if (bLogical)
+                DrawStringsGridLogicalCoordinates();
+            else
+                DrawStringGridScreenCoordinates();
+            m_SpriteBatch.End();
         }
     }
 

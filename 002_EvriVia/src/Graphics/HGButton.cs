@@ -257,7 +257,7 @@ namespace EvriVia.Graphics
                 Color colTextHGButton = HELPXNA.ApplyAlphaToColor(Color.White, fAlpha);
                 if (Enabled == false)
                     colTextHGButton = Color.Lerp(colTextHGButton, DisabledColor, DisabledColorLerp);
-                CTextManager.textManager.DrawString(spriteBatch, eFonts.Miramonte_Bold, m_szTextButton, fr.Center + m_vTextButton, colTextHGButton, m_fButtonTextHight, eAlignHoriz.Center, eAlignVert.Center);
+                CTextManager.textManager.DrawString(spriteBatch, eFonts.Miramonte_Bold, m_szTextButton, fr.Center + m_vTextButton, colTextHGButton, m_fButtonTextHight, eAlignHoriz.Center, eAlignVert.Center, false);
             }
         }
         #endregion

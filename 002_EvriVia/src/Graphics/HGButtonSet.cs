@@ -23,10 +23,10 @@ namespace EvriVia.Graphics
 			m_listPB = buttonList;
 			m_bReselectable = bReselectable;
 
-			// -1 means no initial selection. In that case the stored index keeps its default of 0.
+			// -1 means no initial selection and is stored as it is, so no button counts as selected.
+			m_iSelectIndex = iInitialSelect;
 			if (iInitialSelect != -1)
 			{
-				m_iSelectIndex = iInitialSelect;
 				if (bInvokeTapOnInitialSelect == true)
 					m_listPB[iInitialSelect].InvokeTap();
 				else
@@ -74,7 +74,8 @@ namespace EvriVia.Graphics
 					if (i != m_iSelectIndex)
 					{
                         OnButtonTap();
-						m_listPB[m_iSelectIndex].UnSelect();
+						if (m_iSelectIndex >= 0 && m_iSelectIndex < m_listPB.Count)
+							m_listPB[m_iSelectIndex].UnSelect();
 						m_iSelectIndex = i;
 						m_listPB[i].ConfirmTap();
 					}

@@ -107,7 +107,8 @@ namespace EvriVia.Graphics
 				color,
 				m_fTitle1Hight,
 				eAlignHoriz.Center,
-				eAlignVert.Top);
+				eAlignVert.Top,
+				false);
 
 			CTextManager.textManager.DrawString(spriteBatch, eFonts.Miramonte_Bold,
 				m_szTitle2,
@@ -115,7 +116,8 @@ namespace EvriVia.Graphics
 				color,
 				m_fTitle2Hight,
 				eAlignHoriz.Center,
-				eAlignVert.Top);
+				eAlignVert.Top,
+				false);
 
 			if (Percentage != 0)
 			{
@@ -125,7 +127,8 @@ namespace EvriVia.Graphics
 					color,
 					fPercentageHeight,
 					eAlignHoriz.Center,
-					eAlignVert.Top);
+					eAlignVert.Top,
+					false);
 			}
 		}
 		#endregion

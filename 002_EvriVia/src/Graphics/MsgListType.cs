@@ -13,6 +13,10 @@ namespace EvriVia.Graphics
 	{
 		DebugOnly,
 		Normal,
+		/// <summary>
+		/// No list: MessageListComponent allocates nothing and every call returns at once.
+		/// </summary>
+		NoMessages,
 	}
 
 }

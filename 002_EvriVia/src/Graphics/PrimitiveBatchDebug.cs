@@ -19,21 +19,23 @@ namespace EvriVia.Graphics
 
         public PrimitiveBatchDebug(GraphicsDevice graphicsDevice, Vector2 vLogicalScreenDimensions)
         {
+            _pb = new PrimitiveBatch(graphicsDevice, vLogicalScreenDimensions);
         }
 
         public void Dispose()
         {
+            _pb.Dispose();
         }
 
         public Color DefaultColor
         {
-            get { return Color.White; }
-            set {}
+            get { return _pb.DefaultColor; }
+            set { _pb.DefaultColor = value; }
         }
 
         public bool HasBegun
         {
-            get { return false; }
+            get { return _pb.HasBegun; }
         }
 
         /// <summary>

@@ -47,6 +47,8 @@ namespace EvriVia.Graphics
         FloatRect _frDynamicDestRect = new FloatRect();
         //vector of the location of the indicator
         Vector2 _vIndicatorLocation = new Vector2();
+        //pixel size of the dynamic bitmap, which Draw crops
+        Point _ptDynamicSize;
 
         /// <summary>
         /// All Direct XNA versions to determine texture size
@@ -187,33 +189,33 @@ namespace EvriVia.Graphics
             switch (_pbDirection)
             {
                 case ProgressBarDirection.Left:
-                    // The source crop uses the static texture's pixel size, so the dynamic texture
-                    // is cut by those numbers. Left keeps the right-hand part, starting at (1-i)
-                    // of the width.
-                    _dynamicSourceRect.X = (int)((1-i) * _texStatic.Width);
+                    // The source crop uses the dynamic texture's own pixel size, which may differ
+                    // from the static one. Left keeps the right-hand part, starting at (1-i) of
+                    // the width.
+                    _dynamicSourceRect.X = (int)((1-i) * _ptDynamicSize.X);
                     _dynamicSourceRect.Y = 0;
-                    _dynamicSourceRect.Width = _texStatic.Width - _dynamicSourceRect.X;
-                    _dynamicSourceRect.Height = _texStatic.Height;
+                    _dynamicSourceRect.Width = _ptDynamicSize.X - _dynamicSourceRect.X;
+                    _dynamicSourceRect.Height = _ptDynamicSize.Y;
                     break;
                 case ProgressBarDirection.Right:
                     _dynamicSourceRect.X = 0;
                     _dynamicSourceRect.Y = 0;
                     // The int cast truncates. Example: i = 0.5 with a 101-pixel texture gives a
                     // 50-pixel crop.
-                    _dynamicSourceRect.Width = (int)(i * _texStatic.Width);
-                    _dynamicSourceRect.Height = _texStatic.Height;
+                    _dynamicSourceRect.Width = (int)(i * _ptDynamicSize.X);
+                    _dynamicSourceRect.Height = _ptDynamicSize.Y;
                     break;
                 case ProgressBarDirection.Up:
                     _dynamicSourceRect.X = 0;
-                    _dynamicSourceRect.Y = (int)((1-i) * _texStatic.Height);
-                    _dynamicSourceRect.Width = _texStatic.Width;
-                    _dynamicSourceRect.Height = _texStatic.Height - _dynamicSourceRect.Y;
+                    _dynamicSourceRect.Y = (int)((1-i) * _ptDynamicSize.Y);
+                    _dynamicSourceRect.Width = _ptDynamicSize.X;
+                    _dynamicSourceRect.Height = _ptDynamicSize.Y - _dynamicSourceRect.Y;
                     break;
                 case ProgressBarDirection.Down:
                     _dynamicSourceRect.X = 0;
                     _dynamicSourceRect.Y = 0;
-                    _dynamicSourceRect.Width = _texStatic.Width;
-                    _dynamicSourceRect.Height = (int)(i * _texStatic.Height);
+                    _dynamicSourceRect.Width = _ptDynamicSize.X;
+                    _dynamicSourceRect.Height = (int)(i * _ptDynamicSize.Y);
                     break;
                 case ProgressBarDirection.Unspecified:
                     break;
@@ -282,9 +284,9 @@ namespace EvriVia.Graphics
                     break;
             }
 
-            // DynamicOnTop draws the background first and the fill over it. The other order draws
+            // StaticOnBottom draws the background first and the fill over it. The other order draws
             // the static texture over the fill.
-            if(_pboDrawOrder == ProgressBarDrawOrder.DynamicOnTop)
+            if(_pboDrawOrder == ProgressBarDrawOrder.StaticOnBottom)
             {
                 HELPSPRITE.DrawSprite(spriteBatch, _texStatic,
                                                               frBackground,
@@ -355,6 +357,7 @@ namespace EvriVia.Graphics
                 int v, w;
                 v = _texStatic.Height;
                 w = _texDynamic.Height;
+                _ptDynamicSize = new Point(u, w);
             }
         }
     }

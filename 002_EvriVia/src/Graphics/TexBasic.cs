@@ -46,7 +46,7 @@ namespace EvriVia.Graphics
                                    fWidth,
                                    vPos,
                                    fAngle,
-                                   SpriteEffects.None,
+                                   Effects,
                                    Color);
         }
         /// <summary>
@@ -64,7 +64,7 @@ namespace EvriVia.Graphics
                                    fHeight,
                                    vPos,
                                    fAngle,
-                                   SpriteEffects.None,
+                                   Effects,
                                    Color);
         }
         /// <summary>

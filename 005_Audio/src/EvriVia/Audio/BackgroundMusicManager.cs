@@ -179,7 +179,8 @@ namespace EvriVia.Audio
                 // reliable until music has been played once.
                 m_bGameHasControl = MediaPlayer.GameHasControl;
                 MediaState state = MediaPlayer.State;
-                if (m_bGameHasControl)
+                // While the game is deactivated the music stays stopped until it is activated again.
+                if (m_bGameHasControl && !m_bDeactivated)
                 {
                     if (m_songCurrent != null)
                     {
@@ -345,6 +346,7 @@ namespace EvriVia.Audio
         /// </summary>
         void GameReclaimedMusicControl(object whatever, EventArgs nothing)
         {
+            m_bDeactivated = false;
             // Activation does not prove the game owns the media player, so control is read again.
             m_bGameHasControl = MediaPlayer.GameHasControl;
             if (m_bGameHasControl)
@@ -376,6 +378,7 @@ namespace EvriVia.Audio
                 m_bIgnoreNextDeactivation = false;  // without freeing the MediaPlayer or allowing other
                 return;                         // programs to gain control of it.
             }
+            m_bDeactivated = true;
 
             // Rather than just passively assuming the other program has control,
             // check the game's MediaPlayer.
@@ -438,6 +441,11 @@ namespace EvriVia.Audio
         #endregion
 
         bool m_bIgnoreNextDeactivation;
+
+        /// <summary>
+        /// Set by a deactivation that was not ignored, cleared on activation.
+        /// </summary>
+        bool m_bDeactivated;
 
         #endregion
     }

@@ -29,9 +29,48 @@ namespace EvriVia.Audio
         SoundState GetState1();
     }
 
+    /// <summary>
+    /// The collection's side of a sound instance: the collection-wide settings it pushes onto each
+    /// instance, and the per-frame upkeep that tells when an instance may leave the collection.
+    /// </summary>
+    public interface IAudioControl
+    {
+        /// <summary>Global pitch, from the collection's TimingFactor.</summary>
+        void SetEnabled(float fGlobalPitch);
+        /// <summary>True mutes the instance if it is in the Music category.</summary>
+        void SetEnabled(bool bMuteMusic);
+        /// <summary>Global volume.</summary>
+        void SetValue(float fGlobalVolume);
+        /// <summary>Global (forced) pause.</summary>
+        void SetValue(bool bPaused);
+        /// <summary>Turns the instance's debug spew on or off.</summary>
+        void SetLooped(bool bLogSpam);
+        void Stop();
+        /// <summary>Disposes a finished instance and sets its removal request.</summary>
+        void Update();
+        bool IsPlaying();
+        PlaybackState GetPlaybackState();
+        int GetReferenceId();
+        /// <summary>Stops and disposes the underlying instance.</summary>
+        void Release();
+        /// <summary>True for a play-and-forget sound, removed once it has played.</summary>
+        bool IsOneShot();
+    }
+
     public delegate void DrawCallbackFunction(GameTime gameTime, string szSoundCollectionName, int iActiveSounds, int iTotalSounds);
 
     #region Enums
+
+    /// <summary>
+    /// An instance's removal request: RequestedIncludingGlobalizedEmitter means the instance leaves
+    /// the collection.
+    /// </summary>
+    public enum PlaybackState
+    {
+        None,
+        RequestedInstanceOnly,
+        RequestedIncludingGlobalizedEmitter
+    }
 
     public enum SoundCategory
     {

@@ -253,7 +253,7 @@ namespace EvriVia.Audio
             SoundEffectRecord sr = GetSound( szName );
             // An unknown group makes SG null, and a missing sound makes sr null; either one throws
             // here.
-            return sr.m_sound.Duration;
+            return sr.Effect.Duration;
         }
 
 
@@ -528,7 +528,7 @@ namespace EvriVia.Audio
 
                     if ( ips.IsPlaying() ) { iActiveCount++; }
 
-                    if ( ips.GetPlaybackState() == PlaybackState.Stopped )
+                    if ( ips.GetPlaybackState() == PlaybackState.RequestedIncludingGlobalizedEmitter )
                     {
                         // Removal is put off until the loop finishes, because a Dictionary cannot
                         // be changed while it is being enumerated.

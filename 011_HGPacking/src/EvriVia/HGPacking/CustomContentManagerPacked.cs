@@ -38,6 +38,11 @@ namespace EvriVia.HGPacking
             string szAssetName = GetCorrectString(p_szAssetName);
             return OpenStream(szAssetName);
         }
+        public override T Load<T>(string p_szAssetName)
+        {
+            // The map keys are normalised names, so assets are loaded under the name FileOpen uses.
+            return base.Load<T>(GetCorrectString(p_szAssetName));
+        }
 
         private static string GetCorrectString(String p_szAssetName)
         {
