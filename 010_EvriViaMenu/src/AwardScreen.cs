@@ -1,5 +1,4 @@
 #region Using Statements
-using HGHelpers;
 using EvriVia.Helpers;
 using EvriVia.Graphics;
 using EvriVia.Awards;
@@ -137,7 +136,7 @@ namespace EvriVia.Menu
 
 			// Left alignment starts each award at the play area's left edge; otherwise the award
 			// is centred on x = 0, so a width of 400 puts Left at -200.
-			var frBoundsIdeal = new FloatRect((alignHoriz == eAlignHoriz.eAlignHorizLeft)
+			var frBoundsIdeal = new FloatRect((alignHoriz == eAlignHoriz.Left)
 				? m_frPlayAreaOverall.Left
 				: -fWidth / 2.0f, 0.0f, fWidth, fAwardHeight);
 
@@ -160,6 +159,7 @@ namespace EvriVia.Menu
 			float fMax = Math.Max(m_aScrollable[m_aScrollable.Length - 1].Area.Bottom, frPlayRect.Height);
 
 			m_physDrag = new ScrollPhysics(0, fMax - frPlayRect.Height, frPlayRect.Height, false, OnTap);
+			m_physDrag.SticksAffectScrolling = m_fSticks;
 
 			IsPopup = true;
 
@@ -211,7 +211,7 @@ namespace EvriVia.Menu
 					return;
 				}
 
-				BuyScreen buyScreen = new BuyScreen(m_szBuyScreenXMLFile, false);
+				BuyScreen buyScreen = new BuyScreen(m_szBuyScreenXMLFile, true);
 				buyScreen.ExitCallback = (bBuy, bAward) =>
 				{
 					if (bBuy)
@@ -242,8 +242,8 @@ namespace EvriVia.Menu
 			}
 			else
 			{
-				colText = new Color[] { Color.White, Color.White, Color.White };
-				pixTextHeightActual = new float[] { m_fmbTitle, m_fmbNormal, m_fmbNormal };
+				colText = new Color[] { Color.White, Color.White, Color.White, Color.White, Color.White };
+				pixTextHeightActual = new float[] { m_fmbTitle, m_fmbNormal, m_fmbNormal, m_fmbNormal, m_fmbNormal };
 				szText = awardState.Desc.Name + "\n\nFind out how to use this " + m_szLwrCasePerkTerm + "\n\nCheck System Instrux for Help";
 			}
 
@@ -671,8 +671,8 @@ namespace EvriVia.Menu
 				CTextManager.textManager.DrawString(spriteBatch, m_displayInfo.Font, aszDesc[i], v2_rPosTextActual[i],
 					colTextUsed,
 					pixTextActualHt[i],
-					eAlignHoriz.eAlignHorizLeft,
-					eAlignVert.eAlignVertCenter,
+					eAlignHoriz.Left,
+					eAlignVert.Center,
 					false
 					);
 			}

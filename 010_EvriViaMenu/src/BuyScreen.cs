@@ -46,7 +46,7 @@ namespace EvriVia.Menu
 		{
 			if (m_trialModeTracker.CheckIfTrialModeChanged())
 			{
-				ExitCallback(false, true);
+				ExitCallback(true, true);
 				this.ExitScreen();
 			}
 		}

@@ -60,7 +60,7 @@ namespace EvriVia.Menu
 
         public void SetInfoGlyphs(INFOGLYPHS InfoGlyphs)
         {
-            m_InfoGlyphs = InfoGlyphs;
+            this.InfoGlyphs = InfoGlyphs;
         }
 
         public void SetPlaceholder(string szPlaceholder, string szValue)
@@ -220,7 +220,7 @@ namespace EvriVia.Menu
                 ti.font, ti.szText, ti.vPos,
                 c,
                 ti.fHeight, ti.AlignHoriz,
-                ti.AlignVert);
+                ti.AlignVert, false);
         }
 
         public override void Draw(SpriteBatch spriteBatch)

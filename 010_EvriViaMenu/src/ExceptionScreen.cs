@@ -128,13 +128,13 @@ namespace  EvriVia.Menu
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             foreach (string szMessageLine in m_szlMessage)
             {
-                CTextManager.textManager.DrawString(spriteBatch, m_font, szMessageLine, pos, Color.White, 3f);
+                CTextManager.textManager.DrawString(spriteBatch, m_font, szMessageLine, pos, Color.White, 3f, eAlignHoriz.Left, eAlignVert.Top, false);
                 // The step equals the text height of 3, so the lines stack without gaps.
                 pos.Y += 3f;
             }
             foreach (string szSTLine in m_szlStackTrace)
             {
-                CTextManager.textManager.DrawString(spriteBatch, m_font, szSTLine, pos, Color.White, 3f);
+                CTextManager.textManager.DrawString(spriteBatch, m_font, szSTLine, pos, Color.White, 3f, eAlignHoriz.Left, eAlignVert.Top, false);
                 pos.Y += 3f;
             }
             spriteBatch.End();

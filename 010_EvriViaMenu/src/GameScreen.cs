@@ -340,7 +340,7 @@ namespace EvriVia.Menu
 
         protected virtual Color ColorWithMenuAlpha(Color color)
         {
-            return new Color((float)color.R, (float)color.G, (float)color.B, GetTotalAlpha());
+            return new Color(color.R / 255f, color.G / 255f, color.B / 255f, GetTotalAlpha());
         }
 
         protected virtual Color ColorWithTransitionAlpha(Color color)

@@ -4,6 +4,7 @@ using Microsoft.Xna.Framework.Input.Touch;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using EvriVia.Helpers;
+using EvriVia.Graphics;
 
 namespace EvriVia.Menu
 {
@@ -70,8 +71,7 @@ namespace EvriVia.Menu
         {
             // if any arrays which can have len1..numbuttons were actually sent as len1, expand them to full size
             if (texSelected == null) texSelected = texBase;
-            // texSelectedOverlay has no fallback, so a null overlay array becomes all-null entries
-            // and no overlay is set.
+            // texSelectedOverlay is accepted but not drawn: HGButton has no overlay texture.
             if (texPushed == null) texPushed = texBase;
 
             // store member vars
@@ -108,14 +108,12 @@ namespace EvriVia.Menu
             // create buttons
             for (int i = 0; i < iNumButtons; i++)
             {
-                // The index passed is the button's position in the set, matching the indices given
-                // to the callback.
-                m_ButtonList[i] = new HGButton(frRects[i], texBase[i], i);
-                m_ButtonList[i].SetTexSelected(texSelected[i]);
-                m_ButtonList[i].SetTexSelectedOverlay(texSelectedOverlay[i]);
-                m_ButtonList[i].SetTexPushed(texPushed[i]);
+                // The set reports presses through its own callback, so each button's own callback
+                // does nothing.
+                m_ButtonList[i] = new HGButton(frRects[i], texBase[i], tags[i], delegate { });
+                m_ButtonList[i].TexSelected = texSelected[i];
+                m_ButtonList[i].TexPushed = texPushed[i];
                 m_ButtonList[i].SetText(szText[i], fButtonTextHeight);
-                m_ButtonList[i].SetTag(tags[i]);
             }
 
             // if we need to, make the initial button selected and update the button to reflect this
@@ -128,7 +126,7 @@ namespace EvriVia.Menu
                 if (bInvokeTapOnInitialSelect)
                     m_ButtonList[iInitialSelect].InvokeTap();
                 else
-                    m_ButtonList[iInitialSelect].SetSelected();
+                    m_ButtonList[iInitialSelect].SetSelectedNoInvoke();
             }
         }
 
@@ -182,28 +180,37 @@ namespace EvriVia.Menu
         public void SetOffsetPushed(int iButtonIndex, Vector2 v)
         {
             // -1 applies to every button; any other value must be a valid index.
-            if (iButtonIndex == -1) foreach (HGButton b in m_ButtonList) b.SetOffsetPushed(v);
-            else m_ButtonList[iButtonIndex].SetOffsetPushed(v);
+            if (iButtonIndex == -1) foreach (HGButton b in m_ButtonList) b.OffsetPushed = v;
+            else m_ButtonList[iButtonIndex].OffsetPushed = v;
         }
         public void SetColorPushed(int iButtonIndex, Color c)
         {
-            if (iButtonIndex == -1) foreach (HGButton b in m_ButtonList) b.SetColorPushed(c);
-            else m_ButtonList[iButtonIndex].SetColorPushed(c);
+            if (iButtonIndex == -1) foreach (HGButton b in m_ButtonList) b.ColorPushed = c;
+            else m_ButtonList[iButtonIndex].ColorPushed = c;
         }
         public void SetTexBase(int iButtonIndex, Texture2D tex)
         {
-            if (iButtonIndex == -1) foreach (HGButton b in m_ButtonList) b.SetTexBase(tex);
-            else m_ButtonList[iButtonIndex].SetTexBase(tex);
+            if (iButtonIndex == -1) for (int i = 0; i < m_ButtonList.Length; i++) m_ButtonList[i] = WithTexBase(m_ButtonList[i], tex);
+            else m_ButtonList[iButtonIndex] = WithTexBase(m_ButtonList[iButtonIndex], tex);
+        }
+        /// <summary>
+        /// HGButton takes its base texture only when built, so the button is built again with the
+        /// new one; its text is not carried over.
+        /// </summary>
+        static HGButton WithTexBase(HGButton b, Texture2D tex)
+        {
+            return new HGButton(b.Area, tex, null, b.Callback) { TexSelected = b.TexSelected, TexPushed = b.TexPushed,
+                ColorPushed = b.ColorPushed, OffsetPushed = b.OffsetPushed, Enabled = b.Enabled };
         }
         public void SetTexPushed(int iButtonIndex, Texture2D tex)
         {
-            if (iButtonIndex == -1) foreach (HGButton b in m_ButtonList) b.SetTexPushed(tex);
-            else m_ButtonList[iButtonIndex].SetTexPushed(tex);
+            if (iButtonIndex == -1) foreach (HGButton b in m_ButtonList) b.TexPushed = tex;
+            else m_ButtonList[iButtonIndex].TexPushed = tex;
         }
         public void SetTexSelected(int iButtonIndex, Texture2D tex)
         {
-            if (iButtonIndex == -1) foreach (HGButton b in m_ButtonList) b.SetTexSelected(tex);
-            else m_ButtonList[iButtonIndex].SetTexSelected(tex);
+            if (iButtonIndex == -1) foreach (HGButton b in m_ButtonList) b.TexSelected = tex;
+            else m_ButtonList[iButtonIndex].TexSelected = tex;
         }
         /// <summary>
         /// Unlike the other setters, -1 is not accepted here and throws.
@@ -223,8 +230,8 @@ namespace EvriVia.Menu
             {
                 // Every other button is unselected, so exactly one button (or none for an
                 // out-of-range index) shows as selected, and no callback runs.
-                if (i == iButtonIndex) m_ButtonList[i].SetSelected();
-                else m_ButtonList[i].SetUnselected();
+                if (i == iButtonIndex) m_ButtonList[i].SetSelectedNoInvoke();
+                else m_ButtonList[i].UnSelect();
             }
 
             // store the button number as selected
@@ -233,17 +240,17 @@ namespace EvriVia.Menu
         }
 
         // Toggle button footprint
-        public void Enable(int iButtonIndex) { m_ButtonList[iButtonIndex].SetEnabled(true); }
+        public void Enable(int iButtonIndex) { m_ButtonList[iButtonIndex].Enabled = true; }
         /// <summary>
-        /// A disabled button ignores taps, but gamepad navigation does not check IsEnabled and can
+        /// A disabled button ignores taps, but gamepad navigation does not check Enabled and can
         /// still select or press it.
         /// </summary>
-        public void Disable(int iButtonIndex) { m_ButtonList[iButtonIndex].SetEnabled(false); }
+        public void Disable(int iButtonIndex) { m_ButtonList[iButtonIndex].Enabled = false; }
 
         // retrieves the rect into which a button is packed
         public FloatRect ButtonArea(int iButtonIndex)
         {
-            return m_ButtonList[iButtonIndex].GetArea();
+            return m_ButtonList[iButtonIndex].Area;
         }
 
         // internal method for button set change
@@ -253,7 +260,7 @@ namespace EvriVia.Menu
             // array never get the tap.
             for (int i = 0; i < m_ButtonList.Length; i++)
             {
-                if (m_ButtonList[i].Contains(vWhere) && m_ButtonList[i].IsEnabled())
+                if (m_ButtonList[i].ContainsTap(vWhere))
                 {
                     SetSelectedAndInvokeInternal(i);
                     return;
@@ -275,13 +282,13 @@ namespace EvriVia.Menu
 
                 // revert the existing button to "unstyled"
                 if (m_iSelected != -1)
-                    m_ButtonList[m_iSelected].SetUnselected();
+                    m_ButtonList[m_iSelected].UnSelect();
 
                 // store the new selected button number
                 m_iSelected = iSelected;
 
                 // mark as selected
-                m_ButtonList[iSelected].SetSelected();
+                m_ButtonList[iSelected].SetSelectedNoInvoke();
             }
         }
         /// <summary>
@@ -298,13 +305,13 @@ namespace EvriVia.Menu
 
                 // revert the existing button to "unstyled"
                 if (m_iSelected != -1)
-                    m_ButtonList[m_iSelected].SetUnselected();
+                    m_ButtonList[m_iSelected].UnSelect();
 
                 // store the new selected button number
                 m_iSelected = iSelected;
 
                 // mark as pushed
-                m_ButtonList[iSelected].SetPushed();
+                m_ButtonList[iSelected].InvokeTap();
             }
             // or else if this is the selected button but reselectable...
             else if (m_bReselectable)
@@ -313,7 +320,7 @@ namespace EvriVia.Menu
                 DoButtonCallback(iSelected, -1, m_iSelected);
                 // Re-pressing leaves m_iSelected unchanged, so the third argument equals the
                 // first.
-                m_ButtonList[iSelected].SetPushed();
+                m_ButtonList[iSelected].InvokeTap();
             }
         }
         /// <summary>

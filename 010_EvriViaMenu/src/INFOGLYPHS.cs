@@ -103,7 +103,7 @@ namespace EvriVia.Menu
 
             // Only the widest caption so far moves the horizontal layout; a shorter one leaves X
             // and the text rectangle width as they are.
-            float fTextSize = h.am().StringLengthFromHeight(m_sz, settings.m_font, settings.m_fTextHeight);
+            float fTextSize = CTextManager.textManager.StringLengthFromHeight(m_sz, settings.m_font, settings.m_fTextHeight);
             if (fTextSize > fMaxLength)
             {
                 fMaxLength = fTextSize;
@@ -185,12 +185,12 @@ namespace EvriVia.Menu
                 Vector2 v = vStart;
                 // The button is centred horizontally on the text start X, half its width to the
                 // left.
-                v.X -= ButtonLength(te.tex) / 2f;
-                HELPSPRITE.DrawSpriteH(sb, te.tex, settings.m_fButtonHeight, v, 0f, SpriteEffects.None, color);
+                v.X -= ButtonLength(te.Texture) / 2f;
+                HELPSPRITE.DrawSpriteH(sb, te.Texture, settings.m_fButtonHeight, v, 0f, SpriteEffects.None, color);
 
                 Vector2 vText = vStart;
                 vText.X = vStart.X + settings.m_fButtonTextSpacing;
-                h.am().DrawString(sb, settings.m_font, te.sz, vText, color, settings.m_fTextHeight, eAlignHoriz.Left, eAlignVert.Top, false);
+                CTextManager.textManager.DrawString(sb, settings.m_font, te.Text, vText, color, settings.m_fTextHeight, eAlignHoriz.Left, eAlignVert.Center, false);
 
                 // Rows step the opposite way to the layout in Add, starting from vTextStart, which
                 // sits at the row farthest from the anchor.

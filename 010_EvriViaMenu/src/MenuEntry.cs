@@ -115,7 +115,7 @@ namespace EvriVia.Menu
             // The font is resolved once, at construction. Later changes to
             // FontMenuEntryTextForAllEntries do not update this font used for cleaning, although
             // drawing uses the new setting.
-            font = EvriVia.Helpers.CTextManager.textManager.GetSpritefontFromEnum(FontMenuEntryTextForAllEntriesI);
+            font = EvriVia.Graphics.CTextManager.textManager.GetSpritefontFromEnum(FontMenuEntryTextForAllEntriesI);
         }
 
         /// <summary>
@@ -126,7 +126,7 @@ namespace EvriVia.Menu
             this.text = text;
             this.HelpText = helptext;
             m_fHeight = 1f;
-            font = EvriVia.Helpers.CTextManager.textManager.GetSpritefontFromEnum(FontMenuEntryTextForAllEntriesI);
+            font = EvriVia.Graphics.CTextManager.textManager.GetSpritefontFromEnum(FontMenuEntryTextForAllEntriesI);
         }
 
         #region ACTIONS
@@ -685,13 +685,13 @@ namespace EvriVia.Menu
 
             if (mebInfoI != null)
             {
-                float fSizeX = EvriVia.Helpers.CTextManager.textManager.StringLengthFromHeight(szText, FontMenuEntryTextForAllEntriesI, fCurrentTextHeight);
+                float fSizeX = EvriVia.Graphics.CTextManager.textManager.StringLengthFromHeight(szText, FontMenuEntryTextForAllEntriesI, fCurrentTextHeight);
                 this.DrawBackgroundAndSelected(spriteBatch, position, fTotalAlpha, fSizeX, fCurrentTextHeight, AlignHoriz, isSelected);
             }
 
-            EvriVia.Helpers.CTextManager.textManager.DrawString(spriteBatch, FontMenuEntryTextForAllEntriesI,
+            EvriVia.Graphics.CTextManager.textManager.DrawString(spriteBatch, FontMenuEntryTextForAllEntriesI,
                 szText, position, color,
-                    fCurrentTextHeight, AlignHoriz, eAlignVert.CENTER, false);
+                    fCurrentTextHeight, AlignHoriz, eAlignVert.Center, false);
 
             // Draw Cool Bump Effect but ONLY if add/subtract available
             if (texDec != null || texInc != null)
@@ -708,7 +708,7 @@ namespace EvriVia.Menu
                     // texture's aspect ratio at the current, possibly enlarged, height.
                     float DecEndGraphicSizeGoal = VirtualScreen.Screen.BitmapWidthFromHeight(texDec, fCurrentTextHeight) * fDefaultIncDecButtonPercentage;
                     Vector2 LeftArrowPos;
-                    if (AlignHoriz != eAlignHoriz.CENTER)
+                    if (AlignHoriz != eAlignHoriz.Center)
                     {
                         // For non-centred text, the arrow is placed relative to the area's edge,
                         // scaled by fIncDecSpread, rather than to the measured text width.
@@ -718,7 +718,7 @@ namespace EvriVia.Menu
                     {
                         // NOTE INVERTED CALCULATION BECAUSE LEFT ARROW GETS PLACED AFTER ACCOUNTING FOR THE WIDTH OF TEXT RATHER THAN BEFORE AS WITH RIGHT ARROW
                         // AND TEXT BEING LEFT ALIGNED WHERE TEXT IS PLACED AFTER ACCOUNTING FOR THE WIDTH OF LEFT AND RIGHT ARROWS.
-                        float XCenterWidth = (AlignHoriz == eAlignHoriz.CENTER) ? position.X : position.X - (fMeasureWidth / 2);
+                        float XCenterWidth = (AlignHoriz == eAlignHoriz.Center) ? position.X : position.X - (fMeasureWidth / 2);
                         LeftArrowPos = new Vector2(XCenterWidth - (DecEndGraphicSizeGoal / 2), yCenterWidth);
                     }
                     EvriVia.Graphics.HELPSPRITE.DrawSpriteH(spriteBatch, texDec, fCurrentTextHeight * fDefaultIncDecButtonPercentage, LeftArrowPos, 0.0f, SpriteEffects.None, color);
@@ -728,13 +728,13 @@ namespace EvriVia.Menu
                 {
                     float DecEndGraphicSizeGoal = VirtualScreen.Screen.BitmapWidthFromHeight(texInc, fCurrentTextHeight) * fDefaultIncDecButtonPercentage;
                     Vector2 RightArrowPos;
-                    if (AlignHoriz != eAlignHoriz.CENTER)
+                    if (AlignHoriz != eAlignHoriz.Center)
                     {
                         RightArrowPos = new Vector2(position.X + (fIncDecSpread * frArea.Right), yCenterWidth);
                     }
                     else
                     {
-                        float XCenterWidth = (AlignHoriz == eAlignHoriz.CENTER) ? position.X : position.X + (fMeasureWidth / 2);
+                        float XCenterWidth = (AlignHoriz == eAlignHoriz.Center) ? position.X : position.X + (fMeasureWidth / 2);
                         XCenterWidth += fMeasureWidth;
                         RightArrowPos = new Vector2(XCenterWidth + (DecEndGraphicSizeGoal / 2), yCenterWidth);
                     }
@@ -779,7 +779,7 @@ namespace EvriVia.Menu
                     Vector2 pos = position;
                     Vector2 size;
 
-                    if (mebImage.mebSizeType == MEBSizeType.Specific)
+                    if (mebImage.mebSizeType == MEBSizeType.Constant)
                     {
                         size = mebImage.vSize;
                     }
@@ -791,7 +791,7 @@ namespace EvriVia.Menu
                     }
 
 
-                    if (AlignHoriz == eAlignHoriz.CENTER)
+                    if (AlignHoriz == eAlignHoriz.Center)
                     {
                         // Increment X position by half the WIDTH of the entire text specifically so that it's LEFT collides with start of text, fully due to FINAL FONT WIDTH.
                         if (mebImage.mebSizeType == MEBSizeType.Variable)
@@ -953,7 +953,7 @@ namespace EvriVia.Menu
             // Calculate the Y to start at based on the number of
             // lines are in this help string
             float posY = frArea.Bottom - HelpTextHeight * szText.Length;
-            eAlignHoriz textalign = eAlignHoriz.LEFT;
+            eAlignHoriz textalign = eAlignHoriz.Left;
 
             // The instance colour is used with its alpha overwritten by the fade, as with the
             // entry text.
@@ -962,11 +962,11 @@ namespace EvriVia.Menu
 
             // Find the left justified side
             fTextWidth = 0;
-            if (textalign == eAlignHoriz.LEFT)
+            if (textalign == eAlignHoriz.Left)
             {
                 fTextWidth = 0;
             }
-            else if (textalign == eAlignHoriz.CENTER)
+            else if (textalign == eAlignHoriz.Center)
             {
                 fTextWidth = frArea.Left;
             }
@@ -976,9 +976,9 @@ namespace EvriVia.Menu
             {
                 Vector2 linePosition = new Vector2(fTextWidth, posY);
 
-                EvriVia.Helpers.CTextManager.textManager.DrawString(spriteBatch, font,
+                EvriVia.Graphics.CTextManager.textManager.DrawString(spriteBatch, font,
                 line, linePosition, helpColor,
-                    HelpTextHeight, textalign, eAlignVert.CENTER, SpriteBatchBeginEnd);
+                    HelpTextHeight, textalign, eAlignVert.Center, SpriteBatchBeginEnd);
 
                 posY += HelpTextHeight;
             }

@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics;
 using EvriVia.Graphics;
-using VirtualScreen = EvriVia.Graphics.VirtualScreen.Screen;
 
 
 namespace EvriVia.Menu
@@ -75,7 +74,7 @@ namespace EvriVia.Menu
 		{
             // The entry always claims the full logical screen width, since its columns are placed
             // at fixed x positions rather than by the width of its text.
-            return VirtualScreen.LogicalScreenDims.X;
+            return VirtualScreen.Screen.LogicalScreenDims.X;
 		}
 
 		/// <summary>
@@ -100,7 +99,7 @@ namespace EvriVia.Menu
             eAlignHoriz Just;
             GetTextProperties(ref position, ref p_color, fTotalAlpha, p_just, isSelected,
                               bEnlargeSelected, out color, out totalAlpha, out Just);
-            SFont = TextManagerSource.Get().GetSpritefontFromEnum(FontMenuEntryTextForAllEntries);
+            SFont = CTextManager.textManager.GetSpritefontFromEnum(FontMenuEntryTextForAllEntries);
             for (int i = 0; i < mszText.Length; ++i)
             {
                 // Each tab-separated part needs a column already added here, so the text must hold
@@ -113,7 +112,7 @@ namespace EvriVia.Menu
                 // This writes the cleaned part back into mszText, so the cached parts stay cleaned
                 // until the text changes and is split again.
                 CleanText(ref mszText[i], SFont); // strip "unwanted" characters
-                TextManagerSource.Get().DrawString(spriteBatch, FontMenuEntryTextForAllEntries, mszText[i], position, color, totalAlpha,
+                CTextManager.textManager.DrawString(spriteBatch, FontMenuEntryTextForAllEntries, mszText[i], position, color, totalAlpha,
                                         positions[i].rMaxX, eAlignVert.Center, false);
             }
             if (isSelected)

@@ -189,9 +189,7 @@ namespace EvriVia.Menu
             EventHandler<MenuActionEventArgs<NO_TAG>> incFunction,
             EventHandler<MenuActionEventArgs<NO_TAG>> decFunction)
         {
-            // Column entries built here are given empty text, so szText is not used; the columns
-            // must be filled in by the caller.
-            MenuEntryColumns menuEntry = new MenuEntryColumns(string.Empty);
+            MenuEntryColumns menuEntry = new MenuEntryColumns(szText);
             // alignHoriz must be at least as long as fColumns, or indexing it throws.
             for (int i = 0; i < fColumns.Length; i++)
             {
@@ -216,7 +214,7 @@ namespace EvriVia.Menu
             EventHandler<MenuActionEventArgs<NO_TAG>> decFunction,
             EventHandler<MenuActionEventArgs<NO_TAG>> selFunction)
         {
-            MenuEntryColumns menuEntry = new MenuEntryColumns(string.Empty);
+            MenuEntryColumns menuEntry = new MenuEntryColumns(szText);
             for (int i = 0; i < fColumns.Length; i++)
             {
                 menuEntry.AddColumn(fColumns[i], alignHoriz[i]);
@@ -271,7 +269,7 @@ namespace EvriVia.Menu
             float[] fColumns, eAlignHoriz[] alignHoriz,
             EventHandler<MenuActionEventArgs<NO_TAG>> selectedFunction)
         {
-            MenuEntryColumns menuEntry = new MenuEntryColumns(string.Empty);
+            MenuEntryColumns menuEntry = new MenuEntryColumns(szText);
             for (int i = 0; i < fColumns.Length; i++)
             {
                 menuEntry.AddColumn(fColumns[i], alignHoriz[i]);
@@ -871,7 +869,7 @@ namespace EvriVia.Menu
             float entrySize = ScaleForMenuEntry(menuEntryIndex);
             switch (alignHorizFont)
             {
-                case eAlignHoriz.Centred:
+                case eAlignHoriz.Center:
                     left = -entrySize / 2f;
                     break;
 
@@ -905,7 +903,7 @@ namespace EvriVia.Menu
 
             switch (alignHorizFont)
             {
-                case eAlignHoriz.Centred:
+                case eAlignHoriz.Center:
                     width = -entrySize / 2f;
                     break;
 
@@ -938,7 +936,7 @@ namespace EvriVia.Menu
 
             switch (alignHorizFont)
             {
-                case eAlignHoriz.Centred:
+                case eAlignHoriz.Center:
                     width = entrySize / 2f;
                     break;
 
@@ -1095,7 +1093,7 @@ namespace EvriVia.Menu
                     // Index 0 is read without checking Count first, so calling this on an empty
                     // menu with fireUpDownCallback set would throw; it cannot happen now only
                     // because moves are handled only when entries exist.
-                    if (HELPGENERIC.StringsAreIdenticalI(menuEntries[0].Text, Game.Helpers.MyStrings.SpaceBlockingEntryForTallerMenu))
+                    if (HELPGENERIC.StringsAreIdenticalI(menuEntries[0].Text, MyStrings.SpaceBlockingEntryForTallerMenu))
                         allowFire = false;
                     // A menu whose first entry is the spacer or an empty string, or that has one
                     // entry or fewer, makes no movement sound or callback.
@@ -1425,7 +1423,7 @@ namespace EvriVia.Menu
                 case eAlignHoriz.Right:
                     break;
 
-                case eAlignHoriz.Centred:
+                case eAlignHoriz.Center:
                     break;
 
                 default:
@@ -1500,11 +1498,11 @@ namespace EvriVia.Menu
                 menuEntry.SetScale(menuEntryHeight);
 
                 // The spacer entry keeps its slot and can still be selected, but is never drawn.
-                if (menuEntry.Text != Game.Helpers.MyStrings.SpaceBlockingEntryForTallerMenu)
+                if (menuEntry.Text != MyStrings.SpaceBlockingEntryForTallerMenu)
                 {
                     menuEntry.Draw(this.ScreenManager, Area,
                         vMenuEntryBaselinePosition, color, GetTotalAlpha(),
-                         spriteBatch, isSelected, tickOnLeft,
+                         alignHorizFont, isSelected, tickOnLeft,
                         iconInc, iconDec, fIconIncDecSpread);
                 }
 
@@ -1520,7 +1518,7 @@ namespace EvriVia.Menu
             // i.e. make the arrow graphics...
             Vector2 ArrowPosition = new Vector2();
 
-            if (alignHorizFont == eAlignHoriz.Centred)
+            if (alignHorizFont == eAlignHoriz.Center)
                 ArrowPosition.X = MenuEntryScreenLeftEntry(alignHorizFont);
             else
                 ArrowPosition.X = MenuEntryScreenLeftEntry(alignHorizFont) + 0.5f * fArrowSize;
@@ -1615,7 +1613,7 @@ namespace EvriVia.Menu
 
             CTextManager.textManager.DrawString(spriteBatch, FontMainMenuTitle, menuTitle,
                 position, color,
-                menuTitleHeight, eAlignHoriz.Centred, eAlignVert.Centred, false);
+                menuTitleHeight, eAlignHoriz.Center, eAlignVert.Center, false);
 
             // Closes the batch begun in DrawMenuEntries, which covers the entries, the arrows and
             // the title together.
@@ -1629,7 +1627,7 @@ namespace EvriVia.Menu
                 Vector2 vPosition = where;
                 Vector2 vTitleSize = new Vector2(CTextManager.textManager.StringLengthFromHeight(menuTitle, FontMainMenuTitle, menuTitleHeight), menuTitleHeight);
                 Vector2 size;
-                if (meb.mebSizeType == MEBSIZETYPE.HardPixels)
+                if (meb.mebSizeType == MEBSizeType.Constant)
                 {
                     size = meb.vSize;
                 }

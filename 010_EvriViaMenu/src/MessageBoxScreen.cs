@@ -424,7 +424,7 @@ namespace EvriVia.Menu
 			ScreenManager.FadeBackBufferToBlack(TransitionAlpha * 2 / 3);
 
 			// Backgrounds fade in and out with the screen transition.
-			Color color = new Color(255, 255, 255, TransitionAlpha);
+			Color color = new Color(255, 255, 255, (int)TransitionAlpha);
 			
 			spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 			HELPSPRITE.DrawSprite(spriteBatch, m_txBorderBG, m_vTotalBoundBGStartPos, m_vTotalBoundBGCentre, 0f, SpriteEffects.None, color);
@@ -437,7 +437,7 @@ namespace EvriVia.Menu
 
 				// Lines are drawn from their tops and stacked by their own heights, so lines of
 				// mixed sizes do not overlap.
-				CTextManager.textManager.DrawString(spriteBatch, m_eFont, m_szText[i], vPostion, textColor, m_faTextHeights[i], eAlignHoriz.CENTRE, eAlignVert.TOP, false); //Draw from TOP(default =CENTRE) because the string widths can vary
+				CTextManager.textManager.DrawString(spriteBatch, m_eFont, m_szText[i], vPostion, textColor, m_faTextHeights[i], eAlignHoriz.Center, eAlignVert.Top, false); //Draw from Top (default Center) because the string widths can vary
 				vPostion.Y += m_faTextHeights[i];
 			}
 

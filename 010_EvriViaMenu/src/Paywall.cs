@@ -22,7 +22,7 @@ namespace EvriVia.Menu
 
 			if (_myTrialModeTracker.IsTrialMode)
 			{
-				BuyScreen newBuyScreen = new BuyScreen(szBuyScreenXML, false);
+				BuyScreen newBuyScreen = new BuyScreen(szBuyScreenXML, true);
 				newBuyScreen.ExitCallback = (bPurchasedFullGame, bShowPurchasedScreen) =>
 				{
 					// Cleared on every exit so the next guide callback runs actionMain once, then
@@ -35,8 +35,9 @@ namespace EvriVia.Menu
 						screenManager.RemoveScreen(newBuyScreen);
 					else
 					{
-						_guideWatcher = new GuideWatcher();
-						_guideWatcher.RegisterCallback(() =>
+						// Runs when the guide closes; the buy screen reports the purchase once the guide
+						// has already closed, so it also runs at once then.
+						EventHandler<EventArgs> guideClosed = (sender, e) =>
 						{
 							if (!_bLoopBreaker)
 							{
@@ -44,7 +45,10 @@ namespace EvriVia.Menu
 								screenManager.RemoveScreen(newBuyScreen);
 								_bLoopBreaker = true;
 							}
-						}, true);
+						};
+						_guideWatcher = new GuideWatcher(guideClosed);
+						if (!Guide.IsVisible)
+							guideClosed(null, EventArgs.Empty);
 					}
 				};
 				screenManager.AddScreen(newBuyScreen, playerIndex);

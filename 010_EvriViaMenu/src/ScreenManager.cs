@@ -319,7 +319,7 @@ namespace EvriVia.Menu
 			else
 			{
 				string message = szText;
-				MessageBoxScreen confirmExitMessageBox = new MessageBoxScreen(message, font, fMessageHeight, fMaxMessageWidth);
+				MessageBoxScreen confirmExitMessageBox = new MessageBoxScreen(message, font, new float[] { fMessageHeight }, fMaxMessageWidth);
 
 				AddScreen(confirmExitMessageBox, playerIndex);
 			}
@@ -424,7 +424,7 @@ namespace EvriVia.Menu
 
 			// The byte cast wraps values outside 0–255; for example, 256 becomes 0 and draws
 			// nothing.
-			spriteBatch.Draw(blankTexture,	new Rectangle(0, 0, viewport.Width, viewport.Height), new Color(0, 0, 0, (byte)alpha));
+			spriteBatch.Draw(blankTexture,	new Rectangle(0, 0, viewport.Width, viewport.Height), new Color(0, 0, 0, (int)(byte)alpha));
 
 			spriteBatch.End();
 		}

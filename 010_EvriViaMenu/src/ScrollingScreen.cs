@@ -42,7 +42,7 @@ namespace EvriVia.Menu
 		#region Public operations
 
 		public ScrollingScreen()
-			: base(String.Empty, 0f, 0f, eAlignHoriz.CENTERED, EvriVia.Menu.MenuVerticalAlignment.Top)
+			: base(String.Empty, 0f, 0f, eAlignHoriz.Center, EvriVia.Menu.MenuVerticalAlignment.Top)
 		{
 			// AddScreen copies these gestures into TouchPanel when the screen is pushed.
 			EnabledGestures = GestureType.Tap | GestureType.VerticalDrag | GestureType.Flick | GestureType.DragComplete;
