@@ -91,6 +91,8 @@ namespace EvriViaStart
 			m_sounds.Add("MenuBack", "Audio/menu_back");
 			m_sounds.AddMultiple("Ambient", "Audio/ambient", 1, 3);
 			Components.Add(m_sounds);
+			MenuScreen.GlobalMenuUpDownCallback = () => m_sounds.PlayOnce("MenuMove");
+			MenuScreen.GlobalMenuBackCallback = () => m_sounds.PlayOnce("MenuBack");
 			m_music = new BackgroundMusicManager(this, true);
 			Components.Add(m_music);
 			m_music.Play(Content.Load<Song>("Audio/music"), true);
@@ -166,6 +168,7 @@ namespace EvriViaStart
 		}
 
 		public AwardComponent Awards { get { return m_awards; } }
+		public SoundCollection Sounds { get { return m_sounds; } }
 		public AWARDINFODISPLAY AwardDisplay { get; private set; }
 
 		/// <summary>

@@ -37,6 +37,7 @@ namespace EvriViaStart
 					ScreenManager.AddScreen(new MessageBoxScreen("The full game is open.", eFonts.Swansea, new float[] { 48f }), e.PlayerIndex)));
 			CreateMenuEntry("About", null, (s, e) => ScreenManager.AddScreen(new DisplayXMLScreen(g_szAboutXML), e.PlayerIndex));
 			CreateMenuEntry("Credits", null, (s, e) => OpenCredits(e.PlayerIndex));
+			CreateMenuEntry("Character", null, (s, e) => ScreenManager.AddScreen(new CharacterScreen(), e.PlayerIndex));
 			CreateMenuEntry("Quit", null, (s, e) => AskToQuit(e.PlayerIndex));
 		}
 

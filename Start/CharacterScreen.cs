@@ -2,17 +2,21 @@ using System;
 using System.IO;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Content;
+using EvriVia.Audio;
 using EvriVia.HGPacking;
+using EvriVia.Menu;
 using CharLib;
 
 namespace EvriViaStart
 {
 	/// <summary>
-	/// The character screen's work: loads the part sheets and a character, and draws the character
-	/// stepping through the key frames of its first animation. A key frame's duration counts
-	/// sixtieths of a second (the game's fixed step).
+	/// The character screen (part 003): loads the part sheets and a character, and draws the
+	/// character stepping through the key frames of its first animation. A key frame's duration
+	/// counts sixtieths of a second (the game's fixed step). The ambient sound group (part 005)
+	/// plays while it is open.
 	/// </summary>
-	public sealed class CharacterDemo
+	public sealed class CharacterScreen : GameScreen
 	{
 		/// <summary>Base paths of the sheets, one per PartType: Content/Hts1.xnb with data/tex/chara/Hts1.txt and .xml, ...</summary>
 		public static readonly string[] g_szSheetBasePaths = CHARDATA.szPartNames;
@@ -23,9 +27,14 @@ namespace EvriViaStart
 		private KeyFrame[] m_keyFrames;
 		private int m_iKeyFrame;
 		private TimeSpan m_tsLeft;
+		private SoundGroupPlayer m_ambient;
 
-		public void LoadContent(CustomContentManagerBase content)
+		public override void LoadContent(ContentManager Content)
 		{
+			var content = (CustomContentManagerBase)Content;
+			SoundCollection sounds = ((EvriViaGame)ScreenManager.Game).Sounds;
+			m_ambient = new SoundGroupPlayer(sounds, "Ambient", sounds.LogCallback);
+			m_ambient.Start(false, false);
 			CharTextures.LoadTextures(content, g_szSheetBasePaths);
 			if (!m_charDef.Load(content, g_szCharacterFile))
 			{
@@ -56,8 +65,10 @@ namespace EvriViaStart
 			throw new InvalidDataException("The first animation has no key frames");
 		}
 
-		public void Update(GameTime gameTime)
+		public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
 		{
+			base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
+			m_ambient.Update(gameTime);
 			m_tsLeft -= gameTime.ElapsedGameTime;
 			while (m_tsLeft <= TimeSpan.Zero)
 			{
@@ -65,8 +76,18 @@ namespace EvriViaStart
 			}
 		}
 
+		public override void HandleInput(InputState input)
+		{
+			PlayerIndex player;
+			if (HELPMENUMAPPING.IsMenuCancel(input, null, null, ControllingPlayer, out player))
+			{
+				m_ambient.Stop();
+				ExitScreen();
+			}
+		}
+
 		/// <summary>Draws the character facing right in the middle of the viewport, in its own Begin/End.</summary>
-		public void Draw(SpriteBatch spriteBatch)
+		public override void Draw(SpriteBatch spriteBatch)
 		{
 			Viewport viewport = spriteBatch.GraphicsDevice.Viewport;
 			Vector2 vLocation = new Vector2(viewport.Width / 2f, viewport.Height / 2f);
@@ -76,6 +97,7 @@ namespace EvriViaStart
 			CharTextures.DrawCharacter(spriteBatch, m_charDef, vLocation, fScale, 1, CurrentKeyFrame.frameRef,
 				true, Color.White, 1f, Color.White, -1, null, null);
 			spriteBatch.End();
+			base.Draw(spriteBatch);
 		}
 	}
 }
