@@ -11,6 +11,8 @@ using EvriVia.Graphics;
 using EvriVia.Awards;
 using EasyStorage;
 using EvriVia.Menu;
+using EvriVia.Avatars;
+using EvriVia.Graphics3D;
 
 namespace EvriViaStart
 {
@@ -39,6 +41,10 @@ namespace EvriViaStart
 			InitWrappers.SetLogging(m_log);
 			InitPacking.SetLogging(m_log);
 			InitMenu.SetLogging(m_log);
+			// Parts 006 and 007: the avatars' and the 3D camera's logging; the avatars' faces.
+			InitAvatars.SetLogging(m_log);
+			InitGraphics3D.SetLogging(m_log);
+			AvatarExpressions.Initialize();
 
 			m_graphics = new GraphicsDeviceManager(this);
 			InitGraphics.SetLogging(m_log);
@@ -169,6 +175,7 @@ namespace EvriViaStart
 
 		public AwardComponent Awards { get { return m_awards; } }
 		public SoundCollection Sounds { get { return m_sounds; } }
+		public ILogging Log { get { return m_log; } }
 		public AWARDINFODISPLAY AwardDisplay { get; private set; }
 
 		/// <summary>

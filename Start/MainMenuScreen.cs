@@ -38,6 +38,7 @@ namespace EvriViaStart
 			CreateMenuEntry("About", null, (s, e) => ScreenManager.AddScreen(new DisplayXMLScreen(g_szAboutXML), e.PlayerIndex));
 			CreateMenuEntry("Credits", null, (s, e) => OpenCredits(e.PlayerIndex));
 			CreateMenuEntry("Character", null, (s, e) => ScreenManager.AddScreen(new CharacterScreen(), e.PlayerIndex));
+			CreateMenuEntry("Avatar", null, (s, e) => ScreenManager.AddScreen(new AvatarScreen(), e.PlayerIndex));
 			CreateMenuEntry("Quit", null, (s, e) => AskToQuit(e.PlayerIndex));
 		}
 

@@ -229,6 +229,8 @@ namespace CustomAvatarAnimation
             }
             else
             {
+                // A forward pass can leave the index one past the last frame.
+                _currentKeyframe = Math.Min(_currentKeyframe, Keyframes.Count - 1);
                 for (; _currentKeyframe >= 0; _currentKeyframe--)
                 {
                     AvatarKeyFrame frame = Keyframes[_currentKeyframe];
@@ -267,6 +269,7 @@ namespace CustomAvatarAnimation
             }
             else
             {
+                _currentExpressionFrame = Math.Min(_currentExpressionFrame, ExpressionKeyframes.Count - 1);
                 for (; _currentExpressionFrame >= 0; _currentExpressionFrame--)
                 {
                     AvatarExpressionKeyFrame frame = 

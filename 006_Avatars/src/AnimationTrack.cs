@@ -1,10 +1,5 @@
 using System;
 using System.Collections.Generic;
-using EvriVia.Assets2D;
-using EvriVia.Core_new;
-using EvriVia.Graphics;
-using EvriVia.Text;
-using EvriVia.Utils;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.GamerServices;
@@ -57,5 +52,47 @@ internal sealed class AnimationTrack
         this.mFromBlendTime = blendTime_AnimationDuration;
         this.mToBlendTime = animationPlayFadeTime;
         this.mTimeElapsed = TimeSpan.Zero;
+    }
+
+    /// <summary>
+    /// Advances the clip: a looping clip wraps, a one-shot clip stops on its last keyframe and is
+    /// finished once its length has passed.
+    /// </summary>
+    public void Update(TimeSpan elapsed)
+    {
+        this.mTimeElapsed += elapsed;
+        this.fromAnimationPlayer.Update(elapsed, this.nonCrossFadeSingleAnimationMode);
+    }
+
+    public bool IsFinished
+    {
+        get { return !this.nonCrossFadeSingleAnimationMode && HasPlayedOnce; }
+    }
+
+    public bool HasPlayedOnce
+    {
+        get { return this.mTimeElapsed >= this.fromCustomAnimationData.Length; }
+    }
+
+    public void SkipFadeIn()
+    {
+        this.mFromBlendTime = 0f;
+    }
+
+    /// <summary>
+    /// The clip's current pose, and its weight: rising over the fade-in from the start and, for a
+    /// one-shot clip, falling over the fade-out to its end.
+    /// </summary>
+    public void Sample(out FullBoneList bones, out float fWeight)
+    {
+        bones = new FullBoneList(this.fromAnimationPlayer.BoneTransforms);
+
+        float fMS = (float)this.mTimeElapsed.TotalMilliseconds;
+        fWeight = 1f;
+        if (this.mFromBlendTime > 0f)
+            fWeight = Math.Min(fWeight, fMS / this.mFromBlendTime);
+        if (!this.nonCrossFadeSingleAnimationMode && this.mToBlendTime > 0f)
+            fWeight = Math.Min(fWeight, ((float)this.fromCustomAnimationData.Length.TotalMilliseconds - fMS) / this.mToBlendTime);
+        fWeight = MathHelper.Clamp(fWeight, 0f, 1f);
     }
 }

@@ -1,8 +1,3 @@
-using EvriVia.Assets2D;
-using EvriVia.Core_new;
-using EvriVia.Graphics;
-using EvriVia.Text;
-using EvriVia.Utils;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.GamerServices;

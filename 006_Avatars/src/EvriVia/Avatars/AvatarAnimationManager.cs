@@ -31,12 +31,12 @@ namespace EvriVia.Avatars
         /// Each entry pairs a body part with its own track, so a part can play, fade or queue apart
         /// from the others.
         /// </summary>
-        BodyPartTrackEntry[] m_TrackAndAnimationIDs = new BodyPartTrackEntry[]
+        BodyPartBinding[] m_TrackAndAnimationIDs = new BodyPartBinding[]
         {
-            new BodyPartTrackEntry(AnimationBodyPartID.Root, new AnimationTrack(DefaultFadeMS)),
-            new BodyPartTrackEntry(AnimationBodyPartID.Arms, new AnimationTrack(DefaultFadeMS)),
-            new BodyPartTrackEntry(AnimationBodyPartID.Legs, new AnimationTrack(DefaultFadeMS)),
-            new BodyPartTrackEntry(AnimationBodyPartID.Head, new AnimationTrack(DefaultFadeMS))
+            new BodyPartBinding(AnimationBodyPartID.Root, new AnimationCursor(DefaultFadeMS)),
+            new BodyPartBinding(AnimationBodyPartID.Arms, new AnimationCursor(DefaultFadeMS)),
+            new BodyPartBinding(AnimationBodyPartID.Legs, new AnimationCursor(DefaultFadeMS)),
+            new BodyPartBinding(AnimationBodyPartID.Head, new AnimationCursor(DefaultFadeMS))
         };
 
         public AvatarAnimationManager()
@@ -53,12 +53,12 @@ namespace EvriVia.Avatars
         /// Each body part is named by its top bones; GetAnimatableBonesFromBodyPart widens these to
         /// every bone under them.
         /// </summary>
-        static BodyPartBoneMap[] m_AnimationIDAndBoneIDs = new BodyPartBoneMap[]
+        static BodyPartBones[] m_AnimationIDAndBoneIDs = new BodyPartBones[]
         {
-            new BodyPartBoneMap(AnimationBodyPartID.Root, bonesRoot),
-            new BodyPartBoneMap(AnimationBodyPartID.Arms, bonesArms),
-            new BodyPartBoneMap(AnimationBodyPartID.Legs, bonesLegs),
-            new BodyPartBoneMap(AnimationBodyPartID.Head, bonesHead)
+            new BodyPartBones(AnimationBodyPartID.Root, bonesRoot),
+            new BodyPartBones(AnimationBodyPartID.Arms, bonesArms),
+            new BodyPartBones(AnimationBodyPartID.Legs, bonesLegs),
+            new BodyPartBones(AnimationBodyPartID.Head, bonesHead)
         };
 
         static void InitializeEmptyBaseBones()
@@ -104,9 +104,9 @@ namespace EvriVia.Avatars
         /// </summary>
         static AvatarBone[] GetBones(AnimationBodyPartID BodyPartID)
         {
-            foreach (BodyPartBoneMap aNIO in m_AnimationIDAndBoneIDs)
+            foreach (BodyPartBones aNIO in m_AnimationIDAndBoneIDs)
             {
-                if (aNIO.bodyPartID == BodyPartID)
+                if (aNIO.bodyPartId == BodyPartID)
                     return aNIO.bones;
             }
 
@@ -134,13 +134,13 @@ namespace EvriVia.Avatars
         /// <summary>
         /// Returns null for a part with no track entry; StartAnimation does not check for this.
         /// </summary>
-        AnimationTrack GetTrack(AnimationBodyPartID BodyPartID)
+        AnimationCursor GetTrack(AnimationBodyPartID BodyPartID)
         {
-            foreach (BodyPartTrackEntry tAAID in m_TrackAndAnimationIDs)
+            foreach (BodyPartBinding tAAID in m_TrackAndAnimationIDs)
             {
-                if (tAAID.partID == BodyPartID)
+                if (tAAID.bodyPartId == BodyPartID)
                 {
-                    return tAAID.track;
+                    return tAAID.cursor;
                 }
             }
 
@@ -153,7 +153,7 @@ namespace EvriVia.Avatars
         /// </summary>
         public void StartAnimation(CustomAvatarAnimation.CustomAvatarAnimationData cad, AnimationBodyPartID BodyPartID, bool bLooping, bool bQueue)
         {
-            AnimationTrack track = GetTrack(BodyPartID);
+            AnimationCursor track = GetTrack(BodyPartID);
 
             List<int> BoneIDList = GetAnimatableBonesFromBodyPart(BodyPartID);
 
@@ -172,7 +172,7 @@ namespace EvriVia.Avatars
             }
 
 
-            TrackHandle aResult = track.StartAnimation(cad, BoneIDList, fFadeIn, fFadeOut, bLooping, bQueue);
+            CrossfadeResult aResult = track.StartAnimation(cad, BoneIDList, fFadeIn, fFadeOut, bLooping, bQueue);
             DebugLogger.WriteLine(AvatarLogCategory, "Move: " + cad.Name + " Looping: " + bLooping +
                              " Queue: " + bQueue + " ActionResult: " + aResult);
 
@@ -201,29 +201,29 @@ namespace EvriVia.Avatars
 
             // Rebuilt from the base pose every frame, so a part whose track has stopped goes back
             // to the base pose instead of holding its last blended values.
-            m_FBL = new FullBoneList(baseBones);
+            m_FBL = new FullBoneList((IList<Matrix>)baseBones);
 
             // Update each source to their idea of reality
-            foreach (BodyPartTrackEntry trackAndAnimationID  in m_TrackAndAnimationIDs)
+            foreach (BodyPartBinding trackAndAnimationID  in m_TrackAndAnimationIDs)
             {
-                trackAndAnimationID.track.Update(tsVirtualElapsedTime);
+                trackAndAnimationID.cursor.Update(tsVirtualElapsedTime);
             }
 
             // Cleared and set again while sampling; it stays true only when no track played this
             // frame.
             m_AllTracksAreEmpty = true;
-            foreach (BodyPartTrackEntry trackAndAnimationID in m_TrackAndAnimationIDs)
+            foreach (BodyPartBinding trackAndAnimationID in m_TrackAndAnimationIDs)
             {
-                if (trackAndAnimationID.track.IsPlaying())
+                if (trackAndAnimationID.cursor.IsPlaying())
                 {
                     FullBoneList fTemp;
                     float fWeight;
 
-                    trackAndAnimationID.track.Sample(out fTemp, out fWeight);
+                    trackAndAnimationID.cursor.Sample(out fTemp, out fWeight);
                     
                     // Blends in track order (root, arms, legs, head), each over the result so far,
                     // touching only that part's bones and weighted by its fade.
-                    m_FBL = FullBoneList.AnimationBlend(m_FBL, fTemp, GetAnimatableBonesFromBodyPart(trackAndAnimationID.partID), fWeight);
+                    m_FBL = FullBoneList.AnimationBlend(m_FBL, fTemp, GetAnimatableBonesFromBodyPart(trackAndAnimationID.bodyPartId), fWeight);
                     m_AllTracksAreEmpty = false;
                 }
             }

@@ -21,9 +21,8 @@ namespace EvriVia.Avatars
     /// </summary>
     public AvatarFrame(AvatarDescription avatarDescription)
     {
-      // Blink timing is read from the instance fields here, so it takes their initial values;
-      // later changes to BlinkDurationMS or the blink interval properties are not passed to this
-      // BlinkState.
+      // Blink timing is read from the instance fields here; the blink setters build a new
+      // BlinkState from the changed values.
       m_BlinkState = new EvriVia.Avatars.BlinkState(m_iBlinkDurationMS, m_iMinTimeBetweenBlinks, m_iMaxTimeBetweenBlinks);
 
       // The renderer must exist before the first Update, because Update writes bone transforms
@@ -454,6 +453,7 @@ namespace EvriVia.Avatars
       set
       {
         m_iBlinkDurationMS = value;
+        m_BlinkState = new EvriVia.Avatars.BlinkState(m_iBlinkDurationMS, m_iMinTimeBetweenBlinks, m_iMaxTimeBetweenBlinks);
       }
     }
     public int MinTimeBetweenBlinks
@@ -466,6 +466,7 @@ namespace EvriVia.Avatars
       set
       {
         m_iMinTimeBetweenBlinks = value;
+        m_BlinkState = new EvriVia.Avatars.BlinkState(m_iBlinkDurationMS, m_iMinTimeBetweenBlinks, m_iMaxTimeBetweenBlinks);
       }
     }
     public int MaxTimeBetweenBlinks
@@ -478,6 +479,7 @@ namespace EvriVia.Avatars
       set
       {
         m_iMaxTimeBetweenBlinks = value;
+        m_BlinkState = new EvriVia.Avatars.BlinkState(m_iBlinkDurationMS, m_iMinTimeBetweenBlinks, m_iMaxTimeBetweenBlinks);
       }
     }
     public bool Blinking
@@ -708,9 +710,8 @@ namespace EvriVia.Avatars
       this.m_CustomAvatarAnimationPlayer.Update(tsElapsed, this.m_bLoopingAnimation);
       this.myCurrentBoneTransforms = this.m_CustomAvatarAnimationPlayer.BoneTransforms;
 
-      // This assumes the player clamps at Length when not looping. A completed custom animation is
-      // replaced by a random standing preset.
-      if (this.m_CustomAvatarAnimationPlayer.CurrentPosition == this.m_CustomAvatarAnimationPlayer.Length)
+      // A completed (non-looping) custom animation is replaced by a random standing preset.
+      if (this.m_CustomAvatarAnimationPlayer.AnimationEnded)
       {
         DebugLogger.Log(QuadaNex.verbositylevels.Debug, "  Animation " + this.m_CustomAvatarAnimationPlayer.Name + " has completed, setting preset animation.");
 

@@ -9,7 +9,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Graphics.PackedVector;
 
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Avatar;
 
 using CustomAvatarAnimation;
 using EvriVia;

@@ -99,4 +99,14 @@ namespace EvriVia.Avatars
             ExitFlag = true;
         }
     }
+
+    /// <summary>
+    /// The job hand-off state of a RunningThread.
+    /// </summary>
+    public enum AvatarJobState
+    {
+        NothingToDo,
+        ShallBeActive,
+        DataIsReady
+    }
 }
