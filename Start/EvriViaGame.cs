@@ -63,9 +63,10 @@ namespace EvriViaStart
 			// runs the immediate ones at once and the rest one by one.
 			TESTSETTINGSMANAGER testSettings = new TESTSETTINGSMANAGER();
 			testSettings.ParseAndStoreCommandLineParams(null, m_szArgs);
-			m_log.WriteLine(1, "EvriVia start: test steps: " + string.Join(" ", testSettings.GetTestCommandList().ConvertAll(c => c.GetWholeCommandString())));
+			Func<string> steps = () => string.Join(" ", testSettings.GetTestCommandList().ConvertAll(c => c.GetWholeCommandString()));
+			m_log.WriteLine(1, "EvriVia start: test steps: " + steps());
 			m_testExecutor = new TestExecutorComponent(this, testSettings, (ILoggingControl)m_log);
-			m_log.WriteLine(1, "EvriVia start: immediate test steps done, left to run: " + string.Join(" ", testSettings.GetTestCommandList().ConvertAll(c => c.GetWholeCommandString())));
+			m_log.WriteLine(1, "EvriVia start: immediate test steps done, left to run: " + steps());
 			Components.Add(m_testExecutor);
 			Components.Add(new RumbleComponent(this));
 
