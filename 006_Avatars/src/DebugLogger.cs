@@ -13,31 +13,6 @@ static class DebugLogger
 
     #endregion Public Fields
 
-    /// <summary>
-    /// The one logger of this assembly, set by InitAvatars.SetLogging; Assertions, bj and indenter
-    /// are the same logger under the names their callers use.
-    /// </summary>
-    public static ILogging logging
-    {
-        get { return Logger; }
-        set { Logger = value; }
-    }
-
-    public static ILogging Assertions
-    {
-        get { return Logger; }
-    }
-
-    public static ILogging bj
-    {
-        get { return Logger; }
-    }
-
-    public static ILogging indenter
-    {
-        get { return Logger; }
-    }
-
     public static void Log(int iLevel, string szString)
     {
         Logger.WriteLine(szCategory, iLevel, szString);

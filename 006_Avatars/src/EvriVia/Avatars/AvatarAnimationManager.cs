@@ -187,7 +187,7 @@ namespace EvriVia.Avatars
         {
             get
             {
-                DebugLogger.Assertions.Assert(m_FBL != null);
+                DebugLogger.Logger.Assert(m_FBL != null);
 
                 return m_FBL;
             }

@@ -32,7 +32,7 @@ namespace EvriVia.Avatars
 
         public static void Initialize()
         {
-            DebugLogger.Assertions.Assert(!bInitialized);
+            DebugLogger.Logger.Assert(!bInitialized);
 
             expressionFocused = new AvatarExpression();
 
@@ -129,7 +129,7 @@ namespace EvriVia.Avatars
         {
             get
             {
-                DebugLogger.Assertions.Assert(bInitialized);
+                DebugLogger.Logger.Assert(bInitialized);
 
                 return expressionFocused;
             }
@@ -138,7 +138,7 @@ namespace EvriVia.Avatars
         {
             get
             {
-                DebugLogger.Assertions.Assert(bInitialized);
+                DebugLogger.Logger.Assert(bInitialized);
 
                 return expressionNeutral;
             }
@@ -169,7 +169,7 @@ namespace EvriVia.Avatars
         {
             get
             {
-                DebugLogger.Assertions.Assert(bInitialized);
+                DebugLogger.Logger.Assert(bInitialized);
 
                 // Next(n) gives 0 to n - 1, so every one of the eight entries, Neutral included,
                 // has the same chance.

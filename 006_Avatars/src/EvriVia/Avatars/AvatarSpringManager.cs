@@ -46,9 +46,9 @@ namespace EvriVia.Avatars {
         /// a null slot and the call fails on it.
         /// </summary>
         public void SetBones(AvatarBone[] bones, float fSpringStrength, float fRandomImpulseRange, float fDampening) {
-            DebugLogger.bj.Assert(this._springArray != null);
+            DebugLogger.Logger.Assert(this._springArray != null);
             foreach (AvatarBone bone in bones) {
-                DebugLogger.bj.Assert((this._springArray[(int)bone] != null));
+                DebugLogger.Logger.Assert((this._springArray[(int)bone] != null));
                 this._springArray[(int)bone].SetParameters(fSpringStrength, fRandomImpulseRange, fDampening);
             }
         }
@@ -64,8 +64,8 @@ namespace EvriVia.Avatars {
         /// Same precondition as SetBones: the bone's spring must already exist.
         /// </summary>
         public void SetBone(AvatarBone bone, float fSpringStrength, float fRandomImpulseRange, float fDampening) {
-            DebugLogger.bj.Assert((this._springArray != null));
-            DebugLogger.bj.Assert((this._springArray[(int)bone] != null));
+            DebugLogger.Logger.Assert((this._springArray != null));
+            DebugLogger.Logger.Assert((this._springArray[(int)bone] != null));
             this._springArray[(int)bone].SetParameters(fSpringStrength, fRandomImpulseRange, fDampening);
         }
         

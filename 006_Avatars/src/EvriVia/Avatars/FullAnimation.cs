@@ -119,7 +119,7 @@ namespace EvriVia.Avatars
 		{
 			DebugLogger.Log(iLevel, "FullAnimation::Log " + szName);
 			DebugLogger.Log(iLevel, "Contents:");
-			DebugLogger.indenter.Indent();
+			DebugLogger.Logger.Indent();
 			DebugLogger.Log(iLevel, " animationType: " + animationType);
 			DebugLogger.Log(iLevel, " iStartFrame: " + iStartFrame);
 			DebugLogger.Log(iLevel, " iEndFrame: " + iEndFrame);
@@ -127,7 +127,7 @@ namespace EvriVia.Avatars
 			DebugLogger.Log(iLevel, " vOffset: " + vOffset);
 			DebugLogger.Log(iLevel, " vRotation: " + vRotation);
 			DebugLogger.Log(iLevel, " bRandomizeRotation: " + bRandomizeRotation.ToString());
-			DebugLogger.indenter.Unindent();
+			DebugLogger.Logger.Unindent();
 		}
 
 		[System.Diagnostics.Conditional("VALIDATE_KEYFRAMES")]

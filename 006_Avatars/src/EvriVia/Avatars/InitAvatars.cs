@@ -9,7 +9,7 @@ namespace EvriVia.Avatars
         /// </summary>
         public static void SetLogging(ILogging log)
         {
-            DebugLogger.logging = log;
+            DebugLogger.Logger = log;
         }
     }
 }

@@ -51,18 +51,18 @@ namespace EvriVia.Avatars
         /// </summary>
         private static void CheckParameters(ref Vector3 a, ref Vector3 b, ref Vector3 c)
         {
-            DebugLogger.logging.Assert(a.X > 0);
-            DebugLogger.logging.Assert(a.Y > 0);
-            DebugLogger.logging.Assert(a.Z > 0);
-            DebugLogger.logging.Assert(b.X >= 0);
-            DebugLogger.logging.Assert(b.Y >= 0);
-            DebugLogger.logging.Assert(b.Z >= 0);
-            DebugLogger.logging.Assert(c.X >= 0);
-            DebugLogger.logging.Assert(c.Y >= 0);
-            DebugLogger.logging.Assert(c.Z >= 0);
-            DebugLogger.logging.Assert(c.X <= 1);
-            DebugLogger.logging.Assert(c.Y <= 1);
-            DebugLogger.logging.Assert(c.Z <= 1);
+            DebugLogger.Logger.Assert(a.X > 0);
+            DebugLogger.Logger.Assert(a.Y > 0);
+            DebugLogger.Logger.Assert(a.Z > 0);
+            DebugLogger.Logger.Assert(b.X >= 0);
+            DebugLogger.Logger.Assert(b.Y >= 0);
+            DebugLogger.Logger.Assert(b.Z >= 0);
+            DebugLogger.Logger.Assert(c.X >= 0);
+            DebugLogger.Logger.Assert(c.Y >= 0);
+            DebugLogger.Logger.Assert(c.Z >= 0);
+            DebugLogger.Logger.Assert(c.X <= 1);
+            DebugLogger.Logger.Assert(c.Y <= 1);
+            DebugLogger.Logger.Assert(c.Z <= 1);
         }
 
         /// <summary>
