@@ -193,11 +193,6 @@ namespace CustomAvatarAnimation
                 {
                     while (_animationTime < TimeSpan.Zero)
                         _animationTime += Keyframes[Keyframes.Count - 1].Time;
-
-                    // After a backward wrap, the backward scans start from the last frame and walk
-                    // down toward the wrapped time.
-                    _currentKeyframe = Keyframes.Count - 1;
-                    _currentExpressionFrame = ExpressionKeyframes == null ? 0 : ExpressionKeyframes.Count - 1;
                 }
                 else
                 {
@@ -229,15 +224,10 @@ namespace CustomAvatarAnimation
             }
             else
             {
-                // A forward pass can leave the index one past the last frame.
-                _currentKeyframe = Math.Min(_currentKeyframe, Keyframes.Count - 1);
-                for (; _currentKeyframe >= 0; _currentKeyframe--)
-                {
-                    AvatarKeyFrame frame = Keyframes[_currentKeyframe];
-                    if (frame.Time <= _animationTime) break;
-                    
-                    _boneTransformsInternal[frame.Bone] = frame.Transform;
-                }
+                // Stepping back replays every frame from the first up to the new time, as the
+                // CurrentPosition setter does, so each bone gets its key at or before that time.
+                _currentKeyframe = 0;
+                UpdateBones(true);
             }   
         }
 
@@ -269,19 +259,8 @@ namespace CustomAvatarAnimation
             }
             else
             {
-                _currentExpressionFrame = Math.Min(_currentExpressionFrame, ExpressionKeyframes.Count - 1);
-                for (; _currentExpressionFrame >= 0; _currentExpressionFrame--)
-                {
-                    AvatarExpressionKeyFrame frame = 
-                        ExpressionKeyframes[_currentExpressionFrame];
-
-                    if (frame.Time <= _animationTime)
-                    {
-                        break;
-                    }
-
-                    _currentExpression = frame.Expression;
-                }
+                _currentExpressionFrame = 0;
+                UpdateExpression(true);
             }
         }
 

@@ -89,6 +89,27 @@ public class AvatarsTests
 	}
 
 	[Fact]
+	public void PlayerSteppingBackGivesThePoseAndExpressionAtTheNewTime()
+	{
+		Matrix rot = Matrix.CreateRotationX(1), up = Matrix.CreateTranslation(0, 2, 0);
+		var keys = new List<AvatarKeyFrame> { new AvatarKeyFrame(5, TimeSpan.Zero, Matrix.Identity), new AvatarKeyFrame(6, TimeSpan.Zero, Matrix.Identity),
+			new AvatarKeyFrame(6, MS(500), up), new AvatarKeyFrame(5, MS(1000), rot), new AvatarKeyFrame(7, MS(1500), Matrix.Identity) };
+		var faces = new List<AvatarExpressionKeyFrame> { new AvatarExpressionKeyFrame(TimeSpan.Zero, new AvatarExpression { Mouth = AvatarMouth.Happy }),
+			new AvatarExpressionKeyFrame(MS(800), new AvatarExpression { Mouth = AvatarMouth.Angry }) };
+		var p = new CustomAvatarAnimationPlayer("p", MS(1500), keys, faces);
+		p.Update(MS(1100), false);
+		p.Update(MS(-700), false);
+		Assert.Equal(MS(400), p.CurrentPosition);
+		Assert.Equal(new[] { Matrix.Identity, Matrix.Identity }, new[] { p.BoneTransforms[5], p.BoneTransforms[6] });
+		Assert.Equal(AvatarMouth.Happy, p.Expression.Mouth);
+		// A looping step back past zero wraps by the last key's time: -300 ms is 1200 ms.
+		p.Update(MS(-700), true);
+		Assert.Equal(MS(1200), p.CurrentPosition);
+		Assert.Equal(new[] { rot, up }, new[] { p.BoneTransforms[5], p.BoneTransforms[6] });
+		Assert.Equal(AvatarMouth.Angry, p.Expression.Mouth);
+	}
+
+	[Fact]
 	public void FullAnimationLoadsAndProcessesTheShippedClip()
 	{
 		var all = Load(0, 2, new Vector3(6, 0, 0)).m_CustomAvatarAnimationDataProcessed;

@@ -31,6 +31,17 @@ namespace EvriVia.Tests
 		}
 
 		[Fact]
+		public void SmallestInt32StartsAtThePenLikeAnyString()
+		{
+			// The pen, logical (-90,0), is pixel (10,50); the text is about 60 wide.
+			Func<SpriteBatch, Vector2>[] draws = {
+				sb => CTextManager.textManager.DrawInt32(sb, eFonts.Miramonte_Bold, int.MinValue, new Vector2(-90f, 0f), Color.White, 10f, eAlignHoriz.Left, eAlignVert.Top),
+				sb => CTextManager.textManager.DrawInt32Ex(sb, eFonts.Miramonte_Bold, int.MinValue, new Vector2(-90f, 0f), Color.White, 10f, eAlignHoriz.Left, eAlignVert.Top) };
+			foreach (var draw in draws)
+				Assert.InRange(G.Ink(G.Draw(200, 100, (d, sb) => draw(sb)), 200).Left, 10, 13);
+		}
+
+		[Fact]
 		public void MeasuresByHeightAndWrapsByWidth()
 		{
 			VirtualScreen.Initialize(200, 100, 200, 100, 2f);
@@ -68,6 +79,11 @@ namespace EvriVia.Tests
 			Assert.InRange(r.Right, 52, 61);
 			Assert.InRange(r.Top, 4, 10);
 			Assert.True(r.Height > 12, r.ToString());
+			// Bottom puts the last line's bottom on the area's bottom, 4 px above the edge.
+			r = G.Ink(G.Draw(64, 64, (d, sb) =>
+				new TextBlock(new FloatRect(-32f, -32f, 64f, 64f), new Vector2(4f, 4f), 0f, G.Tex(d, 1, Color.Black), "EE EE", new[] { 10f },
+					eFonts.Miramonte_Bold, eAlignHoriz.Left, eAlignVert.Bottom, false).Draw(sb, 1f)), 64);
+			Assert.InRange(r.Bottom, 54, 60);
 		}
 
 		[Fact]

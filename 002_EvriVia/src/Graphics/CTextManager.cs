@@ -79,8 +79,8 @@ namespace EvriVia.Graphics
             // break the digit loop.
             if (value == -2147483648)
             {
-                vector.X += this.StringLengthFromHeight(m_szSmallestInt32, font, fHeight);
                 this.DrawString(spriteBatch, font, m_szSmallestInt32, vector, color, fHeight, AlignHoriz, AlignVert, false);
+                vector.X += this.StringLengthFromHeight(m_szSmallestInt32, font, fHeight);
                 position = vector;
             }
             else
@@ -143,8 +143,8 @@ namespace EvriVia.Graphics
             if (value == -2147483648)
             {
                 vector2 = position;
-                vector2.X += this.StringLengthFromHeight(m_szSmallestInt32, font, fHeight);
                 this.DrawString(spriteBatch, font, m_szSmallestInt32, vector2, color, fHeight, AlignHoriz, AlignVert, false);
+                vector2.X += this.StringLengthFromHeight(m_szSmallestInt32, font, fHeight);
                 position = vector2;
             }
             else

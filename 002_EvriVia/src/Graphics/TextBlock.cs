@@ -138,8 +138,8 @@ namespace EvriVia.Graphics
                 fTotalVerticalHeight += fSpacing;
             }
 
-            // Only Center moves the lines here. Every other value lays out like Top. Example: a
-            // 90-high area with a total of 48 shifts each line down by 21.
+            // Center moves the lines down by half the unused height, Bottom by all of it. Example: a
+            // 90-high area with a total of 48 shifts each line down by 21 (Center) or 42 (Bottom).
             if(alignVert != eAlignVert.Top)
             {
                 switch(alignVert)
@@ -152,6 +152,12 @@ namespace EvriVia.Graphics
                             {
                                 _vStrUpperLeft[i].Y += fHalfDifference;
                             }
+                        }
+                        break;
+                    case eAlignVert.Bottom:
+                        for(var i = 0; i < _vStrUpperLeft.Length; i++)
+                        {
+                            _vStrUpperLeft[i].Y += _frTextArea.Height - fTotalVerticalHeight;
                         }
                         break;
                 }
