@@ -145,19 +145,14 @@ namespace EvriVia.Graphics
                 switch(alignVert)
                 {
                     case eAlignVert.Center:
+                    case eAlignVert.Bottom:
                         {
                             float fDifference = _frTextArea.Height - fTotalVerticalHeight;
-                            float fHalfDifference = fDifference / 2f;
+                            float fShift = alignVert == eAlignVert.Center ? fDifference / 2f : fDifference;
                             for(var i = 0; i < _vStrUpperLeft.Length; i++)
                             {
-                                _vStrUpperLeft[i].Y += fHalfDifference;
+                                _vStrUpperLeft[i].Y += fShift;
                             }
-                        }
-                        break;
-                    case eAlignVert.Bottom:
-                        for(var i = 0; i < _vStrUpperLeft.Length; i++)
-                        {
-                            _vStrUpperLeft[i].Y += _frTextArea.Height - fTotalVerticalHeight;
                         }
                         break;
                 }
