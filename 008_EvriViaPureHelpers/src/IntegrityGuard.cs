@@ -788,11 +788,11 @@ namespace EvriVia.PureHelpers
 
         public static void Shuffle<T>(T[] ArrayT)
         {
-            // Each position is swapped with an index drawn from the whole array. An empty array is
-            // left unchanged.
+            // Each position is swapped with an index drawn from itself to the end of the array, so
+            // every order is equally likely. An empty array is left unchanged.
             for (int iSwapOne = 0; iSwapOne < ArrayT.Length; iSwapOne++)
             {
-                int iSwapTwo = Random.Next(ArrayT.Length);
+                int iSwapTwo = Random.Next(iSwapOne, ArrayT.Length);
                 Swap(ref ArrayT[iSwapOne], ref ArrayT[iSwapTwo]);
             }
         }

@@ -101,7 +101,11 @@ namespace EvriVia.PureHelpers
 					break;
 			}
 
-			// The fields are cleared even when the timeout hit before the thread finished.
+			// The fields are cleared only once the thread has finished; after a timeout the thread
+			// still uses them.
+			if ( m_bExited == false )
+				return;
+
 			m_callback = null;
 			m_timer = null;
 			m_thread = null;

@@ -55,6 +55,18 @@ public class HelperTests
 		timer.WaitForExit(5, 2000);
 		Assert.True(timer.HasExitted());
 		Assert.True(iCalls > 1);
+
+		// A wait that times out inside the callback leaves the thread able to finish its loop.
+		var entered = new ManualResetEventSlim();
+		var release = new ManualResetEventSlim();
+		var slow = new ThreadedTimer(200, ts => { entered.Set(); release.Wait(); }, "slow");
+		Assert.True(entered.Wait(2000));
+		slow.SetExitFlag();
+		slow.WaitForExit(1, 20);
+		Assert.False(slow.HasExitted());
+		release.Set();
+		slow.WaitForExit(5, 2000);
+		Assert.True(slow.HasExitted());
 	}
 
 	[Fact]
