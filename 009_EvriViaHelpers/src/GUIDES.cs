@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
@@ -278,11 +279,13 @@ namespace EvriVia.Helpers
             if (!WaitForGuideToDisappear(5000))
             {
                 // On timeout the default is stored for the next EndShowMessageBox and the callback
-                // runs at once with a null result; that End call must come before any other box is
-                // shown.
+                // runs at once with a completed result that carries the state; that End call must
+                // come before any other box is shown.
                 m_UseLastResultOneMoreTime = true;
                 m_LastResult = iDefaultResult;
-                callback(null);
+                TaskCompletionSource<object> result = new TaskCompletionSource<object>(state);
+                result.SetResult(null);
+                callback(result.Task);
                 return;
             }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -43,9 +44,9 @@ namespace EvriVia.Helpers
 				bSuccess = true;
 				for (int k = 0; k < 3; k++)
 				{
-					// Parsing uses the current culture, so the decimal separator depends on the
-					// machine.
-					bSuccess = Single.TryParse(parts[k], out value[k]);
+					// The comma parts the numbers, so the decimal separator is always the dot,
+					// whatever the machine's culture.
+					bSuccess = Single.TryParse(parts[k], CultureInfo.InvariantCulture, out value[k]);
 					if (!bSuccess)
 						break;
 				}

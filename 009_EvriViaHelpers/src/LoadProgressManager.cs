@@ -105,8 +105,9 @@ namespace EvriVia.Helpers
 		
 		public float CurrentItemCompleted(int iCompleted, int iTotal)
 		{
-			// iTotal must not be 0.
-			return m_fPercentageOfCurrentItem = iCompleted * 100f / iTotal;
+			// iTotal must not be 0. The item's progress is kept from 0 to 100 and returned from 0 to 1.
+			m_fPercentageOfCurrentItem = iCompleted * 100f / iTotal;
+			return m_fPercentageOfCurrentItem / 100f;
 		}
 		
 		public float TotalPercentage

@@ -259,7 +259,7 @@ namespace EvriVia.Helpers
                     if (ReturnParam != null)
                     {
                         // A null ReturnParam counts as a match but leaves the value unset.
-                        string szTemp = szSource;
+                        string szTemp = Source;
                         string[] szPartitioned = szTemp.Split(':');
                         ReturnParam = szPartitioned[1];
                     }
@@ -334,7 +334,7 @@ namespace EvriVia.Helpers
                     if (szLowerParamCheck.Contains(TESTCOMMANDSTRING.g_szParamDivider))
                     {
                         // Found what we're looking for.
-                        string[] szBigParamSplit = szLowerParamCheck.Split(':');
+                        string[] szBigParamSplit = szParsedParams[i].Split(':');
                         return szBigParamSplit[1];
                     }
                 }

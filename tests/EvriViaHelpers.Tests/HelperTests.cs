@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Xml.Linq;
@@ -72,6 +73,16 @@ public class HelperTests
 		Assert.Equal((Vector3.Zero, RumbleEventType.FadeOut), (v, type));
 		HELPXMLXNA.GetVectorOrEnum(root, "None", out v, out type);
 		Assert.Equal((Vector3.Zero, RumbleEventType.Flat), (v, type));
+
+		// The numbers read the same where the machine's decimal separator is a comma.
+		CultureInfo saved = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			Assert.True(HELPXMLXNA.TryGetVector3FromString(XElement.Parse("<r><T>1.5,2,0.25</T></r>"), "T", false, out v));
+			Assert.Equal(new Vector3(1.5f, 2, 0.25f), v);
+		}
+		finally { CultureInfo.CurrentCulture = saved; }
 	}
 
 	[Fact]
@@ -79,7 +90,7 @@ public class HelperTests
 	{
 		var lpm = new LoadProgressManager(new[] { 3f, 7f });
 		lpm.CurrentItem = 1;
-		lpm.CurrentItemCompleted(1, 2);
+		Assert.Equal(0.5f, lpm.CurrentItemCompleted(1, 2));
 		Assert.Equal(65f, lpm.TotalPercentage, 3);
 
 		var three = new LoadProgressManager(new[] { 1f, 1f, 2f });
