@@ -171,8 +171,9 @@ namespace CustomAvatarAnimation
                 if (loop)
                 {
                     // Looping wraps by the last keyframe's time, not by Length. With the last
-                    // keyframe at 2 s, a time of 5 s becomes 1 s.
-                    while (_animationTime >= Keyframes[Keyframes.Count - 1].Time)
+                    // keyframe at 2 s, a time of 5 s becomes 1 s. With the last keyframe at zero (a
+                    // single pose) there is nothing to wrap by, so the time is kept.
+                    while (_animationTime >= Keyframes[Keyframes.Count - 1].Time && Keyframes[Keyframes.Count - 1].Time > TimeSpan.Zero)
                         _animationTime -= Keyframes[Keyframes.Count - 1].Time;
         
                     // The forward scan restarts from the first frame, so frames from zero up to
@@ -191,7 +192,7 @@ namespace CustomAvatarAnimation
             {
                 if (loop)
                 {
-                    while (_animationTime < TimeSpan.Zero)
+                    while (_animationTime < TimeSpan.Zero && Keyframes[Keyframes.Count - 1].Time > TimeSpan.Zero)
                         _animationTime += Keyframes[Keyframes.Count - 1].Time;
                 }
                 else

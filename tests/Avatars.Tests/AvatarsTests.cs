@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using CustomAvatarAnimation;
 using EvriVia.Avatars;
 using EvriVia.Graphics3D;
@@ -41,7 +42,6 @@ public class AvatarsTests
 	static CustomAvatarAnimationData Clip(double fLengthMS, Matrix? pose = null)
 	{
 		var keys = Enumerable.Range(0, 71).Select(b => new AvatarKeyFrame(b, TimeSpan.Zero, b == 1 || b == 19 || b == 20 ? pose ?? s_Bend : Matrix.Identity)).ToList();
-		// (A looping player wraps by its last key's time, so that must not be zero.)
 		keys.Add(new AvatarKeyFrame(70, MS(fLengthMS / 2), Matrix.Identity));
 		return new CustomAvatarAnimationData("bend", MS(fLengthMS), keys, null);
 	}
@@ -86,6 +86,10 @@ public class AvatarsTests
 		Assert.Equal(MS(1000), q.CurrentPosition);
 		Assert.False(q.AnimationEnded);
 		Assert.Equal(b, q.BoneTransforms[0]);
+		// A single pose (its only keyframe at zero) loops on, forward and back, holding that pose.
+		var one = new CustomAvatarAnimationPlayer("one", MS(500), new List<AvatarKeyFrame> { new AvatarKeyFrame(0, TimeSpan.Zero, a) }, null);
+		Assert.True(Task.Run(() => { one.Update(MS(16), true); one.Update(MS(-32), true); }).Wait(5000));
+		Assert.Equal(a, one.BoneTransforms[0]);
 	}
 
 	[Fact]
@@ -239,6 +243,8 @@ public class AvatarsTests
 		Assert.Equal("Player1", f.Name);
 		Assert.True(f.IsLoaded);
 		Vector3 vRest = f.GetLocationOfBoneInWorldSpace(AvatarBone.Head);
+		// A preset plays and there is no custom player to jump.
+		f.JumpToRandomAnimationTime();
 		var wave = Load(0, 2, Vector3.Zero);
 
 		// One-shot custom clip: its middle frame bends the back, so the head moves, then a preset takes over.

@@ -167,7 +167,7 @@ namespace EvriVia.Avatars
                 {
                     fFadeIn = fFadeOut = (float) cad.Length.TotalMilliseconds/4;
                     DebugLogger.WriteLine(AvatarLogCategory, "Non-looping animation side modified on animation: " + cad.Name + " duration: " +
-                                     cad.Length.TotalMilliseconds.ToString() + " to new FadeIn: " + fFadeIn + " FadeOut: ");
+                                     cad.Length.TotalMilliseconds.ToString() + " to new FadeIn: " + fFadeIn + " FadeOut: " + fFadeOut);
                 }
             }
 

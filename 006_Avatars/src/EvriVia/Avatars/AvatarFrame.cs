@@ -275,6 +275,7 @@ namespace EvriVia.Avatars
       set
       {
         myExpression.LeftEyebrow = value;
+        myExpressionWithEyesClosed.LeftEyebrow = value;
       }
       get
       {
@@ -287,6 +288,7 @@ namespace EvriVia.Avatars
       set
       {
         myExpression.RightEyebrow = value;
+        myExpressionWithEyesClosed.RightEyebrow = value;
       }
       get
       {
@@ -581,9 +583,9 @@ namespace EvriVia.Avatars
 
     public void JumpToRandomAnimationTime()
     {
-      // In the Preset and CustomStack cases no custom player may have been created yet. Calling
-      // this before StartCustomAnimation would dereference null.
-      if (myAnimationSource != AnimationSource.CustomStack) // not yet supported
+      // Only a playing custom animation has a player of its own; the Preset and CustomStack cases
+      // are not yet supported.
+      if (myAnimationSource == AnimationSource.Custom)
       {
         this.m_CustomAvatarAnimationPlayer.JumpToRandomAnimationTime();
       }

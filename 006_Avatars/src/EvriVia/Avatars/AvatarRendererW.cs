@@ -327,7 +327,7 @@ namespace EvriVia.Avatars
         {
           // This draws one line from each bone to its parent; bone 0 is the root and has no
           // parent.
-          for (int iBone = 1; iBone < 70; iBone++)
+          for (int iBone = 1; iBone < BoneCount; iBone++)
           {
             Matrix currentBoneMatrix = myBonesInWorldSpace[iBone];
             DebugShapeRenderer.AddLine(currentBoneMatrix.Translation, myBonesInWorldSpace[ParentBones[iBone]].Translation, Color.LightGreen);

@@ -70,6 +70,7 @@ namespace EvriVia.Avatars
 			// claimed.
 			while (iThreadPoolNumber == -1)
 			{
+				lock (bThreadWasUsed)
 				for (i = 0; i < bThreadWasUsed.Length; i++)
 				{
 					if (bThreadWasUsed[i] == false)

@@ -16,7 +16,7 @@ namespace EvriVia.Avatars
 
         private bool ExitReady;
 
-        private AvatarJobState RenderMode;
+        private volatile AvatarJobState RenderMode;
 
         private AVATARTOADD JobAvatar;
         private AvatarFrame ReadyJob;
