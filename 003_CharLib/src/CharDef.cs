@@ -89,12 +89,11 @@ namespace CharLib
                         && alphaStrippedCol != Color.Black)
                     {
                         ColorTally tally;
-                        // A colour's first hit stores 0, and each later hit adds one. A colour
-                        // seen n times ends with a count of n - 1, so a colour seen only once can
-                        // never beat iMax = 0.
+                        // A colour's first hit stores 1, and each later hit adds one, so a
+                        // colour seen n times ends with a count of n.
                         if (!colCounter.TryGetValue(col, out tally))
                         {
-                            colCounter.Add(col, new ColorTally(0));
+                            colCounter.Add(col, new ColorTally(1));
                         } else
                         {
                             // ColorTally is a class, so the instance returned by TryGetValue is
@@ -708,7 +707,7 @@ if (p.IsInitialized)
         public void Write(string writePath)
         {
             FileStream fileStream = File.Open(writePath, FileMode.Create);
-            BinaryWriter binWriter = new BinaryWriter(fileStream);
+            using BinaryWriter binWriter = new BinaryWriter(fileStream);
 
             // Write version
             binWriter.Write(5);
@@ -806,10 +805,14 @@ if (p.IsInitialized)
                 partlist = m_frame[i].GetAllParts(PartType.Head);
                 foreach (Part p in partlist)
                 {
-                    // This assumes head part ids lie from iIDStarts[Head] up to that plus the
-                    // number of sprites. An id outside that range would throw here.
+                    // Head part ids lie from iIDStarts[Head] up to that plus the number of
+                    // sprites. A head outside that range can have no feature frame, so no
+                    // features are written.
                     int which = p.idx-CHARDATA.iIDStarts[(int)PartType.Head];
-                    flag[which] = true;
+                    if (which >= iNumFeatureFrames)
+                        bCreateDefaultFeatures = true;
+                    else
+                        flag[which] = true;
                 }
             }
             for (int i = 0; i < m_frame.Length; ++i)
@@ -935,7 +938,7 @@ if (p.IsInitialized)
                 binReader = new BinaryReader(customContent.FileOpen(szPath));
             }
             catch (Exception) { return false; }
-            LoadCommon(binReader);
+            using (binReader) LoadCommon(binReader);
             return true;
         }
 
@@ -948,7 +951,7 @@ if (p.IsInitialized)
                 binReader = new BinaryReader(File.Open(szPath, FileMode.Open, FileAccess.Read));
             }
             catch (Exception) { return false; }
-            LoadCommon(binReader);
+            using (binReader) LoadCommon(binReader);
             return true;
         }
 
@@ -963,7 +966,7 @@ if (p.IsInitialized)
                     binReader = new BinaryReader(File.Open(szPath, FileMode.Open, FileAccess.Read));
             }
             catch (Exception) { return false; }
-            LoadCommon(binReader);
+            using (binReader) LoadCommon(binReader);
             return true;    
         }
 

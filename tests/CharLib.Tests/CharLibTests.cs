@@ -73,6 +73,15 @@ public class CharLibTests
 		Part eye = features[(int)FeatureType.Eye].Parts.Single();
 		Assert.Equal((new Vector2(10, 2), new Vector2(0.5f, 0.5f)), (eye.location, eye.scaling));
 
+		// A head past the head sheet's sprites has no feature frame: the character is saved whole, without features.
+		c.GetFrame(11).m_szName = "other head";
+		c.GetFrame(11).SetPart(0, NewPart(CharTextures.SpriteSheetSets[(int)PartType.Head].GetNumValidSprites(0), 0, 0));
+		c.Write(szPath);
+		l = new CharDef();
+		Assert.True(l.LoadUsingFileOpen(szPath));
+		Assert.Equal(("pose", "other head"), (l.GetFrame(9).m_szName, l.GetFrame(11).m_szName));
+		Assert.Empty(l.FeatureFrames);
+
 		// A slot index outside the character is refused.
 		var ms = new MemoryStream();
 		var w = new BinaryWriter(ms);
