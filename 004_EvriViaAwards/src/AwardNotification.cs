@@ -104,9 +104,9 @@ namespace EvriVia.Awards
                         }
                         break;
                     case AwardNotificationState.TransitionOff:
-                        // Here the offset is scaled by fAmount a second time and negated; with
-                        // width 300 and fAmount 0.5 the move is -75.
-                        m_frActual.Move(-v_OffScreenOffset * fAmount);
+                        // The pop-up leaves along the side it came in from; fAmount counts up to
+                        // 1, so it ends one full width or height off its resting place.
+                        m_frActual.Move(v_OffScreenOffset);
                         m_fAlpha = 1 - fAmount;
                         if (transitionTimer.IsDone)
                         {

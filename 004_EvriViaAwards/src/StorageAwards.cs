@@ -65,10 +65,10 @@ namespace EvriVia.Awards
                     m_RequestResave = true;
                     break;
                 case 8:
-                    // The stored count is trusted; a count larger than the current award list
-                    // overruns the array.
+                    // Only as many flags as the current award list holds are kept; a save with
+                    // more awards loads the first ones.
                     int iCount = r.ReadInt32();
-                    for (int i = 0; i < iCount; i++)
+                    for (int i = 0; i < iCount && i < m_bAwardStates.Length; i++)
                     {
                         m_bAwardStates[i] = r.ReadBoolean();
                     }

@@ -113,7 +113,7 @@ public class AwardTests : IDisposable
 	public void NotificationRunsThroughItsStatesAndDraws()
 	{
 		G.Fonts();
-		Color[] px = null;
+		Color[] px = null, pxOff = null;
 		AwardNotification notification = null;
 		var seen = new List<AwardNotificationState>();
 		GraphicsHost.Run(d =>
@@ -122,22 +122,29 @@ public class AwardTests : IDisposable
 				eFonts.Swansea, Color.White, Color.Gray, "Award");
 			notification = new AwardNotification(Award(d, "One"), 0, display, Animation, new FloatRect(-50, -10, 100, 20));
 		});
+		Action<GraphicsDevice> draw = d =>
+		{
+			var sb = new SpriteBatch(d);
+			sb.Begin();
+			notification.Draw(sb);
+			sb.End();
+		};
 		for (int i = 0; i < 12; i++)
 		{
+			bool bWasOff = notification.State == AwardNotificationState.TransitionOff;
 			notification.Update(TimeSpan.FromMilliseconds(30));
 			if (!seen.Contains(notification.State)) seen.Add(notification.State);
 			if (notification.State == AwardNotificationState.Active && px == null)
-				px = G.Render(120, 40, d =>
-				{
-					var sb = new SpriteBatch(d);
-					sb.Begin();
-					notification.Draw(sb);
-					sb.End();
-				});
+				px = G.Render(120, 40, draw);
+			if (bWasOff && pxOff == null)
+				pxOff = G.Render(120, 40, draw);
 		}
 		Assert.Equal(new[] { AwardNotificationState.TransitionOn, AwardNotificationState.Active, AwardNotificationState.TransitionOff, AwardNotificationState.Finished }, seen);
 		Assert.Equal(new Color(0, 0, 255), px[27 * 120 + 105]);
 		Assert.Equal(Color.Black, px[5 * 120 + 60]);
 		Assert.InRange(Vector3.Distance(Color.Gold.ToVector3(), px[20 * 120 + 20].ToVector3()), 0f, 0.02f);
+		// Sliding off, it leaves by the top, the side it came in from: it is drawn above its resting place (rows 10 to 29).
+		Rectangle off = G.Ink(pxOff, 120);
+		Assert.True(off.Top < 10 && off.Bottom < 20, off.ToString());
 	}
 }
