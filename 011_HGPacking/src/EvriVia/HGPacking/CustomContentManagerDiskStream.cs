@@ -30,8 +30,8 @@ namespace EvriVia.HGPacking
                 stream.Seek(hDesc.Offset, SeekOrigin.Begin);
 
                 byte[] g_bTemp = new byte[hDesc.Size];
-                // A single Read call is trusted to fill the whole slice.
-                stream.Read(g_bTemp, 0, hDesc.Size);
+                // Reads until the whole slice is filled.
+                stream.ReadExactly(g_bTemp, 0, hDesc.Size);
                 // The slice is decoded from its own start, so the key chain restarts for each
                 // asset.
                 Split(ref g_bTemp, 0, hDesc.Size);

@@ -74,7 +74,7 @@ namespace EvriVia.HGPacking
         {
             Stream mapFile = HELPSTORAGE.FileOpen(szAssetName);
             byte[] mapData = new byte[mapFile.Length];
-            mapFile.Read(mapData, 0, mapData.Length);
+            mapFile.ReadExactly(mapData, 0, mapData.Length);
             mapFile.Close();
             mapFile = null;
 
