@@ -40,13 +40,13 @@ namespace EvriVia.Tests
 		}
 
 		/// <summary>Draws inside one open batch, as the parts' callers do.</summary>
-		public static Color[] Draw(int w, int h, Action<GraphicsDevice, SpriteBatch> draw)
+		public static Color[] Draw(int w, int h, Action<GraphicsDevice, SpriteBatch> draw, BlendState blend = null)
 		{
 			return Render(w, h, d =>
 			{
 				using (var sb = new SpriteBatch(d))
 				{
-					sb.Begin(samplerState: SamplerState.PointClamp);
+					sb.Begin(blendState: blend, samplerState: SamplerState.PointClamp);
 					draw(d, sb);
 					sb.End();
 				}

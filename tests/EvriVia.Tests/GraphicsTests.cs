@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using EvriVia.Graphics;
 using EvriVia.Helpers;
 using EvriVia.PureHelpers;
@@ -95,7 +96,7 @@ namespace EvriVia.Tests
 		}
 
 		[Fact]
-		public void ProgressBarCropsItsFillByDirection()
+		public void ProgressBarCropsItsFillByDirectionAndDrawsWithoutOne()
 		{
 			// The bar spans pixels 0..63 x 24..39; the fill texture (2x2) is smaller than the background (4x4).
 			var cases = new (ProgressBarDirection dir, int x, int y, Color c)[]
@@ -115,6 +116,15 @@ namespace EvriVia.Tests
 				});
 				Assert.True(px[c.y * 64 + c.x] == c.c, c.ToString());
 			}
+			// With the static texture on top and no fill texture, the bar draws its background alone.
+			Color[] top = G.Draw(64, 64, (d, sb) =>
+			{
+				var bar = new ProgressBar(G.Tex(d, 1, Color.Red), null, null) { Direction = ProgressBarDirection.Right, CurrentProgress = 50f };
+				typeof(ProgressBar).GetMethod("SetDrawOrder", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(bar, new object[] { ProgressBarDrawOrder.StaticOnTop });
+				bar.SetBGFloatRect(new FloatRect(-32f, -8f, 64f, 16f));
+				bar.Draw(sb, Color.White);
+			});
+			Assert.Equal(Color.Red, top[32 * 64 + 32]);
 		}
 
 		[Fact]

@@ -42,6 +42,18 @@ namespace EvriVia.Tests
 		}
 
 		[Fact]
+		public void FloatBetweenMinusOneAndZeroDrawsItsMinusFirst()
+		{
+			// After the label, -0.5 starts with the minus, drawn just as the pieces "E", "-" are.
+			CTextManager tm = CTextManager.textManager;
+			Vector2 v = new Vector2(-90f, 0f);
+			Color[] minus = G.Draw(200, 100, (d, sb) => tm.DrawStrings(sb, eFonts.Miramonte_Bold, new[] { "E", "-" }, v, Color.White, 20f, eAlignHoriz.Left, eAlignVert.Top));
+			Color[] px = G.Draw(200, 100, (d, sb) => tm.DrawStringAndFloat(sb, eFonts.Miramonte_Bold, "E", -0.5f, 1, v, Color.White, 20f, eAlignHoriz.Left, eAlignVert.Top));
+			Rectangle r = G.Ink(minus, 200);
+			Assert.All(Enumerable.Range(0, px.Length).Where(i => r.Contains(i % 200, i / 200)), i => Assert.Equal(minus[i], px[i]));
+		}
+
+		[Fact]
 		public void MeasuresByHeightAndWrapsByWidth()
 		{
 			VirtualScreen.Initialize(200, 100, 200, 100, 2f);
@@ -103,6 +115,14 @@ namespace EvriVia.Tests
 			Assert.Contains(Color.Red, px);
 			Rectangle r = G.Ink(px, 64, new Rectangle(32, 32, 32, 32));
 			Assert.True(r.Top < 40 && r.Bottom > 56, r.ToString());
+			// Faded out in the screens' NonPremultiplied batch, a disabled button leaves nothing, its text included.
+			px = G.Draw(64, 64, (d, sb) =>
+			{
+				var button = new HGButton(new FloatRect(-32f, -32f, 20f, 20f), G.Tex(d, 1, Color.Blue), null, o => { }) { Enabled = false };
+				button.SetText("E", 12f);
+				button.Draw(sb, 0f);
+			}, BlendState.NonPremultiplied);
+			Assert.True(G.Ink(px, 64).IsEmpty);
 		}
 
 		[Fact]

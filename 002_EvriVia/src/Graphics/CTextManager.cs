@@ -266,7 +266,7 @@ namespace EvriVia.Graphics
                 Vector2 vector3 = new Vector2(height, height) * m_fMenuShadowOffsetPercentage;
                 vector3 /= (float) num2;
                 Vector2 vector4 = virtualScreen.LogicalToScreenSize(vector3);
-                Vector2 vector = font.MeasureString(text) + vector3;
+                Vector2 vector = font.MeasureString(text) + vector4;
                 Vector2 vector2 = virtualScreen.ScreenToLogicalSize(vector);
                 // From here on, height is the scale factor for SpriteBatch: text measured 50
                 // logical units tall and asked for 25 gives 0.5.
@@ -422,16 +422,26 @@ namespace EvriVia.Graphics
         public void DrawStringAndFloat(SpriteBatch spriteBatch, eFonts font, string sz, float fValue, int iDigitsRightSide, Vector2 position, Color color, float fHeight, eAlignHoriz AlignHoriz, eAlignVert AlignVert)
         {
             int num = (int) fValue;
-            float num2 = fValue - num;
+            // The whole part carries the sign, so the fraction is drawn without one.
+            float num2 = Math.Abs(fValue - num);
             double num3 = Math.Pow(10.0, (double) iDigitsRightSide);
             int i = (int) (num2 * num3);
             this.DrawString(spriteBatch, font, sz, position, color, fHeight, AlignHoriz, AlignVert, false);
             position.X += this.StringLengthFromHeight(sz, font, fHeight);
+            // A whole part of 0 has no sign of its own: -0.5 must still show its minus.
+            if (num == 0 && fValue < 0f)
+            {
+                this.DrawString(spriteBatch, font, "-", position, color, fHeight, AlignHoriz, AlignVert, false);
+                position.X += this.StringLengthFromHeight("-", font, fHeight);
+            }
             position = this.DrawInt32(spriteBatch, font, num, position, color, fHeight, AlignHoriz, AlignVert);
             if (iDigitsRightSide > 0)
             {
                 this.DrawString(spriteBatch, font, ".", position, color, fHeight, AlignHoriz, AlignVert, false);
                 position.X += this.StringLengthFromHeight(".", font, fHeight);
+                // The fraction's leading zeros: 3.0625 with 2 digits gives 6, drawn as 06.
+                for (double d = num3 / 10.0; d > 1.0 && i < d; d /= 10.0)
+                    position = this.DrawInt32(spriteBatch, font, 0, position, color, fHeight, AlignHoriz, AlignVert);
                 this.DrawInt32(spriteBatch, font, i, position, color, fHeight, AlignHoriz, AlignVert);
             }
         }

@@ -254,9 +254,11 @@ namespace EvriVia.Graphics
             {
                 // The text is always white faded by fAlpha and ignores ColorPushed. It still
                 // follows the push offset because it is centred on fr.
-                Color colTextHGButton = HELPXNA.ApplyAlphaToColor(Color.White, fAlpha);
+                // The disabled darkening comes first, as for the sprite, so fAlpha alone sets A.
+                Color colTextHGButton = Color.White;
                 if (Enabled == false)
                     colTextHGButton = Color.Lerp(colTextHGButton, DisabledColor, DisabledColorLerp);
+                colTextHGButton = HELPXNA.ApplyAlphaToColor(colTextHGButton, fAlpha);
                 CTextManager.textManager.DrawString(spriteBatch, eFonts.Miramonte_Bold, m_szTextButton, fr.Center + m_vTextButton, colTextHGButton, m_fButtonTextHight, eAlignHoriz.Center, eAlignVert.Center, false);
             }
         }

@@ -312,14 +312,17 @@ namespace EvriVia.Graphics
             else
             {
 
-                HELPSPRITE.DrawSprite(spriteBatch,
-                                                              _texDynamic,
-                                                              _dynamicSourceRect,
-                                                              _frDynamicDestRect.UpperLeft,
-                                                              _frDynamicDestRect.Size,
-                                                              0f,
-                                                              SpriteEffects.None,
-                                                              color);
+                if (_texDynamic != null)
+                {
+                    HELPSPRITE.DrawSprite(spriteBatch,
+                                                                  _texDynamic,
+                                                                  _dynamicSourceRect,
+                                                                  _frDynamicDestRect.UpperLeft,
+                                                                  _frDynamicDestRect.Size,
+                                                                  0f,
+                                                                  SpriteEffects.None,
+                                                                  color);
+                }
 
                 HELPSPRITE.DrawSprite(spriteBatch, _texStatic,
                                                               frBackground,

@@ -177,12 +177,12 @@ namespace EvriVia.Graphics
             // continuous. A speed of 0 never wraps.
             if (fScrollCounter + fCycleWidth < 0)
             {
-                fScrollCounter = 0;
+                fScrollCounter += fCycleWidth;
                 MoveSetsAroundHandleLeft();
             }
             else if (fScrollCounter > 0)
             {
-                fScrollCounter = -fCycleWidth;
+                fScrollCounter -= fCycleWidth;
                 MoveSetsAroundHandleRight();
             }
         }
