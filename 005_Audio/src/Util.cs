@@ -228,6 +228,7 @@ internal sealed class SoundInstanceFactory : IAudioControl, IPlayableSound
             this.instance.Stop(true);
             this.instance.Dispose();
             this.instance = null;
+            hasPlayed = false;
         }
     }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -80,6 +81,17 @@ public class AudioTests
 		kept.StopAndDelete();
 		Tick(sc);
 		Assert.Equal(0, sc.TotalSounds);
+		// A released sound is passed over by the next upkeep.
+		var released = sc.GetPlayableSound("Move");
+		released.Play();
+		((IAudioControl)released).Release();
+		Tick(sc);
+		// A content name with a space is loaded as it is given.
+		string szAudio = Path.Combine(AppContext.BaseDirectory, "Content", "Audio");
+		File.Copy(Path.Combine(szAudio, "menu_move.xnb"), Path.Combine(szAudio, "menu tone.xnb"), true);
+		try { sc.Add("Tone", "Audio/menu tone"); }
+		finally { File.Delete(Path.Combine(szAudio, "menu tone.xnb")); }
+		Assert.True(sc.Exists("Tone", "Audio/menu tone"));
 	}
 
 	[Fact]
@@ -110,6 +122,8 @@ public class AudioTests
 		var sc = Collection();
 		var music = sc.GetPlayableSound("Tune");
 		var fx = sc.GetPlayableSound("Move");
+		// Looped, so neither short tone ends and leaves the collection while the volumes are read.
+		music.IsLooped = fx.IsLooped = true;
 		music.Play();
 		fx.Play();
 		Tick(sc);
@@ -129,6 +143,11 @@ public class AudioTests
 		}
 		finally { setControl(true); }
 		Tick(sc);
+		Assert.NotEqual(0f, Instance(music).Volume);
+		// Always-mute set and cleared again gives the music back.
+		sc.AlwaysMuteMusic = true;
+		Assert.Equal(0f, Instance(music).Volume);
+		sc.AlwaysMuteMusic = false;
 		Assert.NotEqual(0f, Instance(music).Volume);
 		sc.ReleaseAllResources();
 	}
@@ -175,5 +194,14 @@ public class AudioTests
 		Assert.True(bmm.IsGameMusicPlaying);
 		bmm.Stop();
 		Assert.Equal(MediaState.Stopped, MediaPlayer.State);
+		// A song that does not repeat is not started again once it has ended.
+		bmm.Play(s_Content.Load<Song>("Audio/music"), false);
+		bmm.Update(Elapsed(1000));
+		Assert.True(bmm.IsGameMusicPlaying);
+		for (int i = 0; i < 150 && MediaPlayer.State != MediaState.Stopped; i++) Thread.Sleep(50);
+		Assert.Equal(MediaState.Stopped, MediaPlayer.State);
+		bmm.Update(Elapsed(1000));
+		Assert.Equal(MediaState.Stopped, MediaPlayer.State);
+		Assert.Null(bmm.CurrentSong);
 	}
 }

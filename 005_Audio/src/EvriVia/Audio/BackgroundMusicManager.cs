@@ -187,14 +187,20 @@ namespace EvriVia.Audio
                         if (state != MediaState.Playing)
                         {
                             // A paused song is resumed where it stopped. Any other non-playing
-                            // state starts the song over from its beginning.
+                            // state starts the song over from its beginning, unless the song does
+                            // not repeat and was playing at the last check: then it has ended, and
+                            // is dropped as by Stop.
                             if (state == MediaState.Paused)
                             {
                                 ResumeCurrentSong();
                             }
-                            else
+                            else if (m_bCurrentSongIsRepeating || !m_bGameIsPlayingMusic)
                             {
                                 PlayCurrentSong();
+                            }
+                            else
+                            {
+                                m_songCurrent = null;
                             }
                         }
                     }

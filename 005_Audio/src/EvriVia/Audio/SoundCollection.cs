@@ -346,15 +346,15 @@ namespace EvriVia.Audio
         {
             bool bPlayingMusic = s_AudioState.IsMusicEnabled();
 
-            // While AlwaysMuteMusic is set, m_bIgnoreGui is not updated. Clearing it later
-            // therefore applies the state only if the audio state differs from the last recorded
-            // value.
+            // While AlwaysMuteMusic is set, m_bIgnoreGui records music as off, the state the
+            // sounds are held in, so clearing it later applies the real state when music is on.
             if ( m_bAlwaysMuteMusic )
             {
                 foreach ( IAudioControl ps in m_PlayableSounds.Values )
                 {
                     ps.SetEnabled( true );
                 }
+                m_bIgnoreGui = false;
             }
             else if ( bPlayingMusic != m_bIgnoreGui )
             {
@@ -388,17 +388,15 @@ namespace EvriVia.Audio
         void LoadSound(string szName, string szInternalName, SoundCategory soundCategory) 
         {
 
-            // Changes spaces in the names to underscores.
+            // Changes spaces in the name to underscores, the same way GetSound changes them, so
+            // stored keys and lookups match. The content name is loaded as it is given.
             string szName_Spaces_to_Underscores =  szName.Replace( ' ', '_' );
-            // Both names are changed the same way GetSound changes them, so stored keys and
-            // lookups match.
-            string szInternalName_Spaces_to_Underscores = szInternalName.Replace( ' ', '_' );
 
             // A duplicate name is skipped, and the first sound loaded under that name is kept
             // along with its category.
             if( m_Sounds.ContainsKey( szName_Spaces_to_Underscores ) == false ) // The sound isn't already stored.
             {
-                SoundEffect sound = m_Content.Load<SoundEffect>( szInternalName_Spaces_to_Underscores );
+                SoundEffect sound = m_Content.Load<SoundEffect>( szInternalName );
     			// The sound keeps the name with its spaces, while the dictionary key uses
     			// underscores.
     			sound.Name = szName;
@@ -710,9 +708,9 @@ namespace EvriVia.Audio
                 // removed.
                 m_iNextPlayableSoundIndex++;
 
-                            // Logged after the increment, so the id reported is one higher than
-                            // the key the instance is stored under.
-                            LogComponent( m_iNextPlayableSoundIndex, szName );
+                            // Logged after the increment, so the id reported is the one before
+                            // it, the key the instance is stored under.
+                            LogComponent( m_iNextPlayableSoundIndex - 1, szName );
             }
             return ret;
         }

@@ -210,6 +210,9 @@ namespace EvriVia.Audio
         {
             // A new pan is picked for every sound within [MinPan, MaxPan].
             m_fChosenPan = RandomSource.Between(m_fMinPan, m_fMaxPan);
+            // A sound still held from an earlier Start is deleted, as RestartDelayTimer does.
+            if (m_ps != null)
+                m_ps.StopAndDelete();
             m_ps = m_soundCollection.GetPlayableSound(m_szSoundGroup);
             m_ps.Pan = m_fChosenPan;
             m_ps.VolumeLocal = m_fVolume;

@@ -43,10 +43,10 @@ namespace EvriVia.Audio
           {
               m_shuffledIndexList[i] = i;
           }
-         // Swaps each slot with a random one anywhere in the array.
+         // Swaps each slot with a random one at or after it, so every order is equally likely.
          for( int i=0; i< m_nCount; i++ )
          {
-             int j = m_random.Next(m_nCount);
+             int j = m_random.Next(i, m_nCount);
              RandomSource.Swap(ref m_shuffledIndexList[ i], ref m_shuffledIndexList[ j ] );
          }
       }
