@@ -236,8 +236,8 @@ namespace EvriVia.Menu
 			{
 				// Each colour and height entry matches one line of the text below, blank lines
 				// included, so the two arrays must stay the same length as the line count.
-				colText = new Color[] { Color.White, Color.White, Color.White, Color.White, m_perkColorObtained, m_perkColorObtained };
-				pixTextHeightActual = new float[] { m_fmbTitle, m_fmbNormal, m_fmbNormal, m_fmbNormal, m_fmbTitle, m_fmbNormal };
+				colText = new Color[] { Color.White, Color.White, m_perkColorObtained, Color.White, m_perkColorObtained, Color.White };
+				pixTextHeightActual = new float[] { m_fmbTitle, m_fmbNormal, m_fmbTitle, m_fmbNormal, m_fmbNormal, m_fmbNormal };
 				szText = awardState.Desc.Name + "\n\n" + awardState.Desc.RewardName + "\n\n" + awardState.Desc.RewardDesc + "\n";
 			}
 			else
@@ -301,10 +301,7 @@ namespace EvriVia.Menu
 			// frame.
 			m_physDrag.HandleInput(input, ControllingPlayer);
 
-			if (m_bSmallSelection)
-			{
-				UpdateSelection(input);
-			}
+			UpdateSelection(input);
 
 			PlayerIndex pi;
 
@@ -414,7 +411,7 @@ namespace EvriVia.Menu
 				}
 			}
 
-			if (m_bSmallSelection
+			if (!m_bSmallSelection
 				&& null != m_functionsSelection)
 			{
 				m_functionsSelection.Draw(spriteBatch, frSelected, 0, SpriteEffects.None, HELPXNA.ApplyAlphaToColor(Color.White, SpriteBackgroundAlpha));

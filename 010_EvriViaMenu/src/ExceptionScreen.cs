@@ -141,5 +141,11 @@ namespace  EvriVia.Menu
 
             base.Draw(spriteBatch);
         }
+
+        public override void UnloadContent()
+        {
+            m_Background.Dispose();
+            m_WhiteTexture.Dispose();
+        }
     }
 }

@@ -144,10 +144,9 @@ namespace EvriVia.Menu
                         // A null ignore list ignores nothing.
                         if (buttonIgnoreList == null || !buttonIgnoreList.Contains(currentButton))
                             return true;
-                        // An ignored button ends the button scan at once, so a later button in the
-                        // same command pressed in the same frame is not checked; the key scan
-                        // still runs.
-                        break;
+                        // An ignored button is passed over, so a later button in the same command
+                        // pressed in the same frame is still checked.
+                        continue;
                     }
                 }
             }
@@ -159,9 +158,9 @@ namespace EvriVia.Menu
                     {
                         if (keyIgnoreList == null || !keyIgnoreList.Contains(currentKey))
                             return true;
-                        // Same early exit for keys: one ignored key hides any later key pressed at
-                        // the same time.
-                        break;
+                        // The same for keys: an ignored key hides no later key pressed at the
+                        // same time.
+                        continue;
                     }
                 }
             }

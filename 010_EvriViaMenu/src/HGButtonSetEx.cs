@@ -383,16 +383,18 @@ namespace EvriVia.Menu
             if (bRight && iX < m_iButtonsPerRow - 1) iX++;
             if (bUp && iY >= 1) iY--;
 
-            // Example: 7 buttons, 3 per row gives 2 rows, so the third, partly filled row is
-            // unreachable by Down.
-            int i_numRows = m_iNumButtons / m_iButtonsPerRow; // note: Does NOT cover case of a row not being all full!
+            // Example: 7 buttons, 3 per row gives 3 rows, the last one partly filled.
+            int i_numRows = (m_iNumButtons + m_iButtonsPerRow - 1) / m_iButtonsPerRow;
             if (bDown && iY < i_numRows - 1) iY++;
 
-            // it's possible we may have moved to an empty button offset in the array (bottom ow half empty)
+            // it's possible we may have moved to an empty button offset in the array (bottom row half empty):
+            // the last button is taken instead.
             i = (iY) * m_iButtonsPerRow + iX;
+            if (i >= m_iNumButtons) i = m_iNumButtons - 1;
 
-            // Select on an index moved to this frame presses that new button directly.
-            if (bSelect)
+            // Select on an index moved to this frame presses that new button directly; with
+            // nothing selected (-1) there is no button to press.
+            if (bSelect && i != -1)
                 SetSelectedAndInvokeInternal(i);
             else if (i != m_iSelected)
                 SetSelectedInternal(i);

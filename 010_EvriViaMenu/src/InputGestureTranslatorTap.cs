@@ -123,11 +123,13 @@ namespace EvriVia.Menu
         }
 
         /// <summary>
-        /// With no drag samples accumulated, the divide by zero gives a NaN position, because float
-        /// division does not throw.
+        /// With no drag samples accumulated there is no position to average, so no tap is
+        /// registered.
         /// </summary>
         private void AccumulateTap(TimeSpan tsCurrentTime)
         {
+            if (_iAccumulatedTaps == 0)
+                return;
             Vector2 v = _vAccumulatedTap / _iAccumulatedTaps;
             _vAccumulatedTap = Vector2.Zero;
             _iAccumulatedTaps = 0;

@@ -232,10 +232,8 @@ namespace EvriVia.Menu
                     // DPadLeft is timed with tmLastRightPress and DPadRight with tmLastLeftPress;
                     // the two are paired consistently, so each still measures its own button.
                     TimeSpan diff = DateTime.UtcNow - tmLastRightPress[i];
-                    // TimeSpan.Milliseconds is only the 0 to 999 part, not the total. A hold of
-                    // 1.1 s gives 100, which is under 250, so the held flag can stay true from
-                    // earlier but is not newly set in that window.
-                    if (diff.Milliseconds > m_fDelayLR)
+                    // The whole hold is compared, so a hold of 1.1 s counts as 1100 ms.
+                    if (diff.TotalMilliseconds > m_fDelayLR)
                     {
                         bDPadLeftHeld[i] = true;
                     }
@@ -249,7 +247,7 @@ namespace EvriVia.Menu
                 if (IsButtonDown(i, Buttons.DPadRight))
                 {
                     TimeSpan diff = DateTime.UtcNow - tmLastLeftPress[i];
-                    if (diff.Milliseconds > m_fDelayLR)
+                    if (diff.TotalMilliseconds > m_fDelayLR)
                     {
                         bDPadRightHeld[i] = true;
                     }
@@ -263,7 +261,7 @@ namespace EvriVia.Menu
                 if (IsButtonDown(i, Buttons.DPadUp))
                 {
                     TimeSpan diff = DateTime.UtcNow - tmLastUpPress[i];
-                    if (diff.Milliseconds > m_fDelayLR)
+                    if (diff.TotalMilliseconds > m_fDelayLR)
                     {
                         bDPadUpHeld[i] = true;
                     }
@@ -277,7 +275,7 @@ namespace EvriVia.Menu
                 if (IsButtonDown(i, Buttons.DPadDown))
                 {
                     TimeSpan diff = DateTime.UtcNow - tmLastDownPress[i];
-                    if (diff.Milliseconds > m_fDelayLR)
+                    if (diff.TotalMilliseconds > m_fDelayLR)
                     {
                         bDPadDownHeld[i] = true;
                     }
@@ -294,7 +292,7 @@ namespace EvriVia.Menu
                 if (IsButtonDown(i, Buttons.LeftThumbstickLeft))
                 {
                     TimeSpan diff = DateTime.UtcNow - tmLastLStickLeftPress[i];
-                    if (diff.Milliseconds > m_fDelayLR)
+                    if (diff.TotalMilliseconds > m_fDelayLR)
                     {
                         bLStickLeftHeld[i] = true;
                     }
@@ -308,7 +306,7 @@ namespace EvriVia.Menu
                 if (IsButtonDown(i, Buttons.LeftThumbstickRight))
                 {
                     TimeSpan diff = DateTime.UtcNow - tmLastLStickRightPress[i];
-                    if (diff.Milliseconds > m_fDelayLR)
+                    if (diff.TotalMilliseconds > m_fDelayLR)
                     {
                         bLStickRightHeld[i] = true;
                     }
@@ -322,7 +320,7 @@ namespace EvriVia.Menu
                 if (IsButtonDown(i, Buttons.LeftThumbstickUp))
                 {
                     TimeSpan diff = DateTime.UtcNow - tmLastLStickUpPress[i];
-                    if (diff.Milliseconds > m_fDelayLR)
+                    if (diff.TotalMilliseconds > m_fDelayLR)
                     {
                         bLStickUpHeld[i] = true;
                     }
@@ -336,7 +334,7 @@ namespace EvriVia.Menu
                 if (IsButtonDown(i, Buttons.LeftThumbstickDown))
                 {
                     TimeSpan diff = DateTime.UtcNow - tmLastLStickDownPress[i];
-                    if (diff.Milliseconds > m_fDelayLR)
+                    if (diff.TotalMilliseconds > m_fDelayLR)
                     {
                         bLStickDownHeld[i] = true;
                     }

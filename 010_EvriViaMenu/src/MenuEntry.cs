@@ -112,9 +112,8 @@ namespace EvriVia.Menu
         {
             this.text = text;
             m_fHeight = 1f;
-            // The font is resolved once, at construction. Later changes to
-            // FontMenuEntryTextForAllEntries do not update this font used for cleaning, although
-            // drawing uses the new setting.
+            // The font is resolved here and again in Draw, so the font used for cleaning follows
+            // later changes to FontMenuEntryTextForAllEntries, as drawing does.
             font = EvriVia.Graphics.CTextManager.textManager.GetSpritefontFromEnum(FontMenuEntryTextForAllEntriesI);
         }
 
@@ -681,6 +680,7 @@ namespace EvriVia.Menu
 
             // The cleaned string is used for measuring, background sizing and drawing. This keeps
             // all widths consistent with what is actually rendered.
+            font = EvriVia.Graphics.CTextManager.textManager.GetSpritefontFromEnum(FontMenuEntryTextForAllEntriesI);
             string szText = GetCleanedText(text, font);
 
             if (mebInfoI != null)

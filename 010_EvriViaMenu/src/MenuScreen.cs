@@ -864,7 +864,8 @@ namespace EvriVia.Menu
         Rectangle TouchAreaForMenuEntry(int menuEntryIndex)
         {
             // For centred text the rectangle starts at minus half the entry width, so centred hit
-            // areas are based on an origin at x = 0.
+            // areas are based on an origin at x = 0; right-aligned text ends at x = 0, where
+            // MenuEntryScreenLeftEntry draws it.
             float left = 0f;
             float entrySize = ScaleForMenuEntry(menuEntryIndex);
             switch (alignHorizFont)
@@ -878,7 +879,7 @@ namespace EvriVia.Menu
                     break;
 
                 case eAlignHoriz.Right:
-                    left = Area.Right - entrySize;
+                    left = -entrySize;
                     break;
 
                 default:
@@ -912,7 +913,7 @@ namespace EvriVia.Menu
                     break;
 
                 case eAlignHoriz.Right:
-                    width = Area.Right - entrySize;
+                    width = -entrySize;
                     break;
 
                 default:
@@ -952,7 +953,8 @@ namespace EvriVia.Menu
                     break;
             }
 
-            // With Right alignment width stays 0, so the rectangle spans from x = 0 to Area.Right.
+            // With Right alignment width stays 0, so the rectangle spans from x = 0, where the
+            // entry ends, to Area.Right.
             right = left;
 
             Rectangle touchArea = new Rectangle((int)width, (int)GetTopYPositionForOnScreenEntry(menuEntryIndex), (int)(right - width), (int)GetMenuEntryHeight());
@@ -1083,12 +1085,12 @@ namespace EvriVia.Menu
                         SpecifyCreatedInputDeviceType(action.inputDeviceType);
                     }
                 }
-                // This runs once per action, including ones that were skipped, and the up/down
-                // flag is never reset, so after the first move the callback can fire again for
-                // every later action in the same frame.
+                // This runs once per action, including ones that were skipped; the up/down flag
+                // is reset when it fires, so the callback fires once per move.
                 UpdateScrolling();
                 if (fireUpDownCallback)
                 {
+                    fireUpDownCallback = false;
                     bool allowFire = true;
                     // Index 0 is read without checking Count first, so calling this on an empty
                     // menu with fireUpDownCallback set would throw; it cannot happen now only

@@ -161,8 +161,8 @@ namespace EvriVia.Menu
 
 
 		/// <summary>
-		/// Read by SetMyVariables during construction, so a new value set afterwards through
-		/// MsgBoxTransitionOnTime does not change TransitionOnTime already set.
+		/// Read by SetMyVariables during construction; a new value set afterwards through
+		/// MsgBoxTransitionOnTime sets TransitionOnTime too.
 		/// </summary>
 		double msgBoxTransitionOnSec = 0.2; //used this to allow child classes to reduce transition time
 
@@ -212,6 +212,13 @@ namespace EvriVia.Menu
 				float fMaxWidth = fFitToWidth.Value - 2 * BOUNDSBORDERTEXT.X;
 				if (bSingleTextHeight)
 					m_szText = CTextManager.textManager.WrapString(message, fTextHeights[0], fMaxWidth, p_font, out m_faTextHeights);
+				else if (colors != null)
+				{
+					// The colours are wrapped with their lines, as the heights are.
+					object[] aWrappedColors;
+					m_szText = CTextManager.textManager.WrapString(message, fTextHeights, Array.ConvertAll(colors, c => (object)c), fMaxWidth, p_font, out m_faTextHeights, out aWrappedColors);
+					colors = Array.ConvertAll(aWrappedColors, o => (Color)o);
+				}
 				else
 					m_szText = CTextManager.textManager.WrapString(message, fTextHeights, fMaxWidth, p_font, out m_faTextHeights);
 			}
@@ -233,8 +240,8 @@ namespace EvriVia.Menu
 			// set text colours
 			if (colors == null)
 			{
-				// A supplied colour array is used as is and must have an entry for every line,
-				// including lines made by wrapping.
+				// A supplied colour array is used as is and must have an entry for every line; with
+				// one height for all lines, that includes lines made by wrapping.
 				m_TextColors = new Color[m_szText.Length];
 				for (j = 0; j < m_TextColors.Length; j++)//default colour = white
 					m_TextColors[j] = Color.White;
@@ -497,12 +504,12 @@ namespace EvriVia.Menu
 		public double MsgBoxTransitionOnTime //hacky overrides
 		{
 			get { return msgBoxTransitionOnSec; }
-			set { msgBoxTransitionOnSec = value; }
+			set { msgBoxTransitionOnSec = value; TransitionOnTime = TimeSpan.FromSeconds(value); }
 		}
 		public double MsgBoxTransitionOffTime
 		{
 			get { return msgBoxTransitionOffSec; }
-			set { msgBoxTransitionOffSec = value; }
+			set { msgBoxTransitionOffSec = value; TransitionOffTime = TimeSpan.FromSeconds(value); }
 		}
         
 	}

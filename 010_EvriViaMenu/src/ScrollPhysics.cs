@@ -95,11 +95,11 @@ namespace EvriVia.Menu
 			{
 				_fTransitionBeginning = ScreenScroll;
 				// Example: window 600, selection top 1000, scroll 1200 gives a target of 520. The
-				// target is clamped at 0, not at the minimum scroll.
+				// target is clamped at the minimum scroll.
 				_fTransitionEnd = fSelectionTop - _fScreenScrollWindowHeight * (4f / 5f);
-				if (_fTransitionEnd < 0)
+				if (_fTransitionEnd < _fMinScrollAmount)
 				{
-					_fTransitionEnd = 0;
+					_fTransitionEnd = _fMinScrollAmount;
 				}
 				_transitionTimer = new DurationTimer((int)(1000 * 0.8f));
 			}
@@ -385,7 +385,7 @@ namespace EvriVia.Menu
 							ScreenScroll = _fMinScrollAmount - 5;
 						}
 						else
-							_fScreenFlickVelocity += (-ScreenScroll) * 2.5f;
+							_fScreenFlickVelocity += (_fMinScrollAmount - ScreenScroll) * 2.5f;
 					}
 					else if (ScreenScroll > _fMaxScrollAmount)
 					{

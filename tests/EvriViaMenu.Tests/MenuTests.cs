@@ -137,6 +137,51 @@ public class MenuTests
 		});
 	}
 
+	[Fact]
+	public void ButtonSetReachesThePartlyFilledLastRowAndStaysOnItsButtons()
+	{
+		GraphicsHost.Run(d =>
+		{
+			// Three buttons, two to a row: the second row holds button 2 alone.
+			var calls = new List<string>();
+			var set = new HGButtonSetEx(new FloatRect(-300f, -200f, 600f, 400f), 3, 2, new Vector2(10f), new Vector2(200f, 100f), 40f,
+				new[] { G.Tex(d, 1, Color.Gray) }, null, -1, false, true, (a, b, c) => calls.Add(a + " " + b + " " + c));
+			foreach (Buttons button in new[] { Buttons.A, Buttons.DPadRight, Buttons.DPadRight, Buttons.DPadDown, Buttons.DPadRight, Buttons.A })
+				set.HandleInput(M.Pad(M.Buttons(button)));
+			Assert.Equal(new[] { "-1 0 -1", "-1 1 0", "-1 2 1", "2 -1 2" }, calls);
+		});
+	}
+
+	class RightMenu : MenuScreen
+	{
+		public readonly List<string> Log = new List<string>();
+		public RightMenu() : base("", 60f, 40f, eAlignHoriz.Right, MenuVerticalAlignment.Center)
+		{
+			CreateMenuEntryIncDecSel("Volume", null, (s, e) => Log.Add("inc"), (s, e) => Log.Add("dec"), (s, e) => Log.Add("select"));
+		}
+	}
+
+	[Fact]
+	public void RightAlignedMenuTapsSelectTheEntryAndStepItFromEitherSide()
+	{
+		GraphicsHost.Run(d =>
+		{
+			ScreenManager sm = M.Manager();
+			var menu = new RightMenu();
+			sm.AddScreen(menu, null);
+			M.Step(sm, 1000);
+			// The text ends at x = 0; its touch area starts halfway down the text, so the taps go at its lower edge.
+			Rectangle entry = G.Ink(M.Render(d, sm), M.W);
+			foreach (int x in new[] { entry.Left - 10, entry.Center.X, entry.Right + 10 })
+			{
+				InputState tap = new InputState();
+				tap.Gestures.Add(new GestureSample(GestureType.Tap, TimeSpan.Zero, new Vector2(x, entry.Bottom), Vector2.Zero, Vector2.Zero, Vector2.Zero));
+				menu.HandleInput(tap);
+			}
+			Assert.Equal(new[] { "dec", "select", "inc" }, menu.Log);
+		});
+	}
+
 	class Line : Scrollable
 	{
 		public static readonly List<int> Drawn = new List<int>();

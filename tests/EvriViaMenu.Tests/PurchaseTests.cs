@@ -120,10 +120,10 @@ public class PurchaseTests : IDisposable
 			sm.RemoveScreen(debug);
 
 			var toggled = new List<int>();
-			Func<AwardScreen> open = () =>
+			Func<bool, IDrawFunctions, AwardScreen> open = (bSmallSelection, largeSelection) =>
 			{
 				var button = new HGButton(new FloatRect(0, 0, 10, 10), tex, null, null);
-				var screen = new AwardScreen(awards.GetAwardDescStates(), display, 100f, 10f, true, null, (s, e) => { },
+				var screen = new AwardScreen(awards.GetAwardDescStates(), display, 100f, 10f, bSmallSelection, largeSelection, (s, e) => { },
 					new FloatRect(-300, -100, 600, 150), eAlignHoriz.Center, Color.Gold, Color.Gray, Color.White, Color.Gray, 40f, 30f, 300f,
 					"perk", () => { }, () => { }, toggled.Add, g_szBuyScreen, new bool[2], null, button, button, button);
 				sm.AddScreen(screen, null);
@@ -131,15 +131,28 @@ public class PurchaseTests : IDisposable
 			};
 
 			// A locked award whose reward is hidden explains itself in a five-line box.
-			open().HandleInput(M.Keys(Keys.Enter));
+			open(true, null).HandleInput(M.Keys(Keys.Enter));
 			Assert.IsType<MessageBoxScreen>(sm.GetScreens().Last());
 			M.Step(sm, 1000);
 			Assert.False(G.Ink(M.Render(d, sm), M.W).IsEmpty);
 			foreach (GameScreen screen in sm.GetScreens()) sm.RemoveScreen(screen);
 
+			// The large highlight is drawn over the selected award only in the large style, and follows the selection.
+			var red = new TexBasic(G.Tex(d, 1, Color.Red));
+			Func<Rectangle> redInk = () => { M.Step(sm, 1000); return G.Ink(M.Render(d, sm).Select(c => c.R > 200 && c.G < 50 ? c : Color.Black).ToArray(), M.W); };
+			AwardScreen small = open(true, red);
+			Assert.True(redInk().IsEmpty);
+			sm.RemoveScreen(small);
+			AwardScreen large = open(false, red);
+			Rectangle first = redInk();
+			large.HandleInput(M.Keys(Keys.Down));
+			Rectangle second = redInk();
+			Assert.True(!first.IsEmpty && second.Top > first.Top + 10, first + " " + second);
+			sm.RemoveScreen(large);
+
 			awards.SetAward(0);
 			awards.SetAward(1);
-			AwardScreen awardScreen = open();
+			AwardScreen awardScreen = open(true, null);
 			foreach (Keys key in new[] { Keys.Enter, Keys.Down, Keys.Enter })
 				awardScreen.HandleInput(M.Keys(key));
 			Assert.Equal(new[] { 0 }, toggled);

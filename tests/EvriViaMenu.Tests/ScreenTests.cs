@@ -107,6 +107,21 @@ public class ScreenTests
 	}
 
 	[Fact]
+	public void BoxWrappedToItsWidthKeepsEachLinesColourOnItsWrappedLines()
+	{
+		GraphicsHost.Run(d =>
+		{
+			ScreenManager sm = M.Manager();
+			sm.AddScreen(new MessageBoxScreen("Title\nA reward that is described in far more words than one line holds",
+				new[] { Color.White, Color.Red }, eFonts.Swansea, new[] { 40f, 30f }, 400f), null);
+			M.Step(sm, 1000);
+			Rectangle red = G.Ink(M.Render(d, sm).Select(c => c.R > 150 && c.G < 60 ? c : Color.Black).ToArray(), M.W);
+			// 30 units are 10 pixels: the red part takes more than one line.
+			Assert.True(red.Height > 15, red.ToString());
+		});
+	}
+
+	[Fact]
 	public void ExceptionScreenListsTheExceptionFromTheTopLeftAndRaisesTheChoice()
 	{
 		GraphicsHost.Run(d =>
