@@ -809,7 +809,7 @@ if (p.IsInitialized)
                     // sprites. A head outside that range can have no feature frame, so no
                     // features are written.
                     int which = p.idx-CHARDATA.iIDStarts[(int)PartType.Head];
-                    if (which >= iNumFeatureFrames)
+                    if (which < 0 || which >= iNumFeatureFrames)
                         bCreateDefaultFeatures = true;
                     else
                         flag[which] = true;
