@@ -63,12 +63,12 @@ namespace EvriVia.HGWrappers
             // Reads the entered text before signalling that the UI closed, so listeners see
             // "hidden" only after the result is collected. If the read throws, the false signal is
             // never raised.
-            string result2 = EvriVia.Helpers.HELPGUIDE.EndShowKeyboardInput(result);
+            string szText = EvriVia.Helpers.HELPGUIDE.EndShowKeyboardInput(result);
             if (UIShownOrHidden != null)
             {
                 UIShownOrHidden(null, new BoolEventArgs(bValue: false));
             }
-            return result2;
+            return szText;
         }
 
         public static void ShowMessageBoxesForException(Exception e, Action delegateAboutToShowGuideUI)
