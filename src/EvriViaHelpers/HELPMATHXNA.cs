@@ -21,7 +21,7 @@ namespace EvriVia.Helpers
 		public static Vector2 GetRandomVector2Signed(float fMax)
 		{
 			// Maps [0,1) to [-fMax, fMax): with fMax 2, a draw of 0.75 gives 0.75*4-2 = 1.
-			return new Vector2((float)(m_Random.NextDouble() * (double)fMax * 2.0 - (double)fMax), (float)(m_Random.NextDouble() * (double)fMax * 2.0 - (double)fMax));
+			return new Vector2((float)(m_Random.NextDouble() * fMax * 2.0 - fMax), (float)(m_Random.NextDouble() * fMax * 2.0 - fMax));
 		}
 		
 		public static Vector2 GetRandomNonzeroVector2Unsigned(float fMax)

@@ -14,7 +14,7 @@ namespace EvriVia.Helpers
 		public static void SetTargetFramerate(Game game, float fFramerate)
 		{
 			// 10,000,000 ticks make a second: 60 fps gives 166666 ticks per frame.
-			game.TargetElapsedTime = TimeSpan.FromTicks((int)(10000000f / fFramerate));
+			game.TargetElapsedTime = TimeSpan.FromTicks((int)(TimeSpan.TicksPerSecond / fFramerate));
 		}
 		
 		public static Color ApplyAlphaToColor(ref Color color, float fAlpha)

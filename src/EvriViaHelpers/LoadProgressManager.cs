@@ -119,7 +119,7 @@ namespace EvriVia.Helpers
 				// at item 1, 50% gives 30+35 = 65.
 				for (int k = 0; k < m_iCurrentItem; k++)
 				{
-					fPercent += (float) m_listItems[k];
+					fPercent += m_listItems[k];
 				}
 				fPercent += m_listItems[m_iCurrentItem] * m_fPercentageOfCurrentItem / 100f;
 				return fPercent;
@@ -131,7 +131,7 @@ namespace EvriVia.Helpers
 			float fTotal = 0f;
 			foreach (float f in listItemPercentages)
 			{
-				fTotal += (float) f;
+				fTotal += f;
 			}
 
 			// Scales the weights so that they total 100.
