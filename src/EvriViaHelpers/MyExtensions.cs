@@ -5,10 +5,10 @@ namespace EvriVia.Helpers
 {
 	public static class MyExtensions
 	{
-		public static void Update(this DurationTimer moveBase, GameTimeM gtm)
+		public static void Update(this DurationTimer timer, GameTimeM gtm)
 		{
 			// Lets a DurationTimer advance from a GameTimeM frame the same way as from a TimeSpan.
-			moveBase.UpdateElapsed(gtm.ElapsedGameTime);
+			timer.UpdateElapsed(gtm.ElapsedGameTime);
 		}
 	}
 }

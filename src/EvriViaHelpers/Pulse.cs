@@ -6,22 +6,22 @@ namespace EvriVia.Helpers
 {
 	public class Pulse
 	{
-		private float m_Frequency;
+		private float m_Period;
 		private float m_fBottom, m_fTop, m_fRange;
 		private TimerUpdatable m_timer;
 		
-		public Pulse(float fBottom, float fTop, float fFreq)
+		public Pulse(float fBottom, float fTop, float fPeriod)
 		{
 			SetRange(fBottom, fTop);
-			Frequency = fFreq;
+			Period = fPeriod;
 			
 			m_timer = new TimerUpdatable();
 		}
 		
-		public float Frequency
+		public float Period
 		{
-			get { return m_Frequency; }
-			set { m_Frequency = value; }
+			get { return m_Period; }
+			set { m_Period = value; }
 		}
 		
 		public void SetRange(float fBottom, float fTop)
@@ -39,12 +39,11 @@ namespace EvriVia.Helpers
 			get
 			{
 				double elapsed = m_timer.GetElapsed().TotalSeconds;
-				// Despite its name, Frequency acts as a period: the value repeats every Frequency
-				// seconds, so 2 gives one cycle every 2 s.
+				// The value repeats every Period seconds, so 2 gives one cycle every 2 s.
 				float fAngle = (float)elapsed * MathHelper.TwoPi;
 
 				// The sine is moved from -1..1 to 0..1 before it is scaled into [bottom, top].
-				float f = (float) (Math.Sin(fAngle / m_Frequency) + 1) / 2; 
+				float f = (float) (Math.Sin(fAngle / m_Period) + 1) / 2; 
 
 				float fPulse = m_fBottom + m_fRange * f;
 				return fPulse;

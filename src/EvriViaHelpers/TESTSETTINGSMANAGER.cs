@@ -187,12 +187,12 @@ namespace EvriVia.Helpers
                 szTestCommands = HELPSTORAGE.ReadAllLinesFromFile(szTestSettingsFile);
             else
             {
-                char[] szSpaces = new char[] { '\n', '\r' };
+                char[] szLineBreaks = new char[] { '\n', '\r' };
                 szTestCommands = new List<string>();
                 foreach (string s in szCommandLineArgs)
                 {
                     // Lets a single argument carry several steps separated by line breaks.
-                    string[] strlist = s.Split(szSpaces, System.StringSplitOptions.RemoveEmptyEntries);
+                    string[] strlist = s.Split(szLineBreaks, System.StringSplitOptions.RemoveEmptyEntries);
 
                     szTestCommands.AddRange(strlist);
                 }

@@ -10,10 +10,10 @@ namespace EvriVia.Helpers
         public Texture2D Texture;
         public string Text;
 
-        public TEXTUREANDSTRING(Texture2D m_tex, string m_sz)
+        public TEXTUREANDSTRING(Texture2D tex, string sz)
         {
-            Texture = m_tex;
-            Text = m_sz;
+            Texture = tex;
+            Text = sz;
         }
     }
 }

@@ -42,11 +42,11 @@ namespace EvriVia.Helpers
             public CommandKind Kind;
 
 
-            public CommandEntry(string m_szCommand, ProcessTestCommand m_pExecutor, CommandKind m_eExecutionType)
+            public CommandEntry(string szCommand, ProcessTestCommand pExecutor, CommandKind eExecutionType)
             {
-                Name = m_szCommand;
-                Handler = m_pExecutor;
-                Kind = m_eExecutionType;
+                Name = szCommand;
+                Handler = pExecutor;
+                Kind = eExecutionType;
             }
         }
 
@@ -231,9 +231,9 @@ namespace EvriVia.Helpers
 
         private bool IsTestImplemented(TESTCOMMANDSTRING inTestCommandString)
         {
-            foreach (CommandEntry m_TestCommandExecutor in m_TestCommandExecutors)
+            foreach (CommandEntry TE in m_TestCommandExecutors)
             {
-                if (HELPGENERIC.StringsAreIdenticalI(m_TestCommandExecutor.Name, inTestCommandString.szCommand))
+                if (HELPGENERIC.StringsAreIdenticalI(TE.Name, inTestCommandString.szCommand))
                     return true;
             }
             return false;

@@ -47,7 +47,7 @@ public class HelperTests
 	}
 
 	[Fact]
-	public void PulseRepeatsEveryFrequencySeconds()
+	public void PulseRepeatsEveryPeriodSeconds()
 	{
 		var pulse = new Pulse(0f, 10f, 2f);
 		Assert.Equal(5f, pulse.Value, 3);
