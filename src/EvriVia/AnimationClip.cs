@@ -6,7 +6,7 @@ internal sealed class AnimationClip {
     private int m_iFrames;
     private string m_createdBy;
     private int m_iFramesPerSecond;
-    private TimeSpan m_frameLength;
+    private TimeSpan m_clipLength;
 
     /// <summary>
     /// Defaults to 60 frames per second.
@@ -19,13 +19,13 @@ internal sealed class AnimationClip {
         m_iFrames = p_iFrames;
         m_createdBy = p_createdBy;
         m_iFramesPerSecond = p_iFramesPerSecond;
-        // 10000000 is ticks per second, so this is the length of the whole clip. For example, 8
+        // This is the length of the whole clip. For example, 8
         // frames at 16 fps give 5,000,000 ticks, which is half a second. A frame rate of zero
         // throws.
-        m_frameLength = new TimeSpan(10000000L * p_iFrames / m_iFramesPerSecond);
+        m_clipLength = new TimeSpan(TimeSpan.TicksPerSecond * p_iFrames / m_iFramesPerSecond);
     }
 
-    public TimeSpan GetFrameLength() { return m_frameLength; }
+    public TimeSpan GetClipLength() { return m_clipLength; }
     public int GetFramesPerSecond() { return m_iFramesPerSecond; }
     public Texture2D GetSpriteSheet() { return m_spriteSheet; }
     /// <summary>

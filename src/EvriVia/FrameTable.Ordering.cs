@@ -4,7 +4,7 @@ internal sealed partial class FrameTable {
     /// <summary>
     /// Numbers the entries in order, so tile i shows texture i until Randomize runs.
     /// </summary>
-    private void Zombie() {
+    private void ResetOrder() {
         for (int i = 0; i < Indices.Length; i++)
             Indices[i] = i;
     }

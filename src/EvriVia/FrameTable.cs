@@ -2,11 +2,11 @@ internal sealed partial class FrameTable {
     public int[] Indices;
 
     /// <summary>
-    /// Indices holds p_iCount zeroed entries before Zombie() runs. A negative count throws
+    /// Indices holds p_iCount zeroed entries before ResetOrder() runs. A negative count throws
     /// OverflowException.
     /// </summary>
     public FrameTable(int p_iCount) {
         Indices = new int[p_iCount];
-        Zombie();
+        ResetOrder();
     }
 }

@@ -112,7 +112,7 @@ namespace EvriVia.Graphics
                 // The elapsed time passed to this first Update is dropped, so a long gap before
                 // Play does not skip frames.
                 case SpriteAnimationStatus.Starting:
-                    m_posTimeSinceLastFrame = TimeSpan.Zero;
+                    m_posTimeInClip = TimeSpan.Zero;
                     m_status = SpriteAnimationStatus.Playing;
                     break;
 
@@ -120,28 +120,28 @@ namespace EvriVia.Graphics
                     {
                         // Holds the position within the whole clip, not within one frame.
                         // GetSourceRect turns it into a frame index.
-                        m_posTimeSinceLastFrame += tsElasped;
-                        if (m_posTimeSinceLastFrame >= m_spriteAnimation.GetFrameLength())
+                        m_posTimeInClip += tsElasped;
+                        if (m_posTimeInClip >= m_spriteAnimation.GetClipLength())
                         {
                             if (m_bLooping == false)
                             {
                                 // Stopping one tick short of the end keeps the index on the last
-                                // frame. If GetFrameLength() is 0.5 s at 16 fps, 4,999,999 ticks
+                                // frame. If GetClipLength() is 0.5 s at 16 fps, 4,999,999 ticks
                                 // give index 7. The full 5,000,000 ticks would give 8, one past an
                                 // 8-frame clip.
-                                m_posTimeSinceLastFrame = m_spriteAnimation.GetFrameLength() - TimeSpan.FromTicks(1); // stick on last frame.
+                                m_posTimeInClip = m_spriteAnimation.GetClipLength() - TimeSpan.FromTicks(1); // stick on last frame.
                                     // so it doesn't roll all the way around again.
                                 m_status = SpriteAnimationStatus.Ended;
                             }
                             else
                             {
                                 // Subtracting in a loop brings a large step, such as one after a
-                                // stall, back inside the clip. GetFrameLength() must be above
+                                // stall, back inside the clip. GetClipLength() must be above
                                 // zero, or this loop never ends.
                                 do
                                 {
-                                    m_posTimeSinceLastFrame -= m_spriteAnimation.GetFrameLength();
-                                } while (m_posTimeSinceLastFrame >= m_spriteAnimation.GetFrameLength());
+                                    m_posTimeInClip -= m_spriteAnimation.GetClipLength();
+                                } while (m_posTimeInClip >= m_spriteAnimation.GetClipLength());
                             }
                         }
                     }
@@ -164,11 +164,11 @@ namespace EvriVia.Graphics
         {
             // Frame index is position ticks × fps ÷ ticks per second, truncated. Multiplying first
             // keeps the fraction of a second that dividing first would lose.
-            long lElapsedStamp = m_posTimeSinceLastFrame.Ticks
+            long lFrameIndex = m_posTimeInClip.Ticks
                 * m_spriteAnimation.GetFramesPerSecond() / TimeSpan.TicksPerSecond;
             Rectangle rec = new Rectangle();
-            rec.X = (int)lElapsedStamp % m_iSpritesWide;
-            rec.Y = (int)lElapsedStamp / m_iSpritesWide;
+            rec.X = (int)lFrameIndex % m_iSpritesWide;
+            rec.Y = (int)lFrameIndex / m_iSpritesWide;
             rec.X *= m_ptSpriteSize.X;
             rec.Y *= m_ptSpriteSize.Y;
             rec.Width = m_ptSpriteSize.X;
@@ -222,7 +222,7 @@ namespace EvriVia.Graphics
         private void SetSpriteAnimation(AnimationClip anim)
         {
             m_spriteAnimation = anim;
-            m_posTimeSinceLastFrame = TimeSpan.Zero;
+            m_posTimeInClip = TimeSpan.Zero;
         }
 
         /// <summary>
@@ -233,7 +233,7 @@ namespace EvriVia.Graphics
         // members
         bool m_bNeverPlayed;
         AnimationClip m_spriteAnimation;
-        TimeSpan m_posTimeSinceLastFrame;
+        TimeSpan m_posTimeInClip;
         SpriteAnimationStatus m_status;
         Point m_ptSpriteSize; // this is the size of a single sprite in the sheet
         int m_iNumSprites; // how many sprites are in the sheet
