@@ -74,53 +74,53 @@ namespace EvriVia.Graphics
         /// </summary>
         public Vector2 DrawInt32(SpriteBatch spriteBatch, eFonts font, int value, bool bDrawPlus, Vector2 position, Color color, float fHeight, eAlignHoriz AlignHoriz, eAlignVert AlignVert)
         {
-            Vector2 vector = position;
+            Vector2 vPen = position;
             // Handled on its own because -value would overflow and stay negative, which would
             // break the digit loop.
-            if (value == -2147483648)
+            if (value == int.MinValue)
             {
-                this.DrawString(spriteBatch, font, m_szSmallestInt32, vector, color, fHeight, AlignHoriz, AlignVert, false);
-                vector.X += this.StringLengthFromHeight(m_szSmallestInt32, font, fHeight);
-                position = vector;
+                this.DrawString(spriteBatch, font, m_szSmallestInt32, vPen, color, fHeight, AlignHoriz, AlignVert, false);
+                vPen.X += this.StringLengthFromHeight(m_szSmallestInt32, font, fHeight);
+                position = vPen;
             }
             else
             {
                 if (value < 0)
                 {
-                    this.DrawString(spriteBatch, font, "-", vector, color, fHeight, AlignHoriz, AlignVert, false);
+                    this.DrawString(spriteBatch, font, "-", vPen, color, fHeight, AlignHoriz, AlignVert, false);
                     // Cannot overflow here because int.MinValue took the branch above.
                     value = -value;
-                    vector.X += this.StringLengthFromHeight("-", font, fHeight);
-                    position = vector;
+                    vPen.X += this.StringLengthFromHeight("-", font, fHeight);
+                    position = vPen;
                 }
                 else if (value > 0)
                 {
                     if (bDrawPlus)
                     {
-                        this.DrawString(spriteBatch, font, "+", vector, color, fHeight, AlignHoriz, AlignVert, false);
-                        vector.X += this.StringLengthFromHeight("+", font, fHeight);
-                        position = vector;
+                        this.DrawString(spriteBatch, font, "+", vPen, color, fHeight, AlignHoriz, AlignVert, false);
+                        vPen.X += this.StringLengthFromHeight("+", font, fHeight);
+                        position = vPen;
                     }
                 }
-                int num = 0;
+                int iPieces = 0;
                 // A do/while, so zero still produces one digit. Digits come out least significant
                 // first: 305 gives 5, 0, 3.
                 do
                 {
                     int index = value % 10;
                     value /= 10;
-                    m_szStaticStringsStackA[num] = m_szStaticDigits[index];
-                    m_fStaticStackB[num] = this.StringLengthFromHeight(m_szStaticDigits[index], font, fHeight);
-                    num++;
+                    m_szStaticStringsStackA[iPieces] = m_szStaticDigits[index];
+                    m_fStaticStackB[iPieces] = this.StringLengthFromHeight(m_szStaticDigits[index], font, fHeight);
+                    iPieces++;
                 }
                 while (value > 0);
                 // Walks the slots backwards so the most significant digit is drawn first. Each
                 // piece is drawn at the previous pen position, then the pen moves by its width.
-                for (int i = num - 1; i >= 0; i--)
+                for (int i = iPieces - 1; i >= 0; i--)
                 {
-                    vector.X += m_fStaticStackB[i];
+                    vPen.X += m_fStaticStackB[i];
                     this.DrawString(spriteBatch, font, m_szStaticStringsStackA[i], position, color, fHeight, AlignHoriz, AlignVert, false);
-                    position = vector;
+                    position = vPen;
                 }
             }
             return position;
@@ -138,75 +138,75 @@ namespace EvriVia.Graphics
         /// </summary>
         public Vector2 DrawInt32Ex(SpriteBatch spriteBatch, eFonts font, int value, bool bDrawPlus, Vector2 position, Color color, float fHeight, eAlignHoriz AlignHoriz, eAlignVert AlignVert)
         {
-            int num2;
-            Vector2 vector2 = new Vector2(0f);
-            if (value == -2147483648)
+            int iPiece;
+            Vector2 vPen = new Vector2(0f);
+            if (value == int.MinValue)
             {
-                vector2 = position;
-                this.DrawString(spriteBatch, font, m_szSmallestInt32, vector2, color, fHeight, AlignHoriz, AlignVert, false);
-                vector2.X += this.StringLengthFromHeight(m_szSmallestInt32, font, fHeight);
-                position = vector2;
+                vPen = position;
+                this.DrawString(spriteBatch, font, m_szSmallestInt32, vPen, color, fHeight, AlignHoriz, AlignVert, false);
+                vPen.X += this.StringLengthFromHeight(m_szSmallestInt32, font, fHeight);
+                position = vPen;
             }
             else
             {
-                int num = 0;
+                int iPieces = 0;
                 // Math.Abs would throw for int.MinValue, but that value took the branch above.
                 int i = Math.Abs(value);
                 do
                 {
                     int index = i % 10;
                     i /= 10;
-                    m_szStaticStringsStackA[num] = m_szStaticDigits[index];
-                    m_fStaticStackB[num] = this.StringLengthFromHeight(m_szStaticDigits[index], font, fHeight);
-                    num++;
+                    m_szStaticStringsStackA[iPieces] = m_szStaticDigits[index];
+                    m_fStaticStackB[iPieces] = this.StringLengthFromHeight(m_szStaticDigits[index], font, fHeight);
+                    iPieces++;
                 }
                 while (i > 0);
                 // The sign goes in the last slot so that the backward drawing loop puts it first.
                 if (value < 0)
                 {
-                    m_szStaticStringsStackA[num] = "-";
-                    m_fStaticStackB[num] = this.StringLengthFromHeight("-", font, fHeight);
-                    num++;
+                    m_szStaticStringsStackA[iPieces] = "-";
+                    m_fStaticStackB[iPieces] = this.StringLengthFromHeight("-", font, fHeight);
+                    iPieces++;
                 }
                 else if (value > 0)
                 {
                     if (bDrawPlus)
                     {
-                        m_szStaticStringsStackA[num] = "+";
-                        m_fStaticStackB[num] = this.StringLengthFromHeight("+", font, fHeight);
-                        num++;
+                        m_szStaticStringsStackA[iPieces] = "+";
+                        m_fStaticStackB[iPieces] = this.StringLengthFromHeight("+", font, fHeight);
+                        iPieces++;
                     }
                 }
-                float num4 = 0f;
-                for (num2 = 0; num2 < num; num2++)
+                float fTotalWidth = 0f;
+                for (iPiece = 0; iPiece < iPieces; iPiece++)
                 {
-                    num4 += m_fStaticStackB[num2];
+                    fTotalWidth += m_fStaticStackB[iPiece];
                 }
-                vector2.Y = position.Y;
+                vPen.Y = position.Y;
                 switch (AlignHoriz)
                 {
                     case eAlignHoriz.Center:
-                        vector2.X = position.X - (num4 / 2f);
+                        vPen.X = position.X - (fTotalWidth / 2f);
                         break;
 
                     case eAlignHoriz.Left:
-                        vector2.X = position.X;
+                        vPen.X = position.X;
                         break;
 
                     case eAlignHoriz.Right:
-                        vector2.X = position.X - num4;
+                        vPen.X = position.X - fTotalWidth;
                         break;
 
                     default:
-                        vector2.X = float.NaN;
+                        vPen.X = float.NaN;
                         break;
                 }
-                for (num2 = num - 1; num2 >= 0; num2--)
+                for (iPiece = iPieces - 1; iPiece >= 0; iPiece--)
                 {
-                    this.DrawString(spriteBatch, font, m_szStaticStringsStackA[num2], vector2, color, fHeight, eAlignHoriz.Left, AlignVert, false);
-                    vector2.X += m_fStaticStackB[num2];
+                    this.DrawString(spriteBatch, font, m_szStaticStringsStackA[iPiece], vPen, color, fHeight, eAlignHoriz.Left, AlignVert, false);
+                    vPen.X += m_fStaticStackB[iPiece];
                 }
-                position = vector2;
+                position = vPen;
             }
             return position;
         }
@@ -257,49 +257,49 @@ namespace EvriVia.Graphics
         public static void DrawInternal(VirtualScreen virtualScreen, SpriteBatch spriteBatch, bool SpriteBatchBeginEnd, SpriteFont font, string text, Vector2 position, Color color, float rotation, Vector2 origin, float height, eAlignHoriz AlignHoriz, eAlignVert AlignVert, bool bDrawShadow)
         {
             // Line count. The height covers all lines, so the shadow offset is divided among them.
-            int num2 = EvriVia.PureHelpers.HELPGENERIC.ContainsCount(text, '\n') + 1;
-            Vector2 zero = Vector2.Zero;
+            int iLines = EvriVia.PureHelpers.HELPGENERIC.ContainsCount(text, '\n') + 1;
+            Vector2 vDrawPos = Vector2.Zero;
             if (text != string.Empty)
             {
                 // The shadow offset scales with text height: height 40 at 0.08 over 2 lines gives
                 // 1.6 per axis.
-                Vector2 vector3 = new Vector2(height, height) * m_fMenuShadowOffsetPercentage;
-                vector3 /= (float) num2;
-                Vector2 vector4 = virtualScreen.LogicalToScreenSize(vector3);
-                Vector2 vector = font.MeasureString(text) + vector4;
-                Vector2 vector2 = virtualScreen.ScreenToLogicalSize(vector);
+                Vector2 vShadowOffset = new Vector2(height, height) * m_fMenuShadowOffsetPercentage;
+                vShadowOffset /= iLines;
+                Vector2 vShadowOffsetScreen = virtualScreen.LogicalToScreenSize(vShadowOffset);
+                Vector2 vTextSize = font.MeasureString(text) + vShadowOffsetScreen;
+                Vector2 vLogicalSize = virtualScreen.ScreenToLogicalSize(vTextSize);
                 // From here on, height is the scale factor for SpriteBatch: text measured 50
                 // logical units tall and asked for 25 gives 0.5.
-                height /= vector2.Y;
-                Vector2 vector5 = virtualScreen.LogicalToScreenPos(position);
+                height /= vLogicalSize.Y;
+                Vector2 vScreenPos = virtualScreen.LogicalToScreenPos(position);
                 switch (AlignHoriz)
                 {
                     case eAlignHoriz.Center:
                         // The measured width is unscaled, so it is multiplied by the scale before
                         // halving.
-                        zero.X = vector5.X - ((vector.X * height) / 2f);
+                        vDrawPos.X = vScreenPos.X - ((vTextSize.X * height) / 2f);
                         break;
 
                     case eAlignHoriz.Left:
-                        zero.X = vector5.X;
+                        vDrawPos.X = vScreenPos.X;
                         break;
 
                     case eAlignHoriz.Right:
-                        zero.X = vector5.X - (vector.X * height);
+                        vDrawPos.X = vScreenPos.X - (vTextSize.X * height);
                         break;
                 }
                 switch (AlignVert)
                 {
                     case eAlignVert.Center:
-                        zero.Y = vector5.Y - ((vector.Y * height) / 2f);
+                        vDrawPos.Y = vScreenPos.Y - ((vTextSize.Y * height) / 2f);
                         break;
 
                     case eAlignVert.Top:
-                        zero.Y = vector5.Y;
+                        vDrawPos.Y = vScreenPos.Y;
                         break;
 
                     case eAlignVert.Bottom:
-                        zero.Y = vector5.Y - (vector.Y * height);
+                        vDrawPos.Y = vScreenPos.Y - (vTextSize.Y * height);
                         break;
                 }
                 if (SpriteBatchBeginEnd)
@@ -315,9 +315,9 @@ namespace EvriVia.Graphics
                 {
                     // Drawn before the text so it lies underneath in a deferred batch. Depth 0.75,
                     // behind 0.25, also keeps it underneath in a BackToFront batch.
-                    spriteBatch.DrawString(font, text, zero + vector4, black, rotation, origin, height, SpriteEffects.None, 0.75f);
+                    spriteBatch.DrawString(font, text, vDrawPos + vShadowOffsetScreen, black, rotation, origin, height, SpriteEffects.None, 0.75f);
                 }
-                spriteBatch.DrawString(font, text, zero, color, rotation, origin, height, SpriteEffects.None, 0.25f);
+                spriteBatch.DrawString(font, text, vDrawPos, color, rotation, origin, height, SpriteEffects.None, 0.25f);
                 if (SpriteBatchBeginEnd)
                 {
                     spriteBatch.End();
@@ -421,26 +421,26 @@ namespace EvriVia.Graphics
         /// </summary>
         public void DrawStringAndFloat(SpriteBatch spriteBatch, eFonts font, string sz, float fValue, int iDigitsRightSide, Vector2 position, Color color, float fHeight, eAlignHoriz AlignHoriz, eAlignVert AlignVert)
         {
-            int num = (int) fValue;
+            int iWhole = (int) fValue;
             // The whole part carries the sign, so the fraction is drawn without one.
-            float num2 = Math.Abs(fValue - num);
-            double num3 = Math.Pow(10.0, (double) iDigitsRightSide);
-            int i = (int) (num2 * num3);
+            float fFraction = Math.Abs(fValue - iWhole);
+            double dScale = Math.Pow(10.0, iDigitsRightSide);
+            int i = (int) (fFraction * dScale);
             this.DrawString(spriteBatch, font, sz, position, color, fHeight, AlignHoriz, AlignVert, false);
             position.X += this.StringLengthFromHeight(sz, font, fHeight);
             // A whole part of 0 has no sign of its own: -0.5 must still show its minus.
-            if (num == 0 && fValue < 0f)
+            if (iWhole == 0 && fValue < 0f)
             {
                 this.DrawString(spriteBatch, font, "-", position, color, fHeight, AlignHoriz, AlignVert, false);
                 position.X += this.StringLengthFromHeight("-", font, fHeight);
             }
-            position = this.DrawInt32(spriteBatch, font, num, position, color, fHeight, AlignHoriz, AlignVert);
+            position = this.DrawInt32(spriteBatch, font, iWhole, position, color, fHeight, AlignHoriz, AlignVert);
             if (iDigitsRightSide > 0)
             {
                 this.DrawString(spriteBatch, font, ".", position, color, fHeight, AlignHoriz, AlignVert, false);
                 position.X += this.StringLengthFromHeight(".", font, fHeight);
                 // The fraction's leading zeros: 3.0625 with 2 digits gives 6, drawn as 06.
-                for (double d = num3 / 10.0; d > 1.0 && i < d; d /= 10.0)
+                for (double d = dScale / 10.0; d > 1.0 && i < d; d /= 10.0)
                     position = this.DrawInt32(spriteBatch, font, 0, position, color, fHeight, AlignHoriz, AlignVert);
                 this.DrawInt32(spriteBatch, font, i, position, color, fHeight, AlignHoriz, AlignVert);
             }
@@ -468,24 +468,19 @@ namespace EvriVia.Graphics
         {
             this.DrawString(spriteBatch, font, sz, position, color, fHeight, AlignHoriz, AlignVert, false);
             position.X += this.StringLengthFromHeight(sz, font, fHeight);
-            int num = ts.Days;
-            position = this.DrawInt32(spriteBatch, font, num, position, color, fHeight, AlignHoriz, AlignVert);
+            position = this.DrawInt32(spriteBatch, font, ts.Days, position, color, fHeight, AlignHoriz, AlignVert);
             this.DrawString(spriteBatch, font, ":", position, color, fHeight, AlignHoriz, AlignVert, false);
             position.X += this.StringLengthFromHeight(":", font, fHeight);
-            num = ts.Hours;
-            position = this.DrawInt32(spriteBatch, font, num, position, color, fHeight, AlignHoriz, AlignVert);
+            position = this.DrawInt32(spriteBatch, font, ts.Hours, position, color, fHeight, AlignHoriz, AlignVert);
             this.DrawString(spriteBatch, font, ":", position, color, fHeight, AlignHoriz, AlignVert, false);
             position.X += this.StringLengthFromHeight(":", font, fHeight);
-            num = ts.Minutes;
-            position = this.DrawInt32(spriteBatch, font, num, position, color, fHeight, AlignHoriz, AlignVert);
+            position = this.DrawInt32(spriteBatch, font, ts.Minutes, position, color, fHeight, AlignHoriz, AlignVert);
             this.DrawString(spriteBatch, font, ":", position, color, fHeight, AlignHoriz, AlignVert, false);
             position.X += this.StringLengthFromHeight(":", font, fHeight);
-            num = ts.Seconds;
-            position = this.DrawInt32(spriteBatch, font, num, position, color, fHeight, AlignHoriz, AlignVert);
+            position = this.DrawInt32(spriteBatch, font, ts.Seconds, position, color, fHeight, AlignHoriz, AlignVert);
             this.DrawString(spriteBatch, font, ":", position, color, fHeight, AlignHoriz, AlignVert, false);
             position.X += this.StringLengthFromHeight(":", font, fHeight);
-            num = ts.Milliseconds;
-            position = this.DrawInt32(spriteBatch, font, num, position, color, fHeight, AlignHoriz, AlignVert);
+            position = this.DrawInt32(spriteBatch, font, ts.Milliseconds, position, color, fHeight, AlignHoriz, AlignVert);
         }
 
         /// <summary>
@@ -528,10 +523,10 @@ namespace EvriVia.Graphics
         public float StringLengthFromHeight(string szString, eFonts font, float fHeight)
         {
             SpriteFont spritefontFromEnum = this.GetSpritefontFromEnum(font);
-            Vector2 vector = spritefontFromEnum.MeasureString(szString);
-            Vector2 vector2 = AppServices.CurrentScreen.ScreenToLogicalSize(vector);
-            float num = fHeight / vector2.Y;
-            return (num * vector2.X);
+            Vector2 vScreenSize = spritefontFromEnum.MeasureString(szString);
+            Vector2 vLogicalSize = AppServices.CurrentScreen.ScreenToLogicalSize(vScreenSize);
+            float fScale = fHeight / vLogicalSize.Y;
+            return (fScale * vLogicalSize.X);
         }
 
         /// <summary>
@@ -539,8 +534,8 @@ namespace EvriVia.Graphics
         /// </summary>
         public string[] WrapString(string szInput, float fHeight, float fMaxWidth, eFonts font)
         {
-            string[] strArray = szInput.Split(new char[] { '\n' });
-            float[] fInputHeights = new float[strArray.Length];
+            string[] szLines = szInput.Split(new char[] { '\n' });
+            float[] fInputHeights = new float[szLines.Length];
             for (int i = 0; i < fInputHeights.Length; i++)
             {
                 fInputHeights[i] = fHeight;
@@ -553,7 +548,7 @@ namespace EvriVia.Graphics
         {
             // There are 1000 entries, so the input may hold at most 1000 newline-separated lines.
             // More throws IndexOutOfRangeException while wrapping.
-            float[] p_fInputHeights = new float[0x3e8];
+            float[] p_fInputHeights = new float[1000];
             for (int i = 0; i < p_fInputHeights.Length; i++)
             {
                 p_fInputHeights[i] = p_fInputHeight;
@@ -563,8 +558,8 @@ namespace EvriVia.Graphics
 
         public string[] WrapString(string p_szInput, float[] p_fInputHeights, float p_fMaxWidth, eFonts p_font, out float[] p_fOutputHeights)
         {
-            object[] objArray;
-            return this.WrapString(p_szInput, p_fInputHeights, null, p_fMaxWidth, p_font, out p_fOutputHeights, out objArray);
+            object[] oOutputTags;
+            return this.WrapString(p_szInput, p_fInputHeights, null, p_fMaxWidth, p_font, out p_fOutputHeights, out oOutputTags);
         }
 
         /// <summary>
@@ -575,85 +570,85 @@ namespace EvriVia.Graphics
         /// </summary>
         public string[] WrapString(string p_szInput, float[] p_fInputHeights, object[] p_inputTags, float p_fMaxWidth, eFonts p_font, out float[] p_fOutputHeights, out object[] p_outputTags)
         {
-            int num;
-            List<object> list;
-            List<string> list2 = new List<string>();
-            List<float> list3 = new List<float>();
-            list = null;
+            int iLine;
+            List<object> listTags;
+            List<string> listLines = new List<string>();
+            List<float> listHeights = new List<float>();
+            listTags = null;
             if (p_inputTags != null)
             {
-                list = new List<object>();
+                listTags = new List<object>();
             }
-            string[] strArray = p_szInput.Split(new char[] { '\n' });
-            for (num = 0; num < strArray.Length; num++)
+            string[] szInputLines = p_szInput.Split(new char[] { '\n' });
+            for (iLine = 0; iLine < szInputLines.Length; iLine++)
             {
-                string[] strArray2;
-                string szItem = strArray[num];
-                string str2 = szItem.Trim();
+                string[] szWords;
+                string szItem = szInputLines[iLine];
+                string szTrimmed = szItem.Trim();
                 // Blank or whitespace-only lines are kept as empty entries, so paragraph gaps
                 // survive.
-                if (str2 == string.Empty)
+                if (szTrimmed == string.Empty)
                 {
-                    list2.Add(str2);
-                    list3.Add(p_fInputHeights[num]);
-                    if (list != null)
+                    listLines.Add(szTrimmed);
+                    listHeights.Add(p_fInputHeights[iLine]);
+                    if (listTags != null)
                     {
-                        list.Add(p_inputTags[num]);
+                        listTags.Add(p_inputTags[iLine]);
                     }
                 }
                 else
                 {
-                    strArray2 = str2.Split(new char[] { ' ' });
-                    int num2 = 0;
-                    while (num2 < strArray2.Length)
+                    szWords = szTrimmed.Split(new char[] { ' ' });
+                    int iWord = 0;
+                    while (iWord < szWords.Length)
                     {
-                        bool flag;
-                        int num3 = num2;
+                        bool bFirstWord;
+                        int iLineStart = iWord;
                         string szLast = string.Empty;
                         string szNew = string.Empty;
-                        flag = true;
-                        while (num2 < strArray2.Length)
+                        bFirstWord = true;
+                        while (iWord < szWords.Length)
                         {
                             szNew = szLast;
-                            if (!flag)
+                            if (!bFirstWord)
                             {
                                 szNew += " ";
                             }
-                            flag = false;
-                            szNew += strArray2[num2];
+                            bFirstWord = false;
+                            szNew += szWords[iWord];
                             // A candidate that reaches the maximum width is rejected, so accepted
                             // lines stay strictly narrower.
-                            if (this.StringLengthFromHeight(szNew, p_font, p_fInputHeights[num]) >= p_fMaxWidth)
+                            if (this.StringLengthFromHeight(szNew, p_font, p_fInputHeights[iLine]) >= p_fMaxWidth)
                             {
                                 break;
                             }
-                            num2++;
+                            iWord++;
                             szLast = szNew;
                         }
                         // No word fitted, meaning the first word alone is wider than the limit. It
                         // gets a line of its own, unbroken, which also makes sure the loop
                         // advances.
-                        if (num2 == num3)
+                        if (iWord == iLineStart)
                         {
-                            szLast = strArray2[num2];
-                            num2++;
+                            szLast = szWords[iWord];
+                            iWord++;
                         }
                         // Lines that come out empty are not emitted.
                         if (szLast != string.Empty)
                         {
-                            list2.Add(szLast);
-                            list3.Add(p_fInputHeights[num]);
-                            if (list != null)
+                            listLines.Add(szLast);
+                            listHeights.Add(p_fInputHeights[iLine]);
+                            if (listTags != null)
                             {
-                                list.Add(p_inputTags[num]);
+                                listTags.Add(p_inputTags[iLine]);
                             }
                         }
                     }
                 }
             }
-            p_fOutputHeights = list3.ToArray();
-            p_outputTags = (list != null) ? list.ToArray() : null;
-            return list2.ToArray();
+            p_fOutputHeights = listHeights.ToArray();
+            p_outputTags = (listTags != null) ? listTags.ToArray() : null;
+            return listLines.ToArray();
         }
     }
 }
