@@ -67,7 +67,7 @@ namespace EvriVia.Graphics
                 this.m_iGC0Accumulated = 0;
             }
             // false means the reading does not force a collection. 2,097,152 bytes reads as 2048.
-            this.m_currentMemoryInKilobytes = ((float) GC.GetTotalMemory(false)) / 1024f;
+            this.m_currentMemoryInKilobytes = GC.GetTotalMemory(false) / 1024f;
         }
     }
 }

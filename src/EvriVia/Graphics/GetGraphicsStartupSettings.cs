@@ -35,8 +35,8 @@ namespace EvriVia.Graphics
         public static GraphicsStartupSettings GetForWin8Demo()
         {
             GraphicsStartupSettings settings = new GraphicsStartupSettings {
-                iPreferredBackBufferWidth = 0x556,
-                iPreferredBackBufferHeight = 0x300,
+                iPreferredBackBufferWidth = 1366,
+                iPreferredBackBufferHeight = 768,
                 fTVAspectRatio = 1.7786458f
             };
             return settings;
@@ -50,37 +50,37 @@ namespace EvriVia.Graphics
         /// </summary>
         public static GraphicsStartupSettings GetForXboxAndWindows(bool bForceNonWideScreenDebugOnly)
         {
-            bool flag;
+            bool bWideScreen;
             GraphicsAdapter defaultAdapter = GraphicsAdapter.DefaultAdapter;
-            float num = 1.5f;
+            float fWideScreenMinAspectRatio = 1.5f;
             Point currentDisplayModeAsLogicalPoint = new Point(defaultAdapter.CurrentDisplayMode.Width, defaultAdapter.CurrentDisplayMode.Height);
-            float num2 = ((float) currentDisplayModeAsLogicalPoint.X) / ((float) currentDisplayModeAsLogicalPoint.Y);
+            float fDisplayAspectRatio = ((float) currentDisplayModeAsLogicalPoint.X) / ((float) currentDisplayModeAsLogicalPoint.Y);
             // 1680 by 1050 is 1.6, so it counts as widescreen. 1024 by 768 is about 1.333, so it
             // does not, unless IsWideScreen is set.
-            if (num2 > num)
+            if (fDisplayAspectRatio > fWideScreenMinAspectRatio)
             {
-                flag = true;
+                bWideScreen = true;
             }
             else
             {
-                flag = false;
+                bWideScreen = false;
             }
             if (defaultAdapter.IsWideScreen)
             {
-                flag = true;
+                bWideScreen = true;
             }
             if (bForceNonWideScreenDebugOnly)
             {
-                flag = false;
+                bWideScreen = false;
             }
-            Point point2 = new Point(0x780, 0x438);
-            Point point3 = new Point(0x500, 720);
-            Point point4 = new Point(800, 600);
-            Point point5 = flag ? ((currentDisplayModeAsLogicalPoint.Y == 480) ? point3 : point2) : point4;
+            Point pt1920x1080 = new Point(1920, 1080);
+            Point pt1280x720 = new Point(1280, 720);
+            Point pt800x600 = new Point(800, 600);
+            Point ptBackBuffer = bWideScreen ? ((currentDisplayModeAsLogicalPoint.Y == 480) ? pt1280x720 : pt1920x1080) : pt800x600;
             GraphicsStartupSettings settings = new GraphicsStartupSettings {
-                fTVAspectRatio = flag ? ((float) 1.7777778f) : ((float) 1.3333334f),
-                iPreferredBackBufferWidth = point5.X,
-                iPreferredBackBufferHeight = point5.Y
+                fTVAspectRatio = bWideScreen ? 1.7777778f : 1.3333334f,
+                iPreferredBackBufferWidth = ptBackBuffer.X,
+                iPreferredBackBufferHeight = ptBackBuffer.Y
             };
             return settings;
         }

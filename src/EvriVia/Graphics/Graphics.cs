@@ -430,12 +430,12 @@ namespace EvriVia.Graphics
 		{
 			// float times int stays float, so this is never integer division. Example: a 512x256
 			// texture at width 200 gives height 100.
-			return (float)fWidth * tex.Height / tex.Width;
+			return fWidth * tex.Height / tex.Width;
 		}
 
 		public float BitmapWidthFromHeight( Texture2D tex, float fHeight )
 		{
-			return (float)fHeight * tex.Width / tex.Height;
+			return fHeight * tex.Width / tex.Height;
 		}
 
 		public Vector2 TopLeftOfScreen
