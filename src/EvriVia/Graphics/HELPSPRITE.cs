@@ -169,14 +169,13 @@ namespace EvriVia.Graphics
 
         /// <summary>
         /// Each axis is scaled separately, so the texture's aspect ratio is not kept. A zero origin
-        /// pins the upper-left corner to vUpperLeft and makes it the rotation pivot. vOrigin holds
-        /// that screen position, not a draw origin.
+        /// pins the upper-left corner to vUpperLeft and makes it the rotation pivot.
         /// </summary>
         public static void DrawSprite(SpriteBatch spriteBatch, Texture2D tex,
             Vector2 vUpperLeft, Vector2 vSize, float fAngle, SpriteEffects Effects,
             Color Color, float fLayerDepth)
         {
-            Vector2 vOrigin = AppServices.CurrentScreen.LogicalToScreenPos(vUpperLeft);
+            Vector2 vScreenLocation = AppServices.CurrentScreen.LogicalToScreenPos(vUpperLeft);
 
 
 
@@ -185,7 +184,7 @@ namespace EvriVia.Graphics
             Vector2 vScale = AppServices.CurrentScreen.LogicalToScreenSize
                 (vSize) / new Vector2(tex.Width, tex.Height);
 
-            spriteBatch.Draw(tex, vOrigin, null, Color, fAngle, Vector2.Zero,
+            spriteBatch.Draw(tex, vScreenLocation, null, Color, fAngle, Vector2.Zero,
                 vScale, Effects, fLayerDepth);
         }
 
@@ -210,14 +209,14 @@ namespace EvriVia.Graphics
             Vector2 vSize, float fAngle, SpriteEffects Effects,
             Color Color, float fLayerDepth)
         {
-            Vector2 vOrigin = AppServices.CurrentScreen.LogicalToScreenPos(vUpperLeft);
+            Vector2 vScreenLocation = AppServices.CurrentScreen.LogicalToScreenPos(vUpperLeft);
 
 
 
             Vector2 vScale = AppServices.CurrentScreen.LogicalToScreenSize
                 (vSize) / new Vector2(rectFrom.Value.Width, rectFrom.Value.Height);
 
-            spriteBatch.Draw(tex, vOrigin, rectFrom, Color, fAngle, Vector2.Zero,
+            spriteBatch.Draw(tex, vScreenLocation, rectFrom, Color, fAngle, Vector2.Zero,
                 vScale, Effects, fLayerDepth);
         }
 
@@ -341,28 +340,28 @@ namespace EvriVia.Graphics
         #region Region fullscreen
 
         /// <summary>
-        /// fScreenAspectRatio receives the image's own width/height. The whole image fits inside
+        /// fImageAspectRatio receives the image's own width/height. The whole image fits inside
         /// the logical screen: an image relatively taller than the screen takes the full height,
         /// any other the full width, and the remaining side is shorter. Example: a 1024x1024 image
         /// on a screen with ratio 0.6 and logical dims 480x800 is not taller, so it becomes
         /// 480x480.
         /// </summary>
-        static private void FullScreenCalculations(Texture2D b,
-            out float fHeightLogical, out float fWidthLogical, out float fScreenAspectRatio, out bool bImageTaller)
+        static private void FullScreenCalculations(Texture2D tex,
+            out float fHeightLogical, out float fWidthLogical, out float fImageAspectRatio, out bool bImageTaller)
         {
-            fScreenAspectRatio = (float)b.Width / (float)b.Height;
+            fImageAspectRatio = (float)tex.Width / (float)tex.Height;
 
-            bImageTaller = fScreenAspectRatio < AppServices.CurrentScreen.ScreenAspectRatio;
+            bImageTaller = fImageAspectRatio < AppServices.CurrentScreen.ScreenAspectRatio;
 
             if (bImageTaller)
             {
                 fHeightLogical = AppServices.CurrentScreen.LogicalScreenDims.Y;
-                fWidthLogical = fHeightLogical * fScreenAspectRatio;
+                fWidthLogical = fHeightLogical * fImageAspectRatio;
             }
             else
             {
                 fWidthLogical = AppServices.CurrentScreen.LogicalScreenDims.X;
-                fHeightLogical = fWidthLogical / fScreenAspectRatio;
+                fHeightLogical = fWidthLogical / fImageAspectRatio;
             }
         }
 
@@ -372,9 +371,9 @@ namespace EvriVia.Graphics
         /// </summary>
         static public Rectangle GetFullScreenScissorRect(Texture2D tex)
         {
-            float fWidthLogical, fHeightLogical, fScreenAspectRatio;
+            float fWidthLogical, fHeightLogical, fImageAspectRatio;
             bool bImageTaller;
-            FullScreenCalculations(tex, out fHeightLogical, out fWidthLogical, out fScreenAspectRatio,
+            FullScreenCalculations(tex, out fHeightLogical, out fWidthLogical, out fImageAspectRatio,
                 out bImageTaller);
 
             FloatRect floatRect = new FloatRect(-fWidthLogical / 2f, -fHeightLogical / 2f,
@@ -399,9 +398,9 @@ namespace EvriVia.Graphics
         /// </summary>
         static public void DrawSpriteFullScreen(SpriteBatch spriteBatch, Texture2D tex, Color color, float fLayerDepth)
         {
-            float fWidthLogical, fHeightLogical, fScreenAspectRatio;
+            float fWidthLogical, fHeightLogical, fImageAspectRatio;
             bool bImageTaller;
-            FullScreenCalculations(tex, out fHeightLogical, out fWidthLogical, out fScreenAspectRatio,
+            FullScreenCalculations(tex, out fHeightLogical, out fWidthLogical, out fImageAspectRatio,
                 out bImageTaller);
 
             if (bImageTaller)

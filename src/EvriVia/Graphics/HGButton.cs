@@ -46,24 +46,24 @@ namespace EvriVia.Graphics
         }
 
         // COPY CONSTUCTOR
-        public HGButton(HGButton h1)
+        public HGButton(HGButton source)
         {
             // The copy always starts in Normal with no timer running. Text and tap duration are
             // not copied, so the copy has no text and a tap duration of 80.
-            Enabled = h1.Enabled;
-            DisabledColor = h1.DisabledColor;
-            DisabledColorLerp = h1.DisabledColorLerp;
+            Enabled = source.Enabled;
+            DisabledColor = source.DisabledColor;
+            DisabledColorLerp = source.DisabledColorLerp;
 
-            m_frArea = h1.m_frArea;
-            m_callback = h1.m_callback;
-            m_tag = h1.m_tag;
+            m_frArea = source.m_frArea;
+            m_callback = source.m_callback;
+            m_tag = source.m_tag;
 
-            m_texNormal = h1.m_texNormal;
-            TexSelected = h1.TexSelected;
-            TexPushed = h1.TexPushed;
+            m_texNormal = source.m_texNormal;
+            TexSelected = source.TexSelected;
+            TexPushed = source.TexPushed;
 
-            ColorPushed = h1.ColorPushed;
-            OffsetPushed = h1.OffsetPushed;
+            ColorPushed = source.ColorPushed;
+            OffsetPushed = source.OffsetPushed;
 
             m_state = HGButtonState.Normal;
             m_tapDelay = null;
@@ -280,7 +280,7 @@ namespace EvriVia.Graphics
         private HGButtonState m_state;
 
         private DurationTimer m_tapDelay;
-        private int m_iTapDuration = 80;
+        private int m_iTapDuration = s_iDefaultTapDuration;
         #endregion
     }
 }

@@ -32,9 +32,9 @@ namespace EvriVia.Graphics
         /// <summary>
         /// Only list types have a fixed vertex count per primitive. Any other type throws here.
         /// </summary>
-        private static int GetPrimitiveVertexCount(PrimitiveType b)
+        private static int GetPrimitiveVertexCount(PrimitiveType primitiveType)
         {
-            switch (b)
+            switch (primitiveType)
             {
                 case PrimitiveType.LineList:
                     return 2;
@@ -54,7 +54,7 @@ namespace EvriVia.Graphics
         /// </summary>
         public PrimitiveBatch(GraphicsDevice graphicsDevice, Vector2 vLogicalScreenDimensions)
         {
-            if (graphicsDevice == (GraphicsDevice)null)
+            if (graphicsDevice == null)
                 throw new ArgumentNullException("GraphicsDevice cannot be NULL");
 
             m_GraphicsDevice = graphicsDevice;

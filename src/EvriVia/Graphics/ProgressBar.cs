@@ -181,18 +181,18 @@ namespace EvriVia.Graphics
                     break;
             }
             // The fraction is remapped into the scaled range. Example: scale 0.8 turns progress 0,
-            // 50 and 100 into 0.1, 0.5 and 0.9. With Unspecified, scale stays 0, so i is always
+            // 50 and 100 into 0.1, 0.5 and 0.9. With Unspecified, scale stays 0, so fFill is always
             // 0.5.
-            float i = scale * fLittleProgress + (1-scale)/2;
+            float fFill = scale * fLittleProgress + (1-scale)/2;
 
             //calculate the sourcerect of the dynamic texture
             switch (_pbDirection)
             {
                 case ProgressBarDirection.Left:
                     // The source crop uses the dynamic texture's own pixel size, which may differ
-                    // from the static one. Left keeps the right-hand part, starting at (1-i) of
+                    // from the static one. Left keeps the right-hand part, starting at (1-fFill) of
                     // the width.
-                    _dynamicSourceRect.X = (int)((1-i) * _ptDynamicSize.X);
+                    _dynamicSourceRect.X = (int)((1-fFill) * _ptDynamicSize.X);
                     _dynamicSourceRect.Y = 0;
                     _dynamicSourceRect.Width = _ptDynamicSize.X - _dynamicSourceRect.X;
                     _dynamicSourceRect.Height = _ptDynamicSize.Y;
@@ -200,14 +200,14 @@ namespace EvriVia.Graphics
                 case ProgressBarDirection.Right:
                     _dynamicSourceRect.X = 0;
                     _dynamicSourceRect.Y = 0;
-                    // The int cast truncates. Example: i = 0.5 with a 101-pixel texture gives a
+                    // The int cast truncates. Example: fFill = 0.5 with a 101-pixel texture gives a
                     // 50-pixel crop.
-                    _dynamicSourceRect.Width = (int)(i * _ptDynamicSize.X);
+                    _dynamicSourceRect.Width = (int)(fFill * _ptDynamicSize.X);
                     _dynamicSourceRect.Height = _ptDynamicSize.Y;
                     break;
                 case ProgressBarDirection.Up:
                     _dynamicSourceRect.X = 0;
-                    _dynamicSourceRect.Y = (int)((1-i) * _ptDynamicSize.Y);
+                    _dynamicSourceRect.Y = (int)((1-fFill) * _ptDynamicSize.Y);
                     _dynamicSourceRect.Width = _ptDynamicSize.X;
                     _dynamicSourceRect.Height = _ptDynamicSize.Y - _dynamicSourceRect.Y;
                     break;
@@ -215,7 +215,7 @@ namespace EvriVia.Graphics
                     _dynamicSourceRect.X = 0;
                     _dynamicSourceRect.Y = 0;
                     _dynamicSourceRect.Width = _ptDynamicSize.X;
-                    _dynamicSourceRect.Height = (int)(i * _ptDynamicSize.Y);
+                    _dynamicSourceRect.Height = (int)(fFill * _ptDynamicSize.Y);
                     break;
                 case ProgressBarDirection.Unspecified:
                     break;
@@ -227,30 +227,30 @@ namespace EvriVia.Graphics
             switch (_pbDirection)
             {
                 case ProgressBarDirection.Left:
-                    // A Left fill is anchored to the right edge and grows leftward by Width*i.
-                    _frDynamicDestRect.X = frBackground.Right - frBackground.Width*i;
+                    // A Left fill is anchored to the right edge and grows leftward by Width*fFill.
+                    _frDynamicDestRect.X = frBackground.Right - frBackground.Width*fFill;
                     _frDynamicDestRect.Y = frBackground.Y;
-                    _frDynamicDestRect.Width = frBackground.Width*i;
+                    _frDynamicDestRect.Width = frBackground.Width*fFill;
                     _frDynamicDestRect.Height = frBackground.Height;
                     break;
                 case ProgressBarDirection.Right:
                     _frDynamicDestRect.X = frBackground.X;
                     _frDynamicDestRect.Y = frBackground.Y;
-                    _frDynamicDestRect.Width = frBackground.Width*i;
+                    _frDynamicDestRect.Width = frBackground.Width*fFill;
                     _frDynamicDestRect.Height = frBackground.Height;
                     break;
                 case ProgressBarDirection.Up:
                     _frDynamicDestRect.X = frBackground.X;
                     // An Up fill is anchored to the bottom edge and grows upward.
-                    _frDynamicDestRect.Y = frBackground.Bottom - frBackground.Height * i;
+                    _frDynamicDestRect.Y = frBackground.Bottom - frBackground.Height * fFill;
                     _frDynamicDestRect.Width = frBackground.Width;
-                    _frDynamicDestRect.Height = frBackground.Height*i;
+                    _frDynamicDestRect.Height = frBackground.Height*fFill;
                     break;
                 case ProgressBarDirection.Down:
                     _frDynamicDestRect.X = frBackground.X;
                     _frDynamicDestRect.Y = frBackground.Y;
                     _frDynamicDestRect.Width = frBackground.Width;
-                    _frDynamicDestRect.Height = frBackground.Height*i;
+                    _frDynamicDestRect.Height = frBackground.Height*fFill;
                     break;
                 case ProgressBarDirection.Unspecified:
                     break;
@@ -353,14 +353,14 @@ namespace EvriVia.Graphics
 
             if(_texDynamic != null)
             {
-                int t,u;
-                t = _texStatic.Width;
-                u = _texDynamic.Width;
+                int iStaticWidth,iDynamicWidth;
+                iStaticWidth = _texStatic.Width;
+                iDynamicWidth = _texDynamic.Width;
 
-                int v, w;
-                v = _texStatic.Height;
-                w = _texDynamic.Height;
-                _ptDynamicSize = new Point(u, w);
+                int iStaticHeight, iDynamicHeight;
+                iStaticHeight = _texStatic.Height;
+                iDynamicHeight = _texDynamic.Height;
+                _ptDynamicSize = new Point(iDynamicWidth, iDynamicHeight);
             }
         }
     }

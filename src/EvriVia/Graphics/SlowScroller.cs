@@ -20,7 +20,7 @@ namespace EvriVia.Graphics
     {
         #region Member Variables
         Vector2 vTextureSizeInGameWorldCoords;
-        Vector2 vTextureSizeInGameWorldCoordsMinusHalfScreenSize;
+        Vector2 vTextureSizeInGameWorldCoordsMinusScreenSize;
         Vector2 vTextureCenterGameWorldCoords;
         Vector2 vDir;
 
@@ -73,12 +73,12 @@ namespace EvriVia.Graphics
             // This holds the full texture size minus the full screen size, which is the range the
             // offset may take while the screen stays covered. The offset starts in the middle. In
             // the example above, the range is 160x160 and the start is (80,80).
-            this.vTextureSizeInGameWorldCoordsMinusHalfScreenSize = this.vTextureSizeInGameWorldCoords - vScreenSizeUnsize;
+            this.vTextureSizeInGameWorldCoordsMinusScreenSize = this.vTextureSizeInGameWorldCoords - vScreenSizeUnsize;
 
             //The farthest we can move the texture from the Upper Left corner is 
-            //vTextureSizeInGameWorldCoordsMinusHalfScreenSize pixels.
+            //vTextureSizeInGameWorldCoordsMinusScreenSize pixels.
 
-            vTextureCenterGameWorldCoords = this.vTextureSizeInGameWorldCoordsMinusHalfScreenSize / 2f;
+            vTextureCenterGameWorldCoords = this.vTextureSizeInGameWorldCoordsMinusScreenSize / 2f;
 
             DetermineRandomDir();
         }
@@ -87,7 +87,7 @@ namespace EvriVia.Graphics
         #region Private Methods
         bool IsTexWithinMaxBounds()
         {
-            FloatRect fr = new FloatRect(Vector2.Zero, vTextureSizeInGameWorldCoordsMinusHalfScreenSize);
+            FloatRect fr = new FloatRect(Vector2.Zero, vTextureSizeInGameWorldCoordsMinusScreenSize);
             return fr.Contains(vTextureCenterGameWorldCoords);
         }
         /// <summary>
@@ -97,7 +97,7 @@ namespace EvriVia.Graphics
         /// </summary>
         void DetermineRandomDir()
         {
-            // the giant texture will jump from the range [0, vTextureSizeInGameWorldCoordsMinusHalfScreenSize].
+            // the giant texture will jump from the range [0, vTextureSizeInGameWorldCoordsMinusScreenSize].
             if (IsTexWithinMaxBounds())
             {
                 //random dir pointing anywhere
@@ -109,7 +109,7 @@ namespace EvriVia.Graphics
                 if (vDir.X < 0f)
                     vDir.X *= -1f;
             }
-            else if (vTextureCenterGameWorldCoords.X > vTextureSizeInGameWorldCoordsMinusHalfScreenSize.X)
+            else if (vTextureCenterGameWorldCoords.X > vTextureSizeInGameWorldCoordsMinusScreenSize.X)
             {
                 vDir = HELPMATHXNA.GetRandomNormalizedVector2Signed();
                 if (vDir.X > 0f)
@@ -121,7 +121,7 @@ namespace EvriVia.Graphics
                 if (vDir.Y < 0f)
                     vDir.Y *= -1f;
             }
-            else if (vTextureCenterGameWorldCoords.Y > vTextureSizeInGameWorldCoordsMinusHalfScreenSize.Y)
+            else if (vTextureCenterGameWorldCoords.Y > vTextureSizeInGameWorldCoordsMinusScreenSize.Y)
             {
                 vDir = HELPMATHXNA.GetRandomNormalizedVector2Signed();
                 if (vDir.Y > 0f)
