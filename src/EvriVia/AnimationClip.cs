@@ -11,7 +11,7 @@ internal sealed class AnimationClip {
     /// <summary>
     /// Defaults to 60 frames per second.
     /// </summary>
-    public AnimationClip(Texture2D p_spriteSheet, int p_iFrames, string p_createdBy) : this(p_spriteSheet, p_iFrames, 60, p_createdBy) {
+    public AnimationClip(Texture2D p_spriteSheet, int p_iFrames, string p_createdBy) : this(p_spriteSheet, p_iFrames, GetDefaultFramesPerSecond(), p_createdBy) {
     }
 
     public AnimationClip(Texture2D p_spriteSheet, int p_iFrames, int p_iFramesPerSecond, string p_createdBy) {

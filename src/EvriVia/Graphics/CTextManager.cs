@@ -24,7 +24,7 @@ namespace EvriVia.Graphics
         public int m_iNumFontNames;
         private static readonly string[] m_szStaticFontNames_NoFallback = new string[] { StringLookup.bd(-1747054281), StringLookup.bd(-1747054326), StringLookup.bd(-1747054225), StringLookup.bd(-1747054213) };
         public static readonly char[] m_cStaticCharsWithBrokenKerning = new char[0];
-        private static float m_fMenuShadowOffsetPercentage = 0.08f;
+        private static float m_fMenuShadowOffsetPercentage = DefaultMenuShadowOffsetPercentage;
         /// <summary>
         /// Saved offsets for the push and pop pair; 4 is only the starting capacity.
         /// </summary>
