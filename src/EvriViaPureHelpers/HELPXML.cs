@@ -125,7 +125,7 @@ namespace EvriVia.PureHelpers
 
             // The float conversion throws on non-numeric text, and bAssertFound is never
             // consulted, so a missing element always yields fAlternate.
-            return (float)(float)element;
+            return (float)element;
         }
 
         public static string GetString(XContainer root, string szElementName, bool bAssertFound)
@@ -157,13 +157,13 @@ namespace EvriVia.PureHelpers
         }
 
 
-        public static string GetStringAttribute(XElement root, string szElementName, FailAction failAction)
+        public static string GetStringAttribute(XElement root, string szAttributeName, FailAction failAction)
         {
-            var szText = (string)root.Attribute(szElementName);
+            var szText = (string)root.Attribute(szAttributeName);
 
             if (szText == null)
             {
-                szText = ProcessMissingValueCase(failAction, null, IntegrityGuard.ad(123255800) + szElementName);
+                szText = ProcessMissingValueCase(failAction, null, IntegrityGuard.ad(123255800) + szAttributeName);
             }
 
             return szText;

@@ -494,8 +494,7 @@ namespace EvriVia.PureHelpers
                 {
                     return 0;
                 }
-                int iRetVal = m_iDurationMS - (int)m_tsTimePassed.TotalMilliseconds;
-                return iRetVal; 
+                return m_iDurationMS - (int)m_tsTimePassed.TotalMilliseconds;
             }
         }
         public float LerpValue
@@ -504,7 +503,7 @@ namespace EvriVia.PureHelpers
             {
                 // For example, 250 ms of a 1000 ms duration gives 0.25. A zero duration divides by
                 // zero. Infinity clamps to 1, but 0/0 is NaN, and Clamp passes NaN through.
-                float fRetVal = (float)m_tsTimePassed.TotalMilliseconds / (float)m_iDurationMS;
+                float fRetVal = (float)m_tsTimePassed.TotalMilliseconds / m_iDurationMS;
                 fRetVal = HELPMATH.Clamp(fRetVal, 0, 1);
                 return fRetVal;
             }
@@ -513,7 +512,7 @@ namespace EvriVia.PureHelpers
         {
             get
             {
-                float fRetVal = (float)m_tsTimePassed.TotalMilliseconds / (float)m_iDurationMS;
+                float fRetVal = (float)m_tsTimePassed.TotalMilliseconds / m_iDurationMS;
                 fRetVal = HELPMATH.Clamp(fRetVal, 0, 1);
                 // Applies ease-out to the clamped ratio. For example, 0.25 becomes 1 - 0.5^2.5,
                 // roughly 0.82.
@@ -554,7 +553,7 @@ namespace EvriVia.PureHelpers
         /// <summary>
         /// Ticks / 10000 is milliseconds. The cast to int keeps only the low 32 bits of that count.
         /// </summary>
-        public static Random Random = new Random((int)(DateTime.Now.Ticks / 10000));
+        public static Random Random = new Random((int)(DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond));
 
         private static readonly TimeSpan s_tsNegOneSecond = TimeSpan.FromSeconds(-1);
         private static readonly TimeSpan s_tsOneSecond = TimeSpan.FromSeconds(1);
@@ -585,15 +584,12 @@ namespace EvriVia.PureHelpers
         {
             int iCompareResult = string.Compare(sz1, sz2, StringComparison.OrdinalIgnoreCase);
 
-            bool bRetVal = iCompareResult == 0;
-
-            return bRetVal;
+            return iCompareResult == 0;
         }
         
         public static int StringCompareI(string sz1, string sz2)
         {
-            int iCompareResult = string.Compare(sz1, sz2, StringComparison.OrdinalIgnoreCase);
-            return iCompareResult;
+            return string.Compare(sz1, sz2, StringComparison.OrdinalIgnoreCase);
         }
 
         public static bool IsEmptyOrNull(string sz)

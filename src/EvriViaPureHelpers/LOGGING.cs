@@ -16,7 +16,7 @@ namespace EvriVia.PureHelpers
 		private Dictionary< string, bool > categories;
 		private int loggingLevel = 2;
 		private int numPadding = 8;
-		private bool bPadderHadInterestingInfo = false;
+		private bool bCategoryLogging = false;
 		
 		//
 		// ITERMINAL Members
@@ -107,7 +107,7 @@ namespace EvriVia.PureHelpers
 			var szPadding = string.Empty;
 			// Category padding is only built after EnableCategoryLogging; e.g. with numPadding 8,
 			// "NETWORKING" becomes "NETWORKI" and "IO" becomes "IO" plus six spaces.
-			if (bPadderHadInterestingInfo)
+			if (bCategoryLogging)
 			{
 				szPadding = szOptionalCategory;
 
@@ -214,7 +214,7 @@ namespace EvriVia.PureHelpers
         [Conditional("DEBUG")]
 		private void EnableCategoryLoggingDebug()
 		{
-			this.bPadderHadInterestingInfo = true;
+			this.bCategoryLogging = true;
 		}
 
 		public void DisableCategoryLogging()
@@ -225,7 +225,7 @@ namespace EvriVia.PureHelpers
         [Conditional("DEBUG")]
 		private void DisableCategoryLoggingDebug()
 		{
-			bPadderHadInterestingInfo = false;
+			bCategoryLogging = false;
 		}
 
 		public void SetCategories(string[] p_szCategories)

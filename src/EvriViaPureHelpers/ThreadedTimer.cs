@@ -35,7 +35,7 @@ namespace EvriVia.PureHelpers
 
 			// One tick is 100 nanoseconds, so 1e7 ticks is a second; 60 per second gives about
 			// 166666 ticks.
-			m_targetCallbackTimespan = new TimeSpan((long)(1e7f / fCallbackFrequency));
+			m_targetCallbackTimespan = new TimeSpan((long)(TimeSpan.TicksPerSecond / fCallbackFrequency));
 
 			m_timer = new Timer();
 			m_timer.Start();
