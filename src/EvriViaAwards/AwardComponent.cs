@@ -186,11 +186,11 @@ namespace EvriVia.Awards
       /// <summary>
       /// create the list of names
       /// </summary>
-      private static List<string> CreateFileDesc(AWARDDESC[] robots)
+      private static List<string> CreateFileDesc(AWARDDESC[] awardDescs)
       {
-         List<string> list = new List<string>(robots.Length);
+         List<string> list = new List<string>(awardDescs.Length);
 
-         foreach (var desc in robots)
+         foreach (var desc in awardDescs)
          {
             list.Add(desc.Name);
          }

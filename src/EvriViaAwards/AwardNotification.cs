@@ -132,37 +132,37 @@ namespace EvriVia.Awards
         /// Draws a pop-up at a given rectangle and alpha; bIsActive chooses between the earned and
         /// unearned icon.
         /// </summary>
-        public static void DrawAwardNotification(SpriteBatch spriteBatch, AWARDDESC awardDesc, AWARDINFODISPLAY displayInfo, FloatRect m_frActual, float m_fAlpha, bool bIsActive)
+        public static void DrawAwardNotification(SpriteBatch spriteBatch, AWARDDESC awardDesc, AWARDINFODISPLAY displayInfo, FloatRect frActual, float fAlpha, bool bIsActive)
         {
             Texture2D icon = bIsActive ? awardDesc.ActiveTexture : awardDesc.InactiveTexture;
-            Color colWhiteFade = HELPXNA.ApplyAlphaToColor(Color.White, m_fAlpha);
+            Color colWhiteFade = HELPXNA.ApplyAlphaToColor(Color.White, fAlpha);
             // The icon is a square fitted to the height less a border on both sides; height 100
             // with border 10 gives 80.
-            float fIconSize = m_frActual.Height - (displayInfo.BorderBitmap * 2);
-            float m_fMaxTextHeight = m_frActual.Height - (displayInfo.BorderText.Y * 2);
+            float fIconSize = frActual.Height - (displayInfo.BorderBitmap * 2);
+            float fMaxTextHeight = frActual.Height - (displayInfo.BorderText.Y * 2);
 
             // Position.
             Vector2 v_TextCenter;
             // The icon centre sits half a height in from the left, so the icon fills a square at
             // the left end.
-            Vector2 m_v_BitmapCenter = new Vector2(m_frActual.Left + m_frActual.Height / 2, m_frActual.Center.Y);
-            m_v_BitmapCenter.X += displayInfo.BitmapOffset;
+            Vector2 v_BitmapCenter = new Vector2(frActual.Left + frActual.Height / 2, frActual.Center.Y);
+            v_BitmapCenter.X += displayInfo.BitmapOffset;
             const int numberOfLines = 2;
             // Text gets the width left after the icon square and one border; width 400, height
             // 100, border 10 gives 290.
-            float fMaxStringWidth = m_frActual.Width - m_frActual.Height - displayInfo.BorderBitmap;
-            v_TextCenter = new Vector2(m_frActual.Right - displayInfo.BorderBitmap - fMaxStringWidth / 2, m_frActual.Center.Y);
+            float fMaxStringWidth = frActual.Width - frActual.Height - displayInfo.BorderBitmap;
+            v_TextCenter = new Vector2(frActual.Right - displayInfo.BorderBitmap - fMaxStringWidth / 2, frActual.Center.Y);
 
             // Determine size of each string, and resize larger ones.
-            float[] v_LineHeights = new float[] { (m_fMaxTextHeight * 0.4f), (m_fMaxTextHeight * 0.6f) };
+            float[] v_LineHeights = new float[] { (fMaxTextHeight * 0.4f), (fMaxTextHeight * 0.6f) };
             // The first line is the term with a colon, the second the award name, which takes the
             // larger share of the height.
             string[] v_LineStrings = new string[] { displayInfo.AwardTerm + ": ", awardDesc.Name };
             float[] v_LineWidths = new float[numberOfLines];
             for (int i = 0; i < numberOfLines; i++) v_LineWidths[i] = CTextManager.textManager.StringLengthFromHeight(v_LineStrings[i], displayInfo.Font, v_LineHeights[i]);
 
-            float[] v_FinalLineHeights = new float[2];
-            for (int i = 0; i < 2; i++)
+            float[] v_FinalLineHeights = new float[numberOfLines];
+            for (int i = 0; i < numberOfLines; i++)
             {
                 if (v_LineWidths[i] > fMaxStringWidth)
                 {
@@ -178,14 +178,14 @@ namespace EvriVia.Awards
             }
 
             // Draw Background.
-            HELPSPRITE.DrawSprite(spriteBatch, displayInfo.TexBG, m_frActual, 0f, SpriteEffects.None, colWhiteFade);
+            HELPSPRITE.DrawSprite(spriteBatch, displayInfo.TexBG, frActual, 0f, SpriteEffects.None, colWhiteFade);
 
             // Draw icon.
-            HELPSPRITE.DrawSpriteH(spriteBatch, icon, fIconSize, m_v_BitmapCenter, 0f, SpriteEffects.None, colWhiteFade);
+            HELPSPRITE.DrawSpriteH(spriteBatch, icon, fIconSize, v_BitmapCenter, 0f, SpriteEffects.None, colWhiteFade);
 
             // Draw Text.
-            Vector2 v_Position = new Vector2(v_TextCenter.X, m_frActual.Y + displayInfo.BorderText.Y);
-            for (int i = 0; i < 2; i++)
+            Vector2 v_Position = new Vector2(v_TextCenter.X, frActual.Y + displayInfo.BorderText.Y);
+            for (int i = 0; i < numberOfLines; i++)
             {
                 CTextManager.textManager.DrawString(spriteBatch, displayInfo.Font, v_LineStrings[i], v_Position, colWhiteFade, v_FinalLineHeights[i], eAlignHoriz.Center, eAlignVert.Top, false);
                 // Lines stack by their final heights, so a shrunk first line draws the second one

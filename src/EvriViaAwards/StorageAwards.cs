@@ -52,11 +52,11 @@ namespace EvriVia.Awards
         }
 
         // Called by the base class when loading to read data from the file.
-        protected override bool LoadActualData(BinaryReader r, int iFileOptionsVersion)
+        protected override bool LoadActualData(BinaryReader r, int iFileVersion)
         {
             // Defaults come first, so older versions load as all awards unearned.
             SetDefaults();
-            switch (iFileOptionsVersion)
+            switch (iFileVersion)
             {
                 case 1:
                 case 6:
