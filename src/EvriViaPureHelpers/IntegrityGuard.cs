@@ -757,8 +757,6 @@ namespace EvriVia.PureHelpers
 
         public static T EnumFromString<T>(string sz, bool bAssertOnFailure)
         {
-            T tEnumRetVal = default(T);
-
             if (sz == null)
             {
                 return default(T);
@@ -768,8 +766,7 @@ namespace EvriVia.PureHelpers
             // Parse. Null or undefined names give default(T).
             if (System.Enum.IsDefined(typeof(T), sz))
             {
-                tEnumRetVal = (T)Enum.Parse(typeof(T), sz, true);
-                return tEnumRetVal;
+                return (T)Enum.Parse(typeof(T), sz, true);
             }
             return default(T);
         }
