@@ -64,7 +64,7 @@ namespace EvriVia.Audio
         /// </summary>
         private bool m_bPaused = false;
         /// <summary>
-        /// When true, every playable sound is held in the state given by SetEnabled(true), whatever
+        /// When true, every playable sound is held in the state given by SetMuteMusic(true), whatever
         /// the audio state reports.
         /// </summary>
         private bool m_bAlwaysMuteMusic = false;
@@ -72,7 +72,7 @@ namespace EvriVia.Audio
         /// Holds the music-enabled state last applied to the sounds. It starts as true so the first
         /// refresh pushes the real state whenever music is off.
         /// </summary>
-        private bool m_bIgnoreGui = true;
+        private bool m_bMusicEnabled = true;
         /// <summary>
         /// Number of sounds active (playing) with this collection.
         /// </summary>
@@ -122,7 +122,7 @@ namespace EvriVia.Audio
         /// <summary>
         /// Set once all resources have been released; Update and Draw do nothing afterwards.
         /// </summary>
-        bool m_IsUpdated = false;
+        bool m_IsReleased = false;
         #endregion
 
         /// <summary>
@@ -143,7 +143,7 @@ namespace EvriVia.Audio
         {
             m_Content = content;
             m_name = szName;
-            m_bIgnoreGui = true;
+            m_bMusicEnabled = true;
 
             // Runs while there are no playable sounds yet, so it only records the current music
             // state.
@@ -304,7 +304,7 @@ namespace EvriVia.Audio
                 // For example, a factor of 2 gives 1, 0.5 gives -1, and 8 is clamped to 1. A
                 // factor of 0 or less gives -Infinity or NaN before the clamp.
                 float fPitch = GetMultiplicativePitchFromTimingFactor( m_fTimingFactor );
-                foreach ( IAudioControl ps in m_PlayableSounds.Values ) { ps.SetEnabled( fPitch ); }
+                foreach ( IAudioControl ps in m_PlayableSounds.Values ) { ps.SetPitchGlobal( fPitch ); }
             }
         }
 
@@ -314,7 +314,7 @@ namespace EvriVia.Audio
             set
             {
                 // These loops run without taking m_Lock, unlike Update.
-                foreach ( IAudioControl ps in m_PlayableSounds.Values ) { ps.SetValue( value ); }
+                foreach ( IAudioControl ps in m_PlayableSounds.Values ) { ps.SetVolumeGlobal( value ); }
                 m_fGlobalVolume = value;
             }
         }
@@ -324,7 +324,7 @@ namespace EvriVia.Audio
             get { return m_bPaused; }
             set
             {
-                foreach ( IAudioControl ps in m_PlayableSounds.Values ) { ps.SetValue( value ); }
+                foreach ( IAudioControl ps in m_PlayableSounds.Values ) { ps.SetForcedPause( value ); }
                 m_bPaused = value;
             }
         }
@@ -346,23 +346,23 @@ namespace EvriVia.Audio
         {
             bool bPlayingMusic = s_AudioState.IsMusicEnabled();
 
-            // While AlwaysMuteMusic is set, m_bIgnoreGui records music as off, the state the
+            // While AlwaysMuteMusic is set, m_bMusicEnabled records music as off, the state the
             // sounds are held in, so clearing it later applies the real state when music is on.
             if ( m_bAlwaysMuteMusic )
             {
                 foreach ( IAudioControl ps in m_PlayableSounds.Values )
                 {
-                    ps.SetEnabled( true );
+                    ps.SetMuteMusic( true );
                 }
-                m_bIgnoreGui = false;
+                m_bMusicEnabled = false;
             }
-            else if ( bPlayingMusic != m_bIgnoreGui )
+            else if ( bPlayingMusic != m_bMusicEnabled )
             {
                 foreach ( IAudioControl ps in m_PlayableSounds.Values )
                 {
-                    ps.SetEnabled( !bPlayingMusic );
+                    ps.SetMuteMusic( !bPlayingMusic );
                 }
-                m_bIgnoreGui = bPlayingMusic;
+                m_bMusicEnabled = bPlayingMusic;
             }
         }
 
@@ -508,7 +508,7 @@ namespace EvriVia.Audio
         public override void Update(GameTime gameTime)
         {
             // After ReleaseAllResources, no instance is updated or removed again.
-            if ( m_IsUpdated ) { return; }        // If we've released everything, then just return.
+            if ( m_IsReleased ) { return; }        // If we've released everything, then just return.
 
             m_RemoveLater.Clear();             // Sounds that aren't playing anymore will be added to this list as we iterate.
 
@@ -551,7 +551,7 @@ namespace EvriVia.Audio
         
         public override void Draw(GameTime gameTime)
         {
-            if ( m_IsUpdated ) { return; }        // If we've released everything, then just return.
+            if ( m_IsReleased ) { return; }        // If we've released everything, then just return.
 
             base.Draw(gameTime);
 
@@ -577,7 +577,7 @@ namespace EvriVia.Audio
 
                 // The instances stay in the dictionary after release; this flag is the only thing
                 // that stops further use of them.
-                m_IsUpdated = true;
+                m_IsReleased = true;
             }
         }
 
@@ -692,18 +692,18 @@ namespace EvriVia.Audio
             {
                 // The dictionary key and the id passed to the factory are the same value. Update
                 // removes by GetReferenceId, so the two must stay equal.
-                SoundInstanceFactory.Create( soundRecord, m_iNextPlayableSoundIndex, bDeleteAfterPlaybackIsDone, szName, m_funcLoggingCallback, out ret, out ps );
+                PlayableSound.Create( soundRecord, m_iNextPlayableSoundIndex, bDeleteAfterPlaybackIsDone, szName, m_funcLoggingCallback, out ret, out ps );
 
                 // Set its globals before it is stored.
-                ps.SetValue( this.VolumeGlobal );
-                ps.SetValue( this.PauseGlobal );
+                ps.SetVolumeGlobal( this.VolumeGlobal );
+                ps.SetForcedPause( this.PauseGlobal );
                 // This follows the same rule as RefreshMusicMuting, using the last applied music
                 // state.
-                if ( m_bAlwaysMuteMusic ) { ps.SetEnabled( true ); }
-                else { ps.SetEnabled( !m_bIgnoreGui ); }
-                ps.SetLooped( m_bPauseDebugSpew );
+                if ( m_bAlwaysMuteMusic ) { ps.SetMuteMusic( true ); }
+                else { ps.SetMuteMusic( !m_bMusicEnabled ); }
+                ps.SetLogSpam( m_bPauseDebugSpew );
                 m_PlayableSounds.Add(m_iNextPlayableSoundIndex, ps);
-                ps.SetEnabled( GetMultiplicativePitchFromTimingFactor( m_fTimingFactor ) );
+                ps.SetPitchGlobal( GetMultiplicativePitchFromTimingFactor( m_fTimingFactor ) );
                 // The counter only ever increases, so ids stay unique even after instances are
                 // removed.
                 m_iNextPlayableSoundIndex++;

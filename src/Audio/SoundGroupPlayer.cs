@@ -104,7 +104,7 @@ namespace EvriVia.Audio
                 case SoundGroupPlayerState.Playing:
                     // A looped sound never reaches Stopped, so with looping the player stays in
                     // Playing.
-                    if (m_ps.GetState1() == SoundState.Stopped)
+                    if (m_ps.GetState() == SoundState.Stopped)
                     {
                         RestartDelayTimer();
                     }

@@ -111,7 +111,7 @@ internal sealed class DelayTimer
     }
 }
 
-internal sealed class SoundInstanceFactory : IAudioControl, IPlayableSound
+internal sealed class PlayableSound : IAudioControl, IPlayableSound
 {
     // Id assigned by the Emitter.
     private readonly int id;
@@ -149,7 +149,7 @@ internal sealed class SoundInstanceFactory : IAudioControl, IPlayableSound
     private float volume = 1f;
     private Microsoft.Xna.Framework.Audio.SoundState preForcedState = Microsoft.Xna.Framework.Audio.SoundState.Stopped;
         
-    private SoundInstanceFactory(SoundEffectRecord soundData, int id, bool autoDispose, string nameInstance, LogCallbackFunction log)
+    private PlayableSound(SoundEffectRecord soundData, int id, bool autoDispose, string nameInstance, LogCallbackFunction log)
     {
         this.id = id;
         this.sound = soundData.Effect;
@@ -161,7 +161,7 @@ internal sealed class SoundInstanceFactory : IAudioControl, IPlayableSound
         
     public static void Create(SoundEffectRecord soundData, int id, bool autoDispose, string nameInstance, LogCallbackFunction log, out IPlayableSound soundInterface, out IAudioControl soundAdvancedControls)
     {
-        var emitterSound = new SoundInstanceFactory(soundData, id, autoDispose, nameInstance, log);
+        var emitterSound = new PlayableSound(soundData, id, autoDispose, nameInstance, log);
         soundInterface = emitterSound;
         soundAdvancedControls = emitterSound;
     }
@@ -275,7 +275,7 @@ internal sealed class SoundInstanceFactory : IAudioControl, IPlayableSound
         return this.globalPitch;
     }
 
-    public void SetEnabled(float value)
+    public void SetPitchGlobal(float value)
     {
         this.globalPitch = value;
         PropagatePitch();
@@ -314,14 +314,14 @@ internal sealed class SoundInstanceFactory : IAudioControl, IPlayableSound
         return this.volume;
     }
 
-    public void SetValue(float value)
+    public void SetVolumeGlobal(float value)
     {
         this.volume = value;
         PropagateVolume();
     }
 
     // Mutes the sound when it belongs to the Music category.
-    public void SetEnabled(bool value)
+    public void SetMuteMusic(bool value)
     {
         if (this.volumeForcedMute != value)
         {
@@ -431,7 +431,7 @@ internal sealed class SoundInstanceFactory : IAudioControl, IPlayableSound
         return this.wasForcedPause;
     }
 
-    public void SetValue(bool value)
+    public void SetForcedPause(bool value)
     {
         HandleInstantiation();
         bool wantsToPauseNow = value && !this.wasForcedPause;
@@ -482,7 +482,7 @@ internal sealed class SoundInstanceFactory : IAudioControl, IPlayableSound
         }
     }
 
-    public Microsoft.Xna.Framework.Audio.SoundState GetState1()
+    public Microsoft.Xna.Framework.Audio.SoundState GetState()
     {
         if (this.instance == null)
         {
@@ -498,9 +498,9 @@ internal sealed class SoundInstanceFactory : IAudioControl, IPlayableSound
     }
     public bool IsPlaying()
     {
-        return GetState1() == Microsoft.Xna.Framework.Audio.SoundState.Playing;
+        return GetState() == Microsoft.Xna.Framework.Audio.SoundState.Playing;
     }
-    public bool GetInstantiatedInstances()
+    public bool HasInstance()
     {
         return !(this.instance == null);
     }
@@ -549,7 +549,7 @@ internal sealed class SoundInstanceFactory : IAudioControl, IPlayableSound
         return this.logSpam;
     }
 
-    public void SetLooped(bool value)
+    public void SetLogSpam(bool value)
     {
         this.logSpam = value;
     }
@@ -585,19 +585,19 @@ internal sealed class SoundInstanceFactory : IAudioControl, IPlayableSound
         }
     }
 
-    private void Log(int category, string msg)
+    private void Log(int level, string msg)
     {
         if (logMethod != null)
         {
-            logMethod(this.nameInstance, category, msg);
+            logMethod(this.nameInstance, level, msg);
         }
     }
         
-    private void LogSpam(int category, string msg)
+    private void LogSpam(int level, string msg)
     {
         if (logSpam && logMethod != null)
         {
-            logMethod(this.nameInstance, category, msg);
+            logMethod(this.nameInstance, level, msg);
         }
     }
 }
@@ -688,7 +688,7 @@ internal sealed class RuntimeOptionAttribute : System.Attribute
         this.active = true;
     }
         
-    public bool IsEnabled
+    public bool Log
     {
         get
         {
@@ -700,7 +700,7 @@ internal sealed class RuntimeOptionAttribute : System.Attribute
         }
     }
         
-    public bool IsHidden
+    public bool Watch
     {
         get
         {
@@ -712,7 +712,7 @@ internal sealed class RuntimeOptionAttribute : System.Attribute
         }
     }
 
-    public string Description
+    public string Name
     {
         get
         {
@@ -724,7 +724,7 @@ internal sealed class RuntimeOptionAttribute : System.Attribute
         }
     }
 
-    public bool IsTracked
+    public bool Active
     {
         get
         {

@@ -31,7 +31,7 @@ public class AudioTests
 
 	static GameTime Elapsed(double ms) { return new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(ms)); }
 	static void Tick(GameComponent c) { c.Update(Elapsed(0)); }
-	static void WaitStopped(IPlayableSound s) { for (int i = 0; i < 100 && s.GetState1() != SoundState.Stopped; i++) Thread.Sleep(20); }
+	static void WaitStopped(IPlayableSound s) { for (int i = 0; i < 100 && s.GetState() != SoundState.Stopped; i++) Thread.Sleep(20); }
 	static object Field(object o, string name, Type t = null) { return (t ?? o.GetType()).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).GetValue(o); }
 	static SoundEffectInstance Instance(IPlayableSound s) { return (SoundEffectInstance)Field(s, "instance"); }
 	static string Next(SoundGroup g, int n) { return string.Concat(Enumerable.Range(0, n).Select(i => g.GetNextFriendlyName())); }

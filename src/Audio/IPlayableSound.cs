@@ -26,7 +26,7 @@ namespace EvriVia.Audio
         float VolumeLocal { get; set; }
         bool PauseLocal { get; set; }
         bool IsLooped { get; set; }
-        SoundState GetState1();
+        SoundState GetState();
     }
 
     /// <summary>
@@ -36,15 +36,15 @@ namespace EvriVia.Audio
     public interface IAudioControl
     {
         /// <summary>Global pitch, from the collection's TimingFactor.</summary>
-        void SetEnabled(float fGlobalPitch);
+        void SetPitchGlobal(float fGlobalPitch);
         /// <summary>True mutes the instance if it is in the Music category.</summary>
-        void SetEnabled(bool bMuteMusic);
+        void SetMuteMusic(bool bMuteMusic);
         /// <summary>Global volume.</summary>
-        void SetValue(float fGlobalVolume);
+        void SetVolumeGlobal(float fGlobalVolume);
         /// <summary>Global (forced) pause.</summary>
-        void SetValue(bool bPaused);
+        void SetForcedPause(bool bPaused);
         /// <summary>Turns the instance's debug spew on or off.</summary>
-        void SetLooped(bool bLogSpam);
+        void SetLogSpam(bool bLogSpam);
         void Stop();
         /// <summary>Disposes a finished instance and sets its removal request.</summary>
         void Update();
