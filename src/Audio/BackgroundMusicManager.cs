@@ -169,12 +169,12 @@ namespace EvriVia.Audio
         {
             // Elapsed seconds are summed until a full second has passed. For example, at 60 frames
             // per second, the check runs about every 60th frame.
-            m_TimeToNextCheck += (float)gameTime.ElapsedGameTime.TotalSeconds;
-            if (m_TimeToNextCheck >= 1f)
+            m_TimeSinceLastCheck += (float)gameTime.ElapsedGameTime.TotalSeconds;
+            if (m_TimeSinceLastCheck >= 1f)
             {
                 // The counter is reset to zero instead of having 1 subtracted, so the leftover
                 // time from overshooting is thrown away.
-                m_TimeToNextCheck = 0f;
+                m_TimeSinceLastCheck = 0f;
                 // This is refreshed only here and on activation, because GameHasControl is not
                 // reliable until music has been played once.
                 m_bGameHasControl = MediaPlayer.GameHasControl;
@@ -259,7 +259,7 @@ namespace EvriVia.Audio
         /// <summary>
         /// Stopwatch for checking up on the background music status once a second.
         /// </summary>
-        float m_TimeToNextCheck = 0f;
+        float m_TimeSinceLastCheck = 0f;
 
         /// <summary>
         /// Whether the game still has control, or not (i.e. the player alt-tabbed to another program, or for some other
