@@ -35,22 +35,22 @@ namespace EvriVia.HGPacking
 
         ///<summary>Decode a section of the buffer in place.</summary>
 		///<param name="bArray">Byte array.</param>
-		///<param name="iStart1">Start of the section.</param>
-		///<param name="iStart2">Length of the section.</param>
-		protected void Split(ref byte[] bArray, int iStart1, int iStart2)
+		///<param name="iStart">Start of the section.</param>
+		///<param name="iLength">Length of the section.</param>
+		protected void DecodeSection(ref byte[] bArray, int iStart, int iLength)
         {
             int i;
             uint iPlain, iXOR, iKEY_PRIME, iKEY_PRIME2;
 
             // Each decoded word is mixed with this constant to form the key for the next word, so
             // words must be decoded in order from the start of the section.
-            iKEY_PRIME = unchecked((uint)2155905152); // 0x80808080
-            iKEY_PRIME2 = unchecked((uint)4086854902); // 0xF39874F6
+            iKEY_PRIME = 2155905152; // 0x80808080
+            iKEY_PRIME2 = 4086854902; // 0xF39874F6
 
             // Only whole 4-byte words are decoded; with a length of 10, the last 2 bytes are left
             // as they are.
-            int iDestination = iStart1 + iStart2;
-            for (i = iStart1; i <= iDestination - 4; i += 4)
+            int iEnd = iStart + iLength;
+            for (i = iStart; i <= iEnd - 4; i += 4)
             {
                 // Turn the bytes into a number
                 iXOR = (uint)(((bArray[i] & 0xFF) << 24) + ((bArray[i + 1] & 0xFF) << 16) + ((bArray[i + 2] & 0xFF) << 8) + (bArray[i + 3] & 0xFF));

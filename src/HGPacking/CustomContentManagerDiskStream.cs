@@ -21,7 +21,7 @@ namespace EvriVia.HGPacking
             Stream stream = null;
             // Throws KeyNotFoundException when the name is not in the map, so check FileExists
             // first.
-            SharedPackingInfo.FileDescriptor hDesc = m_Seeds[assetName];
+            SharedPackingInfo.FileDescriptor hDesc = m_FileDescriptors[assetName];
             if (hDesc.IsInPack)
             {
                 // The pack file is reopened on every request and only this asset's slice is read
@@ -29,13 +29,13 @@ namespace EvriVia.HGPacking
                 stream = HELPSTORAGE.FileOpen(m_szWadFile);
                 stream.Seek(hDesc.Offset, SeekOrigin.Begin);
 
-                byte[] g_bTemp = new byte[hDesc.Size];
+                byte[] bSlice = new byte[hDesc.Size];
                 // Reads until the whole slice is filled.
-                stream.ReadExactly(g_bTemp, 0, hDesc.Size);
+                stream.ReadExactly(bSlice, 0, hDesc.Size);
                 // The slice is decoded from its own start, so the key chain restarts for each
                 // asset.
-                Split(ref g_bTemp, 0, hDesc.Size);
-                MemoryStream hMem = new MemoryStream(g_bTemp);
+                DecodeSection(ref bSlice, 0, hDesc.Size);
+                MemoryStream hMem = new MemoryStream(bSlice);
 
                 stream.Close();
                 return hMem;

@@ -43,14 +43,14 @@ namespace EvriVia.HGPacking
 
             wadFile.Close();
 
-            foreach (System.Collections.Generic.KeyValuePair<string, SharedPackingInfo.FileDescriptor> kvp in m_Seeds)
+            foreach (System.Collections.Generic.KeyValuePair<string, SharedPackingInfo.FileDescriptor> kvp in m_FileDescriptors)
             {
                 SharedPackingInfo.FileDescriptor fileDescriptor = kvp.Value;
                 if (fileDescriptor.IsInPack)
                 {
                     // Each packed asset is decoded once at load, starting its own key chain at its
                     // offset, so later opens need no decoding.
-                    Split(ref m_bDataWAD, fileDescriptor.Offset, fileDescriptor.Size);
+                    DecodeSection(ref m_bDataWAD, fileDescriptor.Offset, fileDescriptor.Size);
                 }
             }
         }
@@ -60,13 +60,12 @@ namespace EvriVia.HGPacking
             // The name is already lowercase after GetCorrectString; this also lowercases names
             // passed in directly.
             assetName = assetName.ToLower();
-            SharedPackingInfo.FileDescriptor hDesc = m_Seeds[assetName];
+            SharedPackingInfo.FileDescriptor hDesc = m_FileDescriptors[assetName];
             if (hDesc.IsInPack)
             {
                 // The stream is read-only over the shared buffer, so callers cannot alter the
                 // decoded pack.
-                MemoryStream hMem = new MemoryStream(this.m_bDataWAD, hDesc.Offset, hDesc.Size, false);
-                return hMem;
+                return new MemoryStream(this.m_bDataWAD, hDesc.Offset, hDesc.Size, false);
             }
             return base.OpenStream(assetName);
         }

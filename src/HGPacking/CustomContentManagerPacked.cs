@@ -14,7 +14,7 @@ namespace EvriVia.HGPacking
         /// Keys are lowercase, backslash-separated names with no ".xnb", as produced by
         /// GetCorrectString.
         /// </summary>
-        protected Dictionary<string, SharedPackingInfo.FileDescriptor> m_Seeds = new Dictionary<string, SharedPackingInfo.FileDescriptor>();
+        protected Dictionary<string, SharedPackingInfo.FileDescriptor> m_FileDescriptors = new Dictionary<string, SharedPackingInfo.FileDescriptor>();
 
 
 
@@ -24,14 +24,14 @@ namespace EvriVia.HGPacking
         {
             // The map is read and decoded before any asset can be looked up; a bad or missing map
             // makes the constructor fail.
-            m_Seeds = LoadMap(szMapFile);
+            m_FileDescriptors = LoadMap(szMapFile);
         }
 
 
         public override bool FileExists(string p_szAssetName)
         {
             string szAssetName = GetCorrectString(p_szAssetName);
-            return m_Seeds.ContainsKey(szAssetName);
+            return m_FileDescriptors.ContainsKey(szAssetName);
         }
         public override Stream FileOpen(string p_szAssetName)
         {
@@ -79,7 +79,7 @@ namespace EvriVia.HGPacking
             mapFile = null;
 
             // The whole map is decoded as one section, with a single key chain across it.
-            Split(ref mapData, 0, mapData.Length);
+            DecodeSection(ref mapData, 0, mapData.Length);
 
             MemoryStream memoryMap = new MemoryStream(mapData);
             BinaryReader mapReader = new BinaryReader(memoryMap);

@@ -30,7 +30,7 @@ public class PackingTests
 		return b;
 	}
 
-	/// <summary>The mirror of CustomContentManagerBase.Split: encodes a section the way the pack tool does.</summary>
+	/// <summary>The mirror of CustomContentManagerBase.DecodeSection: encodes a section the way the pack tool does.</summary>
 	static void Encode(byte[] b, int iStart, int iLength)
 	{
 		uint key = 0xF39874F6;
