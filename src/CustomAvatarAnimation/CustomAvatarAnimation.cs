@@ -154,7 +154,7 @@ namespace CustomAvatarAnimation
             // Picks a tick in [0, last keyframe ticks - 1). With the last keyframe at 10,000,000
             // ticks, the result is below 9,999,999.
             long maxTicks = Keyframes[Keyframes.Count - 1].Time.Ticks;
-            double proportion = (double)(maxTicks - 1) * _random.NextDouble();
+            double proportion = (maxTicks - 1) * _random.NextDouble();
             long tickOn = (long)proportion;
 
             CurrentPosition = new TimeSpan(tickOn);
