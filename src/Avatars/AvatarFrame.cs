@@ -200,7 +200,7 @@ namespace EvriVia.Avatars
     public void SetRandomRotation()
     {
       // Yaw only, random in [0, 2π); pitch and roll are cleared.
-      myAvatarRenderer.Rotation = new Vector3(0.0f, EvriVia.PureHelpers.HELPMATH.GetRandomFloatUnsigned((float)(2 * Math.PI)), 0.0f);
+      myAvatarRenderer.Rotation = new Vector3(0.0f, EvriVia.PureHelpers.HELPMATH.GetRandomFloatUnsigned(MathHelper.TwoPi), 0.0f);
     }
     public void SetZeroRotation()
     {
@@ -379,19 +379,18 @@ namespace EvriVia.Avatars
     {
       get
       {
-        float fCylinderHeight = myAvatarRenderer.Scale / 2.0f;
+        float fRadius = myAvatarRenderer.Scale / 2.0f;
         // This is a sphere through the estimated mid point with radius half the scale, so at scale
         // 6 it is 3 units around a point 3 units up. It is a cheap pick volume, not a fit to the
         // bones.
-        return new BoundingSphere(MidPosition, fCylinderHeight);
+        return new BoundingSphere(MidPosition, fRadius);
       }
     }
 
     public Nullable<float> IntersectedByRay(Ray ray)
     {
       // Null means a miss; otherwise it is the distance along the ray to the estimated sphere.
-      Nullable<float> nTest = BoundingSphereEst.Intersects(ray);
-      return nTest;
+      return BoundingSphereEst.Intersects(ray);
     }
 
 
@@ -520,10 +519,8 @@ namespace EvriVia.Avatars
       DebugLogger.Log(QuadaNex.verbositylevels.Debug, "  Starting preset animation for " + avatarAnimationPreset.ToString() + " (start)");
       m_bLoopingAnimation = p_bLoopingAnimation;
 
-      int iPreset = (int)avatarAnimationPreset;
-      AvatarAnimationPreset aap = (AvatarAnimationPreset)iPreset;
       // Create an animation
-      this.m_PresetAnimation = new AvatarAnimation(aap);
+      this.m_PresetAnimation = new AvatarAnimation(avatarAnimationPreset);
       this.m_PresetAnimation.CurrentPosition = TimeSpan.Zero;
 
       myAnimationSource = AnimationSource.Preset;
@@ -606,7 +603,7 @@ namespace EvriVia.Avatars
     {
       // Speed scales time for the animation only; springs and blinking below use the raw elapsed
       // time. A speed of 0.5 turns 16 ms into 8 ms.
-      TimeSpan tsElapsedWithSpeed = new TimeSpan((long)((float)tsElapsed.Ticks * myfAnimationSpeed));
+      TimeSpan tsElapsedWithSpeed = new TimeSpan((long)(tsElapsed.Ticks * myfAnimationSpeed));
       // Update our animation position etc
       switch (myAnimationSource)
       {
@@ -670,8 +667,7 @@ namespace EvriVia.Avatars
 
     public Vector3 GetLocationOfBoneInWorldSpace(AvatarBone bone)
     {
-      Vector3 v3 = myAvatarRenderer.GetLocationOfBoneInWorldSpace(bone);
-      return v3;
+      return myAvatarRenderer.GetLocationOfBoneInWorldSpace(bone);
     }
 
     // simple for now, remove if more complex events demand a different model (e.g. move to earlier in the update frame, require updateing the bone matrices multiple times)
@@ -782,9 +778,9 @@ namespace EvriVia.Avatars
     private AvatarRendererW myAvatarRenderer;
     private bool myFollowMode = false;
 
-    private int m_iBlinkDurationMS = 80;
-    private int m_iMinTimeBetweenBlinks = 200;
-    private int m_iMaxTimeBetweenBlinks = 5000;
+    private int m_iBlinkDurationMS = m_iDefaultBlinkDurationMS;
+    private int m_iMinTimeBetweenBlinks = m_iDefaultMinTimeBetweenBlinks;
+    private int m_iMaxTimeBetweenBlinks = m_iDefaultMaxTimeBetweenBlinks;
     private const int m_iDefaultBlinkDurationMS = 80;
     private const int m_iDefaultMinTimeBetweenBlinks = 200;
     private const int m_iDefaultMaxTimeBetweenBlinks = 5000;
@@ -793,7 +789,7 @@ namespace EvriVia.Avatars
     /// The size must match AvatarRendererW.BoneCount (71); Update copies the animation's list into
     /// this array.
     /// </summary>
-    private Matrix[] m_myBoneTransforms = new Matrix[71]; // hard code for now
+    private Matrix[] m_myBoneTransforms = new Matrix[AvatarRendererW.BoneCount];
     private AvatarSpringManager myAvatarSpringManager;
     private BlinkState m_BlinkState;
 

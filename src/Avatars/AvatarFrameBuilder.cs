@@ -80,8 +80,8 @@ internal sealed class AvatarFrameBuilder
         total_to_do = toAdd.Length;
 
         bool[] currentJobs = new bool[total_to_do];
-        RunningThread[] runningThreads = new RunningThread[(int)num_threads];
-        StartRunningThreads(toDo, (int)num_threads, runningThreads);
+        RunningThread[] runningThreads = new RunningThread[num_threads];
+        StartRunningThreads(toDo, num_threads, runningThreads);
 
 
         AvatarFrame[] result;
@@ -93,9 +93,9 @@ internal sealed class AvatarFrameBuilder
         }
 
         int[] threadJobNumber;
-        threadJobNumber = new int[(int)num_threads];
+        threadJobNumber = new int[num_threads];
 
-        for (thread = 0; thread < (int)num_threads; thread++)
+        for (thread = 0; thread < num_threads; thread++)
         {
             threadJobNumber[thread] = -1;
         }
@@ -108,7 +108,7 @@ internal sealed class AvatarFrameBuilder
         {
             // Only enabled, idle threads get a job. The data_submit check stops GetNextJob once
             // every job is handed out.
-            for (thread = 0; (thread < (int)num_threads) && (data_submit < total_to_do); ++thread)
+            for (thread = 0; (thread < num_threads) && (data_submit < total_to_do); ++thread)
             {
                 if ((toDo[thread] == true) && (threadJobNumber[thread] == -1))
                 {
@@ -119,7 +119,7 @@ internal sealed class AvatarFrameBuilder
                     data_submit++;
                 }
             }
-            for (thread = 0; (thread < (int)num_threads) && (data_done < total_to_do); ++thread)
+            for (thread = 0; (thread < num_threads) && (data_done < total_to_do); ++thread)
             {
                 // threadJobNumber puts each frame at the same index as its input. Resetting it to
                 // -1 marks the thread idle for the next submit pass.

@@ -181,9 +181,7 @@ namespace EvriVia.Avatars
       Matrix translationMatrix = Matrix.CreateTranslation(myPosition);
 
       // XNA uses row vectors, so this scales first, then rotates, then translates.
-      Matrix combinedNoRotationTest = scaleMatrix * rotationMatrix * translationMatrix;
-
-      return combinedNoRotationTest;
+      return scaleMatrix * rotationMatrix * translationMatrix;
     }
 
     public AvatarRendererState State
@@ -265,8 +263,7 @@ namespace EvriVia.Avatars
     {
       // This is only valid after BoneTransforms has been set; until then every bone is at the
       // origin.
-      Vector3 v3 = myBonesInWorldSpace[(int)bone].Translation;
-      return v3;
+      return myBonesInWorldSpace[(int)bone].Translation;
     }
 
     public void Draw(AvatarExpression expression)
@@ -277,7 +274,7 @@ namespace EvriVia.Avatars
       if (myCurrentBoneTransforms != null)
       {
         myAvatarRenderer.World = GetAdditionalWorldTransform();
-        myAvatarRenderer.Draw((IList<Matrix>)myCurrentBoneTransforms, expression);
+        myAvatarRenderer.Draw(myCurrentBoneTransforms, expression);
       }
     }
 
@@ -319,8 +316,8 @@ namespace EvriVia.Avatars
       {
         if (myDrawBoundingSphereBody)
         {
-          Matrix matt = myBonesInWorldSpace[(int)AvatarBone.Root];
-          DebugShapeRenderer.AddBoundingSphere(new BoundingSphere(matt.Translation, 1.0f), Color.LightBlue);
+          Matrix rootMatrix = myBonesInWorldSpace[(int)AvatarBone.Root];
+          DebugShapeRenderer.AddBoundingSphere(new BoundingSphere(rootMatrix.Translation, 1.0f), Color.LightBlue);
         }
 
         if (myDrawBones)
@@ -346,10 +343,10 @@ namespace EvriVia.Avatars
     private void DebugRendererPlaceNearRootBone()
     {
       // This is a box from the feet up to the scale height, scale units wide, centred on Position.
-      Vector3 half = new Vector3(-myScale / 2, 0.0f, -myScale / 2);
-      Vector3 halF = new Vector3(myScale / 2, myScale, myScale / 2);
+      Vector3 vMinOffset = new Vector3(-myScale / 2, 0.0f, -myScale / 2);
+      Vector3 vMaxOffset = new Vector3(myScale / 2, myScale, myScale / 2);
 
-      BoundingBox bbox = new BoundingBox(myPosition + half, myPosition + halF);
+      BoundingBox bbox = new BoundingBox(myPosition + vMinOffset, myPosition + vMaxOffset);
 
       DebugShapeRenderer.AddBoundingBox(bbox, Color.White);
     }

@@ -14,17 +14,15 @@ namespace EvriVia.Avatars
         /// Spins on IsCompleted without sleeping, holding the calling thread until the profile
         /// fetch ends.
         /// </summary>
-        private static AvatarDescription GetAvatarToAddInternal(SignedInGamer SIG)
+        private static AvatarDescription GetAvatarToAddInternal(SignedInGamer signedInGamer)
         {
-            var iascBegAsyncState = AvatarDescription.BeginGetFromGamer(SIG, null, null);
+            var iascBegAsyncState = AvatarDescription.BeginGetFromGamer(signedInGamer, null, null);
 
             while (!iascBegAsyncState.IsCompleted)
             {
             }
 
-            var returnValue = AvatarDescription.EndGetFromGamer(iascBegAsyncState);
-
-            return returnValue;
+            return AvatarDescription.EndGetFromGamer(iascBegAsyncState);
         }
 
         /// <summary>
@@ -33,26 +31,24 @@ namespace EvriVia.Avatars
         /// </summary>
         public static AVATARTOADD GetAvatarToAdd(PlayerIndex index)
         {
-            var SIG = HELPGAMER.IsPlayerSignedIn(index);
-            AvatarDescription ad2;
+            var signedInGamer = HELPGAMER.IsPlayerSignedIn(index);
+            AvatarDescription avatarDescription;
 
-            if (SIG != null)
+            if (signedInGamer != null)
             {
-                ad2 = GetAvatarToAddInternal(SIG);
+                avatarDescription = GetAvatarToAddInternal(signedInGamer);
 
-                if (!ad2.IsValid)
+                if (!avatarDescription.IsValid)
                 {
-                    ad2 = AvatarDescription.CreateRandom();
+                    avatarDescription = AvatarDescription.CreateRandom();
                 }
             }
             else
             {
-                ad2 = AvatarDescription.CreateRandom();
+                avatarDescription = AvatarDescription.CreateRandom();
             }
 
-            var returnValue = new AVATARTOADD(SIG != null ? SIG.Gamertag : BLANK, ad2);
-
-            return returnValue;
+            return new AVATARTOADD(signedInGamer != null ? signedInGamer.Gamertag : BLANK, avatarDescription);
         }
     }
 }

@@ -16,7 +16,7 @@ namespace EvriVia.Avatars
 
         private bool ExitReady;
 
-        private volatile AvatarJobState RenderMode;
+        private volatile AvatarJobState JobState;
 
         private AVATARTOADD JobAvatar;
         private AvatarFrame ReadyJob;
@@ -27,7 +27,7 @@ namespace EvriVia.Avatars
             this.ExitReady = false;
             this.mainThread = null;
             this._iThread = iThread;
-            this.RenderMode = AvatarJobState.NothingToDo;
+            this.JobState = AvatarJobState.NothingToDo;
         }
 
         public void StartYourThread()
@@ -41,15 +41,15 @@ namespace EvriVia.Avatars
         /// JobAvatar is written before the state flips to active so the worker reads the new
         /// avatar.
         /// </summary>
-        public void SubmitJob(AVATARTOADD a)
+        public void SubmitJob(AVATARTOADD avatar)
         {
-            JobAvatar = a;
-            RenderMode = AvatarJobState.ShallBeActive;
+            JobAvatar = avatar;
+            JobState = AvatarJobState.ShallBeActive;
         }
 
         public bool IsDataReady()
         {
-            return RenderMode == AvatarJobState.DataIsReady;
+            return JobState == AvatarJobState.DataIsReady;
         }
 
         /// <summary>
@@ -58,21 +58,20 @@ namespace EvriVia.Avatars
         /// </summary>
         public AvatarFrame GetData()
         {
-            RenderMode = AvatarJobState.NothingToDo;
+            JobState = AvatarJobState.NothingToDo;
             return ReadyJob;
         }
         
         private void ManageThread()
         {
-            Thread CT = Thread.CurrentThread;
             // Binds this thread to the core given by iThread, so that value must be a valid core
             // index.
-            CT.SetProcessorAffinity(_iThread);
+            Thread.CurrentThread.SetProcessorAffinity(_iThread);
 
             while (ExitFlag == false)
             {
                 // Polls every 5 ms while idle or while a finished frame waits to be collected.
-                while ((RenderMode == AvatarJobState.NothingToDo || RenderMode == AvatarJobState.DataIsReady) && !ExitFlag)
+                while ((JobState == AvatarJobState.NothingToDo || JobState == AvatarJobState.DataIsReady) && !ExitFlag)
                 {
                     Thread.Sleep(5);
                     continue;
@@ -80,7 +79,7 @@ namespace EvriVia.Avatars
                 if (!ExitFlag)
                 {
                     ReadyJob = new AvatarFrame(JobAvatar);
-                    RenderMode = AvatarJobState.DataIsReady;
+                    JobState = AvatarJobState.DataIsReady;
                 }
             }
 
