@@ -17,8 +17,8 @@ internal sealed class AnimationTrack
     CustomAvatarAnimation.CustomAvatarAnimationData fromCustomAnimationData;
 
     List<int> toIDXs = null;
-    float mFromBlendTime;
-    float mToBlendTime;
+    float mFadeInTime;
+    float mFadeOutTime;
     bool nonCrossFadeSingleAnimationMode;
 
     TimeSpan mTimeElapsed = TimeSpan.Zero;
@@ -29,28 +29,28 @@ internal sealed class AnimationTrack
     public AnimationTrack(
         CustomAvatarAnimation.CustomAvatarAnimationData fromCustomAnimationData,
         List<int> toIDX,
-        float blendTime_AnimationDuration,
-        float animationPlayFadeTime, bool nonCrossFadeSingleAnimationMode
+        float fadeInTime,
+        float fadeOutTime, bool nonCrossFadeSingleAnimationMode
         )
     {
         this.nonCrossFadeSingleAnimationMode = nonCrossFadeSingleAnimationMode;
         if (!this.nonCrossFadeSingleAnimationMode)
         {
             //limit  fade
-            if (blendTime_AnimationDuration + animationPlayFadeTime >= fromCustomAnimationData.Length.TotalMilliseconds / 2f)
+            if (fadeInTime + fadeOutTime >= fromCustomAnimationData.Length.TotalMilliseconds / 2f)
             {
                 // Both times become a quarter of the length, so together they use half. Example: a
                 // 1000 ms clip with 300 + 300 ms gets 250 ms each.
-                blendTime_AnimationDuration = animationPlayFadeTime = (float)fromCustomAnimationData.Length.TotalMilliseconds / 4f;
-                DebugLogger.Write(2, "Animation " + fromCustomAnimationData.Name + " (" + fromCustomAnimationData.Length.TotalMilliseconds + "ms) is too short for blend time + fade time (fade times are LIMITED to " + blendTime_AnimationDuration + "ms)!");
+                fadeInTime = fadeOutTime = (float)fromCustomAnimationData.Length.TotalMilliseconds / 4f;
+                DebugLogger.Write(2, "Animation " + fromCustomAnimationData.Name + " (" + fromCustomAnimationData.Length.TotalMilliseconds + "ms) is too short for blend time + fade time (fade times are LIMITED to " + fadeInTime + "ms)!");
             }
         }
         this.fromCustomAnimationData = fromCustomAnimationData;
 
         this.fromAnimationPlayer = new CustomAvatarAnimation.CustomAvatarAnimationPlayer(fromCustomAnimationData.Name, fromCustomAnimationData.Length, fromCustomAnimationData.Keyframes, null);
         this.toIDXs = toIDX;
-        this.mFromBlendTime = blendTime_AnimationDuration;
-        this.mToBlendTime = animationPlayFadeTime;
+        this.mFadeInTime = fadeInTime;
+        this.mFadeOutTime = fadeOutTime;
         this.mTimeElapsed = TimeSpan.Zero;
     }
 
@@ -76,7 +76,7 @@ internal sealed class AnimationTrack
 
     public void SkipFadeIn()
     {
-        this.mFromBlendTime = 0f;
+        this.mFadeInTime = 0f;
     }
 
     /// <summary>
@@ -89,10 +89,10 @@ internal sealed class AnimationTrack
 
         float fMS = (float)this.mTimeElapsed.TotalMilliseconds;
         fWeight = 1f;
-        if (this.mFromBlendTime > 0f)
-            fWeight = Math.Min(fWeight, fMS / this.mFromBlendTime);
-        if (!this.nonCrossFadeSingleAnimationMode && this.mToBlendTime > 0f)
-            fWeight = Math.Min(fWeight, ((float)this.fromCustomAnimationData.Length.TotalMilliseconds - fMS) / this.mToBlendTime);
+        if (this.mFadeInTime > 0f)
+            fWeight = Math.Min(fWeight, fMS / this.mFadeInTime);
+        if (!this.nonCrossFadeSingleAnimationMode && this.mFadeOutTime > 0f)
+            fWeight = Math.Min(fWeight, ((float)this.fromCustomAnimationData.Length.TotalMilliseconds - fMS) / this.mFadeOutTime);
         fWeight = MathHelper.Clamp(fWeight, 0f, 1f);
     }
 }

@@ -15,7 +15,7 @@ namespace EvriVia.Avatars
     public class AvatarAnimationManager
     {
         const float DefaultFadeMS = 200f;
-        const int AvatarLogCategory = 2;
+        const int AvatarLogLevel = 2;
 
         /// <summary>
         /// Shared by all instances and built once, holding one identity matrix per avatar bone.
@@ -104,10 +104,10 @@ namespace EvriVia.Avatars
         /// </summary>
         static AvatarBone[] GetBones(AnimationBodyPartID BodyPartID)
         {
-            foreach (BodyPartBones aNIO in m_AnimationIDAndBoneIDs)
+            foreach (BodyPartBones animationIDAndBoneIDs in m_AnimationIDAndBoneIDs)
             {
-                if (aNIO.bodyPartId == BodyPartID)
-                    return aNIO.bones;
+                if (animationIDAndBoneIDs.bodyPartId == BodyPartID)
+                    return animationIDAndBoneIDs.bones;
             }
 
             return null;
@@ -136,11 +136,11 @@ namespace EvriVia.Avatars
         /// </summary>
         AnimationCursor GetTrack(AnimationBodyPartID BodyPartID)
         {
-            foreach (BodyPartBinding tAAID in m_TrackAndAnimationIDs)
+            foreach (BodyPartBinding trackAndAnimationID in m_TrackAndAnimationIDs)
             {
-                if (tAAID.bodyPartId == BodyPartID)
+                if (trackAndAnimationID.bodyPartId == BodyPartID)
                 {
-                    return tAAID.cursor;
+                    return trackAndAnimationID.cursor;
                 }
             }
 
@@ -166,14 +166,14 @@ namespace EvriVia.Avatars
                 if (m_FadeInMS + m_FadeOutMS > cad.Length.TotalMilliseconds / 2)
                 {
                     fFadeIn = fFadeOut = (float) cad.Length.TotalMilliseconds/4;
-                    DebugLogger.WriteLine(AvatarLogCategory, "Non-looping animation side modified on animation: " + cad.Name + " duration: " +
+                    DebugLogger.WriteLine(AvatarLogLevel, "Non-looping animation side modified on animation: " + cad.Name + " duration: " +
                                      cad.Length.TotalMilliseconds.ToString() + " to new FadeIn: " + fFadeIn + " FadeOut: " + fFadeOut);
                 }
             }
 
 
             CrossfadeResult aResult = track.StartAnimation(cad, BoneIDList, fFadeIn, fFadeOut, bLooping, bQueue);
-            DebugLogger.WriteLine(AvatarLogCategory, "Move: " + cad.Name + " Looping: " + bLooping +
+            DebugLogger.WriteLine(AvatarLogLevel, "Move: " + cad.Name + " Looping: " + bLooping +
                              " Queue: " + bQueue + " ActionResult: " + aResult);
 
             // Set at once so the flag reads true before the next Update samples the track.
@@ -216,14 +216,14 @@ namespace EvriVia.Avatars
             {
                 if (trackAndAnimationID.cursor.IsPlaying())
                 {
-                    FullBoneList fTemp;
+                    FullBoneList partBones;
                     float fWeight;
 
-                    trackAndAnimationID.cursor.Sample(out fTemp, out fWeight);
+                    trackAndAnimationID.cursor.Sample(out partBones, out fWeight);
                     
                     // Blends in track order (root, arms, legs, head), each over the result so far,
                     // touching only that part's bones and weighted by its fade.
-                    m_FBL = FullBoneList.AnimationBlend(m_FBL, fTemp, GetAnimatableBonesFromBodyPart(trackAndAnimationID.bodyPartId), fWeight);
+                    m_FBL = FullBoneList.AnimationBlend(m_FBL, partBones, GetAnimatableBonesFromBodyPart(trackAndAnimationID.bodyPartId), fWeight);
                     m_AllTracksAreEmpty = false;
                 }
             }
@@ -235,9 +235,9 @@ namespace EvriVia.Avatars
         }
 
         [Conditional("DEBUG")]
-        static void Log(int category, string message)
+        static void Log(int iLevel, string message)
         {
-            DebugLogger.WriteLine(category, message);
+            DebugLogger.WriteLine(iLevel, message);
         }
 
         public bool AllTracksAreEmpty

@@ -108,20 +108,16 @@ namespace EvriVia.Avatars
 
             // Neutral is listed first, so a random resting pick can return the plain face as well
             // as a fidget.
-            AvatarExpression[] xExpressionsTemp = new AvatarExpression[]
+            roamingExpressions = new AvatarExpression[]
             {   expressionNeutral, roamingExpression_Blink, roamingExpression_ClosedForLongTime,
                 roamingExpression_EyebrowBall, roamingExpression_EyebrowGrimace, roamingExpression_LooksLeft,
                 roamingExpression_LooksRight, roamingExpression_Wiggle};
 
-            roamingExpressions = xExpressionsTemp;
-
             // Keep this order the same as the expression array above; adding an expression means
             // adding its name at the same index.
-            string[] sExpressionNameTemp = new string[]
+            roamingExpressionNames = new string[]
             { StringDecoder.Decode(-2024525680), "Blink", "Closed For Long Time", "EyebrowBall", "EyebrowGrimace",
                 "LooksLeft", "LooksRight", "Wiggle" };
-
-            roamingExpressionNames = sExpressionNameTemp;
 
             bInitialized = true;
         }

@@ -8,7 +8,7 @@ namespace EvriVia.Avatars {
         /// One slot per AvatarBone value, indexed by the bone cast to int; bones with no spring
         /// stay null and are skipped by Update.
         /// </summary>
-        private readonly SpringV3[] _springArray = new SpringV3[71];
+        private readonly SpringV3[] _springArray = new SpringV3[AvatarRendererW.BoneCount];
         
         public AvatarSpringManager() {
         }

@@ -12,7 +12,7 @@ namespace EvriVia.Avatars {
         private readonly Int32 _iMaxTimeBetweenBlinks;
         private readonly Int32 _iBlinkDurationMS;
         private Int32 _iTimeLeftInCurrentStateMS;
-        private Boolean _fNotBlinking = true;
+        private Boolean _bNotBlinking = true;
 
         
         public BlinkState(Int32 iBlinkDurationMS, Int32 iMinTimeBetweenBlinks, Int32 iMaxTimeBetweenBlinks) {
@@ -24,7 +24,7 @@ namespace EvriVia.Avatars {
         
         public Boolean Blinking {
             get {
-                return !this._fNotBlinking;
+                return !this._bNotBlinking;
             }
         }
         
@@ -35,7 +35,7 @@ namespace EvriVia.Avatars {
             // Only one transition happens per Update, however large the elapsed time, and any
             // overshoot is discarded.
             if ((this._iTimeLeftInCurrentStateMS < 0)) {
-                if (this._fNotBlinking) {
+                if (this._bNotBlinking) {
                     this._transitionToBlinkState();
                     return;
                 }
@@ -44,14 +44,14 @@ namespace EvriVia.Avatars {
         }
         
         private void _reset() {
-            this._fNotBlinking = true;
+            this._bNotBlinking = true;
             // Next's upper bound is exclusive: with 2000 and 6000 the open phase lasts 2000 to
             // 5999 ms. Min above max makes Next throw.
             this._iTimeLeftInCurrentStateMS = HELPGENERIC.Random.Next(this._iMinTimeBetweenBlinks, this._iMaxTimeBetweenBlinks);
         }
         
         private void _transitionToBlinkState() {
-            this._fNotBlinking = false;
+            this._bNotBlinking = false;
             this._iTimeLeftInCurrentStateMS = this._iBlinkDurationMS;
         }
     }

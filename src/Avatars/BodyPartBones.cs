@@ -10,10 +10,10 @@ internal struct BodyPartBones
 {
     public AnimationBodyPartID bodyPartId;
     public AvatarBone[] bones;
-    public BodyPartBones(AnimationBodyPartID animType, AvatarBone[] avatarBones)
+    public BodyPartBones(AnimationBodyPartID bodyPartID, AvatarBone[] avatarBones)
     {
 
-        this.bodyPartId = animType;
+        this.bodyPartId = bodyPartID;
         this.bones = avatarBones;
     }
 

@@ -17,7 +17,7 @@ namespace EvriVia.Avatars
 			// Sized to the 71 bones in ParentBones and BindPose, so every bone index used with it
 			// must stay below 71. Each call allocates a new array, so a reference kept to the old
 			// array no longer sees later changes.
-			FakePoses.AnimationPose = new Matrix[71];
+			FakePoses.AnimationPose = new Matrix[AvatarRendererW.BoneCount];
 			for (int i = 0; i < FakePoses.AnimationPose.Length; i++)
 			{
 				// Identity leaves a bone unchanged, so right after Initialize this pose moves no

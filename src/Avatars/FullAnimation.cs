@@ -143,12 +143,12 @@ namespace EvriVia.Avatars
 			{
 				caaFile = file;
 
-				for (j = 0; j < caaFile.Keyframes.Count - 71; j += 71)
+				for (j = 0; j < caaFile.Keyframes.Count - AvatarRendererW.BoneCount; j += AvatarRendererW.BoneCount)
 				{
-					TimeSpan frameStart = caaFile.Keyframes[j + 71].Time - caaFile.Keyframes[j].Time;
+					TimeSpan frameStart = caaFile.Keyframes[j + AvatarRendererW.BoneCount].Time - caaFile.Keyframes[j].Time;
 					TimeSpan difference = totalTimeLength - frameStart;
 				}
-				TimeSpan difference2 = caaFile.Keyframes[71].Time - caaFile.Keyframes[0].Time;
+				TimeSpan difference2 = caaFile.Keyframes[AvatarRendererW.BoneCount].Time - caaFile.Keyframes[0].Time;
 			}
 		}
 
@@ -158,8 +158,7 @@ namespace EvriVia.Avatars
 
 			// Gives the duration of one frame, assuming 71 keyframes per frame. It needs at least
 			// 72 keyframes and must run before the loaded data is cleared.
-			TimeSpan totalTimeLength = keyframes[71].Time - keyframes[0].Time;
-			return totalTimeLength;
+			return keyframes[AvatarRendererW.BoneCount].Time - keyframes[0].Time;
 		}
 
 		void StripOutTestBone(List<AvatarKeyFrame> listAvatarKeyFrameProcessed)
@@ -190,7 +189,7 @@ namespace EvriVia.Avatars
 			Matrix translationMatrix = Matrix.CreateTranslation(vOffset /= 6);
 			Matrix rotationMatrix = Matrix.CreateRotationY(vRotation.Y);
 			AvatarKeyFrame keyframe;
-			Vector3 vSlide2 = new Vector3();
+			Vector3 vSlideSoFar = new Vector3();
 			Matrix slideMatrix;
 			for (index = 0; index < listAvatarKeyFrameProcessed.Count; index++)
 			{
@@ -203,10 +202,10 @@ namespace EvriVia.Avatars
 					// example, at 1000 of 2000 ms, a slide of (6, 0, 0) gives 0.5 on X.
 					time = (float)(keyframe.Time.TotalMilliseconds / totalTimeLength.TotalMilliseconds);
 					time /= 6;
-					vSlide2.X = vSlide.X * time;
-					vSlide2.Y = vSlide.Y * time;
-					vSlide2.Z = vSlide.Z * time;
-					slideMatrix = Matrix.CreateTranslation(vSlide2);
+					vSlideSoFar.X = vSlide.X * time;
+					vSlideSoFar.Y = vSlide.Y * time;
+					vSlideSoFar.Z = vSlide.Z * time;
+					slideMatrix = Matrix.CreateTranslation(vSlideSoFar);
 
 					// With row vectors the root is turned about Y first, then slid, then offset,
 					// so the slide and offset are not rotated. Only vRotation.Y is read.
@@ -226,7 +225,7 @@ namespace EvriVia.Avatars
 		{
 			DebugLogger.Log(3, "FullAnimation::ConvertCustomAnimationDataToBoneKeyframes " + szName);
 
-			int a, b;
+			int iFile, iKeyframe;
 			EvriVia.PureHelpers.Timer timerAll = new EvriVia.PureHelpers.Timer();
 			int iKeyframesCount;
 			List<AvatarKeyFrame> listAvatarKeyFrameProcessed;
@@ -238,8 +237,8 @@ namespace EvriVia.Avatars
 
 			// Each frame holds 71 keyframes, one per bone, and the range includes both end frames.
 			// For example, frames 2 to 4 keep indices 142 to 354, which is 213 keyframes.
-			int iAdjustedStart = 71 * iStartFrame;
-			int iAdjustedEnd = 71 * iEndFrame + 70;
+			int iAdjustedStart = AvatarRendererW.BoneCount * iStartFrame;
+			int iAdjustedEnd = AvatarRendererW.BoneCount * iEndFrame + 70;
 
 			listAvatarKeyFrameProcessed = new List<AvatarKeyFrame>();
 			totalTimeLength = new TimeSpan(0);
@@ -247,11 +246,11 @@ namespace EvriVia.Avatars
 
 			TimeSpan frameTimeLength = GetFrameTimeLength();
 
-			for (a = 0; a < m_CustomAvatarAnimationDataLoaded.Length; a++)
+			for (iFile = 0; iFile < m_CustomAvatarAnimationDataLoaded.Length; iFile++)
 			{
-				caaFile = m_CustomAvatarAnimationDataLoaded[a];
+				caaFile = m_CustomAvatarAnimationDataLoaded[iFile];
 
-				for (b = 0; b < caaFile.Keyframes.Count; b++)
+				for (iKeyframe = 0; iKeyframe < caaFile.Keyframes.Count; iKeyframe++)
 				{
 					bool bAddKeyframe = true;
 
@@ -268,22 +267,22 @@ namespace EvriVia.Avatars
 
 					if (bAddKeyframe)
 					{
-						keyframe = caaFile.Keyframes[b];
+						keyframe = caaFile.Keyframes[iKeyframe];
 
 						if (iKeyframesCount == iAdjustedStart)
 						{
 							frameStart = keyframe.Time;
 						}
-						AvatarKeyFrame keyframe2;
-						keyframe2.Bone = keyframe.Bone;
-						keyframe2.Time = keyframe.Time;
+						AvatarKeyFrame rebasedKeyframe;
+						rebasedKeyframe.Bone = keyframe.Bone;
+						rebasedKeyframe.Time = keyframe.Time;
 						// Rebases the time so that the first kept keyframe sits at zero and any
 						// later file follows on after the clip built so far.
-						keyframe2.Time += totalTimeLength;
-						keyframe2.Time -= frameStart;
-						keyframe2.Transform = keyframe.Transform;
+						rebasedKeyframe.Time += totalTimeLength;
+						rebasedKeyframe.Time -= frameStart;
+						rebasedKeyframe.Transform = keyframe.Transform;
 
-						listAvatarKeyFrameProcessed.Add(keyframe2);
+						listAvatarKeyFrameProcessed.Add(rebasedKeyframe);
 					}
 					iKeyframesCount++;
 				}
@@ -291,7 +290,7 @@ namespace EvriVia.Avatars
 				// its time. This throws if nothing has been kept yet, such as when the start frame
 				// lies past the end of the first file.
 				totalTimeLength = listAvatarKeyFrameProcessed[listAvatarKeyFrameProcessed.Count - 1].Time + frameTimeLength;
-				DebugLogger.Log(3, "Read " + szName + " file: " + a.ToString() + " (" + caaFile.Keyframes.Count + ")");
+				DebugLogger.Log(3, "Read " + szName + " file: " + iFile.ToString() + " (" + caaFile.Keyframes.Count + ")");
 			}
 
 			MoveAvatarWithinScene(vSlide, vOffset, listAvatarKeyFrameProcessed, totalTimeLength);

@@ -20,8 +20,8 @@ namespace EvriVia.Avatars
         {
             InitAllBones();
 
-            _matrixList = new List<Matrix>(71);
-            for (int i = 0; i < 71; i++)
+            _matrixList = new List<Matrix>(AvatarRendererW.BoneCount);
+            for (int i = 0; i < AvatarRendererW.BoneCount; i++)
             {
                 _matrixList.Add(Matrix.Identity);
             }
@@ -34,8 +34,8 @@ namespace EvriVia.Avatars
         {
             InitAllBones();
 
-            _matrixList = new List<Matrix>(71);
-            for (int i = 0; i < 71; i++)
+            _matrixList = new List<Matrix>(AvatarRendererW.BoneCount);
+            for (int i = 0; i < AvatarRendererW.BoneCount; i++)
             {
                 _matrixList.Add(input[i]);
             }
@@ -54,8 +54,8 @@ namespace EvriVia.Avatars
         {
             if (AllBonesList == null)
             {
-                AllBonesList = new List<int>(71);
-                for (int i = 0; i < 71; i++)
+                AllBonesList = new List<int>(AvatarRendererW.BoneCount);
+                for (int i = 0; i < AvatarRendererW.BoneCount; i++)
                 {
                     AllBonesList.Add(i);
                 }
@@ -64,7 +64,7 @@ namespace EvriVia.Avatars
 
         public void ResetToIdentity()
         {
-            for (int i = 0; i < 71; i++)
+            for (int i = 0; i < AvatarRendererW.BoneCount; i++)
             {
                 _matrixList[i] = Matrix.Identity;
             }
@@ -126,15 +126,15 @@ namespace EvriVia.Avatars
         }
 
         /// <summary>
-        /// Multiplies bone by bone: result[i] = input2[i] * input[i], for all 71 bones.
+        /// Multiplies bone by bone: result[i] = bones[i] * transforms[i], for all 71 bones.
         /// </summary>
-        public static FullBoneList operator *(FullBoneList input2, IList<Matrix> input)
+        public static FullBoneList operator *(FullBoneList bones, IList<Matrix> transforms)
         {
             FullBoneList returnValue = new FullBoneList();
 
-            for (int i = 0; i < 71; i++)
+            for (int i = 0; i < AvatarRendererW.BoneCount; i++)
             {
-                returnValue._matrixList[i] = input2._matrixList[i] * input[i];
+                returnValue._matrixList[i] = bones._matrixList[i] * transforms[i];
             }
 
             return returnValue;

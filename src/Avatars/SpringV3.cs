@@ -49,20 +49,20 @@ namespace EvriVia.Avatars
         /// Strength must be above zero, impulse range at least zero, and damping within 0 to 1 per
         /// axis.
         /// </summary>
-        private static void CheckParameters(ref Vector3 a, ref Vector3 b, ref Vector3 c)
+        private static void CheckParameters(ref Vector3 vSpringStrength, ref Vector3 vRandomImpulseRange, ref Vector3 vDampening)
         {
-            DebugLogger.Logger.Assert(a.X > 0);
-            DebugLogger.Logger.Assert(a.Y > 0);
-            DebugLogger.Logger.Assert(a.Z > 0);
-            DebugLogger.Logger.Assert(b.X >= 0);
-            DebugLogger.Logger.Assert(b.Y >= 0);
-            DebugLogger.Logger.Assert(b.Z >= 0);
-            DebugLogger.Logger.Assert(c.X >= 0);
-            DebugLogger.Logger.Assert(c.Y >= 0);
-            DebugLogger.Logger.Assert(c.Z >= 0);
-            DebugLogger.Logger.Assert(c.X <= 1);
-            DebugLogger.Logger.Assert(c.Y <= 1);
-            DebugLogger.Logger.Assert(c.Z <= 1);
+            DebugLogger.Logger.Assert(vSpringStrength.X > 0);
+            DebugLogger.Logger.Assert(vSpringStrength.Y > 0);
+            DebugLogger.Logger.Assert(vSpringStrength.Z > 0);
+            DebugLogger.Logger.Assert(vRandomImpulseRange.X >= 0);
+            DebugLogger.Logger.Assert(vRandomImpulseRange.Y >= 0);
+            DebugLogger.Logger.Assert(vRandomImpulseRange.Z >= 0);
+            DebugLogger.Logger.Assert(vDampening.X >= 0);
+            DebugLogger.Logger.Assert(vDampening.Y >= 0);
+            DebugLogger.Logger.Assert(vDampening.Z >= 0);
+            DebugLogger.Logger.Assert(vDampening.X <= 1);
+            DebugLogger.Logger.Assert(vDampening.Y <= 1);
+            DebugLogger.Logger.Assert(vDampening.Z <= 1);
         }
 
         /// <summary>
@@ -81,11 +81,11 @@ namespace EvriVia.Avatars
             Position += Velocity;
         }
 
-        private Vector3 GetSpringAccelerationForTime(TimeSpan a)
+        private Vector3 GetSpringAccelerationForTime(TimeSpan tsElapsed)
         {
             // Acceleration is -position * strength * seconds: at position 2, strength 3 and 0.5 s
             // the change is -3.
-            return -Position * SpringStrength * (float)a.TotalSeconds;
+            return -Position * SpringStrength * (float)tsElapsed.TotalSeconds;
         }
 
         public Vector3 Value
