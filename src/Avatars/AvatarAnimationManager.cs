@@ -117,11 +117,11 @@ namespace EvriVia.Avatars
         {
             List<int> BoneIDList = new List<int>(AvatarRenderer.BoneCount);
 
-            AvatarBone[] thoseBones = GetBones(BodyPartID);
+            AvatarBone[] topBones = GetBones(BodyPartID);
 
-            foreach (AvatarBone thoseBone in thoseBones)
+            foreach (AvatarBone topBone in topBones)
             {
-                List<int> newBoneIDList = GetAnimatableBonesFromAvatarBone(thoseBone);
+                List<int> newBoneIDList = GetAnimatableBonesFromAvatarBone(topBone);
 
                 // Union drops duplicates, so a bone reached from both shoulders or both legs is
                 // listed once.

@@ -77,7 +77,7 @@ namespace EvriVia.Avatars
 					{
 						bThreadWasUsed[i] = true;
 						iThreadPoolNumber = i;
-						DebugLogger.Log(3, "FullAnimation::LoadAndProcessData " + szName + " Assigned to thread pool " + iThreadPoolNumber);
+						DebugLogger.Log(QuadaNex.verbositylevels.Verbose, "FullAnimation::LoadAndProcessData " + szName + " Assigned to thread pool " + iThreadPoolNumber);
 						break;
 					}
 				}
@@ -104,12 +104,12 @@ namespace EvriVia.Avatars
 		// Loads data from XNB CustomAvatarAnimation format
 		void LoadData(string szContentRoot)
 		{
-			DebugLogger.Log(3, "FullAnimation::LoadData " + szName);
+			DebugLogger.Log(QuadaNex.verbositylevels.Verbose, "FullAnimation::LoadData " + szName);
 			EvriVia.PureHelpers.Timer timerAll = new EvriVia.PureHelpers.Timer();
 			m_CustomAvatarAnimationDataLoaded = new CustomAvatarAnimation.CustomAvatarAnimationData[1];
 			string szFilePathName = szContentRoot + @"\" + szName;
 			m_CustomAvatarAnimationDataLoaded[0] = cm.Load<CustomAvatarAnimationData>(szFilePathName);
-			DebugLogger.Log(3, "FullAnimation::LoadData Complete " + szName);
+			DebugLogger.Log(QuadaNex.verbositylevels.Verbose, "FullAnimation::LoadData Complete " + szName);
 		}
 
 		/// <summary>
@@ -223,7 +223,7 @@ namespace EvriVia.Avatars
 
 		void ConvertCustomAnimationDataToBoneKeyframes()
 		{
-			DebugLogger.Log(3, "FullAnimation::ConvertCustomAnimationDataToBoneKeyframes " + szName);
+			DebugLogger.Log(QuadaNex.verbositylevels.Verbose, "FullAnimation::ConvertCustomAnimationDataToBoneKeyframes " + szName);
 
 			int iFile, iKeyframe;
 			EvriVia.PureHelpers.Timer timerAll = new EvriVia.PureHelpers.Timer();
@@ -290,7 +290,7 @@ namespace EvriVia.Avatars
 				// its time. This throws if nothing has been kept yet, such as when the start frame
 				// lies past the end of the first file.
 				totalTimeLength = listAvatarKeyFrameProcessed[listAvatarKeyFrameProcessed.Count - 1].Time + frameTimeLength;
-				DebugLogger.Log(3, "Read " + szName + " file: " + iFile.ToString() + " (" + caaFile.Keyframes.Count + ")");
+				DebugLogger.Log(QuadaNex.verbositylevels.Verbose, "Read " + szName + " file: " + iFile.ToString() + " (" + caaFile.Keyframes.Count + ")");
 			}
 
 			MoveAvatarWithinScene(vSlide, vOffset, listAvatarKeyFrameProcessed, totalTimeLength);
@@ -300,10 +300,10 @@ namespace EvriVia.Avatars
 
 			// Frees the raw file data, so GetFrameTimeLength cannot run after this point.
 			m_CustomAvatarAnimationDataLoaded = null;
-			DebugLogger.Log(3, "Read " + szName + " Totals: keyframes.Count: (" + listAvatarKeyFrameProcessed.Count + ")");
-			DebugLogger.Log(3, "ConvertCustomAnimationDataToBoneKeyframes took: " + timerAll.GetElapsedMS() + "ms");
+			DebugLogger.Log(QuadaNex.verbositylevels.Verbose, "Read " + szName + " Totals: keyframes.Count: (" + listAvatarKeyFrameProcessed.Count + ")");
+			DebugLogger.Log(QuadaNex.verbositylevels.Verbose, "ConvertCustomAnimationDataToBoneKeyframes took: " + timerAll.GetElapsedMS() + "ms");
 
-			DebugLogger.Log(3, "FullAnimation::ConvertCustomAnimationDataToBoneKeyframes Complete " + szName);
+			DebugLogger.Log(QuadaNex.verbositylevels.Verbose, "FullAnimation::ConvertCustomAnimationDataToBoneKeyframes Complete " + szName);
 		}
 	}
 }
