@@ -124,13 +124,13 @@ namespace CharLib
             // wins.
             for ( int i = 0; i < iFeatureIDStarts.Length; i++ )
             {
-                int iHelper;
+                int iRangeEnd;
                 // Each range ends one below the next start; the last range always ends at 999.
-                if ( i < iFeatureIDStarts.Length - 1 ) iHelper = iFeatureIDStarts[ i + 1 ] - 1;
-                else iHelper = 999;
+                if ( i < iFeatureIDStarts.Length - 1 ) iRangeEnd = iFeatureIDStarts[ i + 1 ] - 1;
+                else iRangeEnd = 999;
 
                 // No lower bound is checked, so an ID below the first start still maps to type 0.
-                if ( iID <= iHelper ) return (FeatureType)i;
+                if ( iID <= iRangeEnd ) return (FeatureType)i;
             }
 
             // Only IDs above 999 get here; PartNameFromID would then index szPartNames with -1 and
@@ -159,13 +159,13 @@ namespace CharLib
         {
             for ( int i = 0; i < iIDStarts.Length; i++ )
             {
-                int iHelper;
+                int iRangeEnd;
                 // With {0, 64, 128, 192, 256}, ID 130 falls in 128..191 and gives type 2, and ID
                 // 300 falls in 256..999 and gives type 4.
-                if ( i < iIDStarts.Length - 1 ) iHelper = iIDStarts[ i + 1 ] - 1;
-                else iHelper = 999;
+                if ( i < iIDStarts.Length - 1 ) iRangeEnd = iIDStarts[ i + 1 ] - 1;
+                else iRangeEnd = 999;
 
-                if ( iID <= iHelper ) return (PartType)i;
+                if ( iID <= iRangeEnd ) return (PartType)i;
             }
 
             return (PartType)( -1 );

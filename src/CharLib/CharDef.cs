@@ -62,7 +62,7 @@ namespace CharLib
 
             int iHeadSheet = m_iSheetIndices[(int)PartType.Head];
 
-            SpriteSheetSet sheets = CharTextures.SpriteSheetSets[0];
+            SpriteSheetSet sheets = CharTextures.SpriteSheetSets[(int)PartType.Head];
             Texture2D headSheet = sheets.GetTexture(iHeadSheet);
             Rectangle headSource = sheets.GetSourceRect(iHeadSheet, iHead);
 
@@ -133,13 +133,13 @@ namespace CharLib
         /// </summary>
         public void Reset()
         {
-            m_animation = new Animation[64];
+            m_animation = new Animation[CHARDATA.iNumAnimations];
             for (int i = 0; i < m_animation.Length; ++i)
                 m_animation[i] = new Animation();
-            m_frame = new Frame[512];
+            m_frame = new Frame[CHARDATA.iNumFrames];
             for (int i = 0; i < m_frame.Length; ++i)
                 m_frame[i] = new Frame();
-            m_iSheetIndices = new int[5];
+            m_iSheetIndices = new int[CHARDATA.iNumPartTypes];
         }
 
         private int getNumFramesValid()
@@ -165,7 +165,7 @@ namespace CharLib
             get { return m_iSheetIndices; }
         }
 
-        public Animation GetAnimation(int idx) { Animation anim = m_animation[idx]; return anim; }
+        public Animation GetAnimation(int idx) { return m_animation[idx]; }
         public void SetAnimation(int idx, Animation _animation) { m_animation[idx] = _animation; }
         public Animation[] GetAnimationArray() { return m_animation; }
 
@@ -529,7 +529,7 @@ if (p.IsInitialized)
                 return;
             // Marks frames that have already been updated, so a frame used by several keyframes is
             // moved, rotated or scaled only once. 512 matches the frame slot count set in Reset.
-            bool[] flags = new bool[512];
+            bool[] bFrameUpdated = new bool[CHARDATA.iNumFrames];
             Part selectedPart;
             KeyFrame[] keyframeArray;
             keyframeArray   = pAnim.getKeyFrameArray();
@@ -544,8 +544,8 @@ if (p.IsInitialized)
 
             foreach (KeyFrame kf in keyframeArray)
             {
-                if (!kf.IsValid || flags[kf.frameRef]) continue;
-                flags[kf.frameRef] = true;
+                if (!kf.IsValid || bFrameUpdated[kf.frameRef]) continue;
+                bFrameUpdated[kf.frameRef] = true;
 
                 Frame frame = m_frame[kf.frameRef];
                 Part[] parray = frame.GetPartArray();
@@ -710,7 +710,7 @@ if (p.IsInitialized)
             using BinaryWriter binWriter = new BinaryWriter(fileStream);
 
             // Write version
-            binWriter.Write(5);
+            binWriter.Write(CHARDATA.iFileVersion);
 
             // BinaryWriter writes the string with a length prefix, which ReadString expects.
             binWriter.Write(m_szName);
@@ -744,10 +744,10 @@ if (p.IsInitialized)
                     binWriter.Write(kFrame.frameRef);
                     binWriter.Write(kFrame.duration);
 
-                    string[] scrips = kFrame.GetScriptArray();
-                    for (int scripx = 0; scripx < scrips.Length; ++scripx)
+                    string[] scripts = kFrame.GetScriptArray();
+                    for (int script = 0; script < scripts.Length; ++script)
                     {
-                        binWriter.Write(scrips[scripx]);
+                        binWriter.Write(scripts[script]);
                     }
                 }
             }
@@ -779,16 +779,16 @@ if (p.IsInitialized)
             List<Part> partlist;
             bool bCreateDefaultFeatures = false;
 
-            int iNumFeatureFrames = CharTextures.SpriteSheetSets[0].GetNumValidSprites(m_iSheetIndices[(int)PartType.Head]);
-            // There is one entry per head sprite on the head sheet. flag marks heads used by
+            int iNumFeatureFrames = CharTextures.SpriteSheetSets[(int)PartType.Head].GetNumValidSprites(m_iSheetIndices[(int)PartType.Head]);
+            // There is one entry per head sprite on the head sheet. bHeadUsed marks heads used by
             // ordinary frames, and frameRefs holds the feature frame for each head, or -1.
-            bool[] flag = new bool[iNumFeatureFrames];
+            bool[] bHeadUsed = new bool[iNumFeatureFrames];
 
             // Used for reference
             int[] frameRefs = new int[iNumFeatureFrames];
-            for (int i = 0; i < flag.Length; ++i)
+            for (int i = 0; i < bHeadUsed.Length; ++i)
             {
-                flag[i] = false;
+                bHeadUsed[i] = false;
                 frameRefs[i] = -1;
             }
 
@@ -812,7 +812,7 @@ if (p.IsInitialized)
                     if (which < 0 || which >= iNumFeatureFrames)
                         bCreateDefaultFeatures = true;
                     else
-                        flag[which] = true;
+                        bHeadUsed[which] = true;
                 }
             }
             for (int i = 0; i < m_frame.Length; ++i)
@@ -846,7 +846,7 @@ if (p.IsInitialized)
             {
                 // Every head used by an ordinary frame needs its own feature frame, or no features
                 // are written.
-                if (flag[i] == true)
+                if (bHeadUsed[i] == true)
                 {
                     if (frameRefs[i] == -1)
                     {
@@ -1069,8 +1069,8 @@ if (p.IsInitialized)
                     m_featureFrame[i] = new FeatureFrame();
                     // Exactly three feature lists are read per frame. This must equal the number
                     // of lists Write emits.
-                    m_featureFrame[i].PartArrays = new PartArray[3];
-                    for (int f = 0; f < 3; ++f)
+                    m_featureFrame[i].PartArrays = new PartArray[(int)FeatureType.MAX];
+                    for (int f = 0; f < (int)FeatureType.MAX; ++f)
                     {
                         int sizeofFeatureType = binReader.ReadInt32();
                         CheckCount(binReader, sizeofFeatureType, sizeof(int));

@@ -194,7 +194,7 @@ namespace CharLib
 
                     // Parts with idx 1000 or above are skipped at full alpha because the overlay
                     // pass redraws them; below full alpha they are drawn here too.
-                    if (p.idx < 1000 || alpha < 1f)//Don't draw a feature part that has alpha of 1f (because this feature part (combined in an array for the head) will be overlayed later on)
+                    if (p.idx < CHARDATA.iTopPartID || alpha < 1f)//Don't draw a feature part that has alpha of 1f (because this feature part (combined in an array for the head) will be overlayed later on)
                     {
                         if (p.PartType == PartType.Hand)
                         {
@@ -226,17 +226,17 @@ namespace CharLib
                 pos.X = pos.X - ((p.location.X * fCharScale * 2));
             }
 
-            int iPartIndex = (int)p.PartType;
-            SpriteSheetSet sss = setSpriteSheetSet[iPartIndex];
+            int iPartType = (int)p.PartType;
+            SpriteSheetSet sss = setSpriteSheetSet[iPartType];
 
-            int iSheetIndex = charDef.SheetIndices[iPartIndex];
+            int iSheetIndex = charDef.SheetIndices[iPartType];
 
 
             // Converts a global part ID into a sheet-local index by removing the type's ID start.
-            int iPartIndex2 = p.idx - CHARDATA.iIDStarts[iPartIndex];
-            Rectangle rect = sss.GetSourceRect(iSheetIndex, iPartIndex2);//Gets sheet index and source rectangle
+            int iPartIndex = p.idx - CHARDATA.iIDStarts[iPartType];
+            Rectangle rect = sss.GetSourceRect(iSheetIndex, iPartIndex);//Gets sheet index and source rectangle
 
-            scale *= (float)CHARDATA.fPartScalingAmounts[(int)p.PartType];
+            scale *= CHARDATA.fPartScalingAmounts[(int)p.PartType];
 
             Texture2D texture = sss.GetTexture(iSheetIndex);
             bool isTmpPreviewLeft = false;

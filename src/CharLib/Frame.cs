@@ -16,7 +16,7 @@ namespace CharLib
         public FeatureType featureType;
         public int[] iIndices;
 
-        const int iIndexTest = -1;
+        const int iIndexUnset = -1;
 
         /// <summary>
         /// All indices start at -1 until set.
@@ -25,7 +25,7 @@ namespace CharLib
         {
             featureType = p_featureType;
             iIndices = new int[p_iCount];
-            SetAllIndices(iIndexTest);
+            SetAllIndices(iIndexUnset);
         }
 
         public void SetAllIndices(int iValue)
@@ -56,7 +56,7 @@ namespace CharLib
         public void Clear()
         {
             // A frame always has 16 slots; unused ones hold empty parts rather than null.
-            partArray = new Part[16];//Hard coded
+            partArray = new Part[CHARDATA.iNumPartsPerFrame];
 
             for (int i = 0; i < partArray.Length; i++)
             {
@@ -120,7 +120,7 @@ namespace CharLib
             {
                 // Editor feature IDs run from the Brow start up to 1000; IDs from 1000 are overlay
                 // features.
-                if (p.IsInitialized && p.idx >= CHARDATA.iFeatureIDStartsEditor[(int)FeatureType.Brow] && p.idx < 1000)
+                if (p.IsInitialized && p.idx >= CHARDATA.iFeatureIDStartsEditor[(int)FeatureType.Brow] && p.idx < CHARDATA.iTopPartID)
                 {
                     return true;
                 }

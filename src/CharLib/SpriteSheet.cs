@@ -158,10 +158,10 @@ namespace CharLib
                     int iSortedPartIndex = IndexOf(sPartNames, szPartName);
 
                     int[] cCoords = new int[4];
-                    for (int i1 = 0; i1 < 4; i1++)
+                    for (int iCoord = 0; iCoord < 4; iCoord++)
                     {
                         // Values that fail to parse stay 0.
-                        HELPGENERIC.TryParseStringToInt(szCordSplit[i1], out cCoords[i1]);
+                        HELPGENERIC.TryParseStringToInt(szCordSplit[iCoord], out cCoords[iCoord]);
                     }
 
 
