@@ -120,10 +120,10 @@ namespace EvriVia.Graphics3D
 
             // change them appropriately
             if (dx != 0)
-                fPhi -= (float)dx;
+                fPhi -= dx;
             if (dy != 0)
             {
-                fTheta += (float)dy;
+                fTheta += dy;
                 // Keeps the zenith 0.01 rad from both poles. The clamp runs only when dy is
                 // nonzero, so a pure dx turn leaves the zenith as it found it.
                 fTheta = MathHelper.Clamp(fTheta, 0.01f, (float)Math.PI - 0.01f);
@@ -162,10 +162,10 @@ namespace EvriVia.Graphics3D
 
             // change them appropriately
             if (dx != 0)
-                fPhi -= (float)dx;
+                fPhi -= dx;
             if (dy != 0)
             {
-                fTheta += (float)dy;
+                fTheta += dy;
                 if (m_fLowestCameraAngle != null)
                 {
                     // Caps the zenith at π/2 minus the lowest angle. For example, an angle of 0.2

@@ -81,8 +81,7 @@ namespace EvriVia.Graphics3D
         public Vector3 GetNewInterestPosition()
         {
             float f = LerpValue;
-            Vector3 vInterestPosition = Vector3.Lerp(m_vInitialInterest, m_vDestinationInterest, f);
-            return vInterestPosition;
+            return Vector3.Lerp(m_vInitialInterest, m_vDestinationInterest, f);
         }
 
     }
@@ -98,8 +97,7 @@ namespace EvriVia.Graphics3D
 
         public Vector3 GetVectorToCamera()
         {
-            Vector3 vCameraVector = HELPMATHXNA.GetVectorFromDistanceAndAngles(m_fDistance, m_fPhi, m_fTheta); 
-            return vCameraVector;
+            return HELPMATHXNA.GetVectorFromDistanceAndAngles(m_fDistance, m_fPhi, m_fTheta);
         }
 
         public CameraRotationSettings(Vector3 vCameraPosition, Vector3 vCameraInterest)
