@@ -1072,10 +1072,10 @@ if (p.IsInitialized)
                     m_featureFrame[i].PartArrays = new PartArray[(int)FeatureType.MAX];
                     for (int f = 0; f < (int)FeatureType.MAX; ++f)
                     {
-                        int sizeofFeatureType = binReader.ReadInt32();
-                        CheckCount(binReader, sizeofFeatureType, sizeof(int));
-                        m_featureFrame[i].PartArrays[f].Parts = new Part[sizeofFeatureType];
-                        for (int j = 0; j < sizeofFeatureType; ++j)
+                        int featurePartCount = binReader.ReadInt32();
+                        CheckCount(binReader, featurePartCount, sizeof(int));
+                        m_featureFrame[i].PartArrays[f].Parts = new Part[featurePartCount];
+                        for (int j = 0; j < featurePartCount; ++j)
                         {
                             m_featureFrame[i].PartArrays[f].Parts[j] = new Part();
                             ReadPart(binReader, m_featureFrame[i].PartArrays[f].Parts[j]);
