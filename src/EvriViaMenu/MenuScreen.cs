@@ -24,7 +24,7 @@ namespace EvriVia.Menu
 
         private readonly string menuTitle;          // Menu title as displayed
 
-        private readonly float iMenuTitleAreaHeight;      // This is the menu title total allowable height
+        private readonly float fMenuTitleAreaHeight;      // This is the menu title total allowable height
         private readonly float menuTitleHeight;           // Menus have two text heights, here, is the menu title height.
         private readonly float menuEntryHeight;           // Menus have two text heights, here, is the menu entry height.
 
@@ -118,7 +118,7 @@ namespace EvriVia.Menu
                           TransitionFunction transitionFunction)
         {
             menuTitle = p_menuTitle;
-            iMenuTitleAreaHeight = p_fMenuTitleAreaHeight;
+            fMenuTitleAreaHeight = p_fMenuTitleAreaHeight;
             menuTitleHeight = p_fMenuTitleHeight;
             menuEntryHeight = p_fMenuEntryHeight;
             alignHorizFont = p_FontJustification;
@@ -897,8 +897,7 @@ namespace EvriVia.Menu
             // width comes out as zero and a left-aligned entry gets no left-arrow touch area.
             float left, right, top = 0f;
             float width;
-            var tempvar = this.Area;
-            right = tempvar.Left;
+            right = Area.Left;
             width = 0f;
             float entrySize = ScaleForMenuEntry(menuEntryIndex);
 
@@ -1354,9 +1353,8 @@ namespace EvriVia.Menu
             // margin. Example: entry height 40, 5 visible, title area 60 and margin 20 give -100 +
             // 30 - 10 = -80.
             float top = 0f;
-            var tempvar = this.Area;
-            float areaTop = tempvar.Top;
-            areaTop += iMenuTitleAreaHeight;
+            float areaTop = Area.Top;
+            areaTop += fMenuTitleAreaHeight;
 
             if (menuVerticalAlignment == MenuVerticalAlignment.Top)
             {
@@ -1369,16 +1367,14 @@ namespace EvriVia.Menu
                 if (MenuEntries.Count > 0) // Must not be zero else maths is NaN.
                 {
                     int iVisibleItemsOnScreen = Math.Min(ScrollWindow, menuEntries.Count);
-                    float f1 = GetMenuEntryHeight();
 
-                    top = -0.5f * f1 * iVisibleItemsOnScreen;
-                    top += iMenuTitleAreaHeight / 2f;
+                    top = -0.5f * GetMenuEntryHeight() * iVisibleItemsOnScreen;
+                    top += fMenuTitleAreaHeight / 2f;
 
                     // When BottomMargin is unset, the help text height shared by all entries is
                     // reserved below the block.
                     float fBottomMargin = BottomMargin == null ? MenuEntry.HelpTextHeightForAllEntries : BottomMargin.Value;
-                    float f2 = fBottomMargin/2f;
-                    top -= f2;
+                    top -= fBottomMargin/2f;
 
                     if (top < areaTop)
                     {
@@ -1576,9 +1572,7 @@ namespace EvriVia.Menu
 
             // The product is cast straight to byte with no scaling, so whether the result is
             // meaningful depends on the range TransitionAlpha and fMenuAlpha take.
-            byte totalMenuAlpha = (byte)fMenuAlpha;
-
-            return totalMenuAlpha;
+            return (byte)fMenuAlpha;
         }
 
         protected override float GetTotalAlpha()
