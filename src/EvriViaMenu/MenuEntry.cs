@@ -14,10 +14,6 @@ using EvriVia.Helpers;
 using IComparableMenuEntry = System.IComparable<EvriVia.Menu.MenuEntry>;
 
 
-// TEXTURE STUFF
-using EvriVia.Graphics;
-
-
 namespace EvriVia.Menu
 {
     /// <summary>
@@ -419,12 +415,12 @@ namespace EvriVia.Menu
 
 
 
-        void StoreBumpParams(EventHandler<MenuActionEventArgs<NO_TAG>> menother,
+        void StoreBumpParams(EventHandler<MenuActionEventArgs<NO_TAG>> handler,
                              int menuItem,
                              PlayerIndex playerIndex,
                              InputDeviceType inputDeviceType)
         {
-            pendEvent = menother;
+            pendEvent = handler;
             pendMenuItem = menuItem;
             pendPlayerIndex = playerIndex;
             pendInputDevice = inputDeviceType;
@@ -450,7 +446,7 @@ namespace EvriVia.Menu
         /// and then bumps for its absolute value. Null or zero invokes now with no bump. With no
         /// handler attached, nothing is invoked and no bump starts.
         /// </summary>
-        void ProcessAction(EventHandler<MenuActionEventArgs<NO_TAG>> menother, int? iBump, int menuItem, PlayerIndex playerIndex, InputDeviceType inputDeviceType)
+        void ProcessAction(EventHandler<MenuActionEventArgs<NO_TAG>> handler, int? iBump, int menuItem, PlayerIndex playerIndex, InputDeviceType inputDeviceType)
         {
             bool bExecuteImmediate = false;
             bool bBump = false;
@@ -459,7 +455,7 @@ namespace EvriVia.Menu
                 return;
             }
 
-            if (menother != null)
+            if (handler != null)
             {
                 // Only a strictly positive duration defers execution. Null, zero and negative
                 // values all run the handler immediately.
@@ -479,7 +475,7 @@ namespace EvriVia.Menu
 
             if (bExecuteImmediate)
             {
-                menother.Invoke(this, new MenuActionEventArgs<NO_TAG>(menuItem, playerIndex, inputDeviceType));
+                handler.Invoke(this, new MenuActionEventArgs<NO_TAG>(menuItem, playerIndex, inputDeviceType));
             }
 
             if (bBump)
@@ -489,7 +485,7 @@ namespace EvriVia.Menu
                 hBumpTimer = new DurationTimer(Math.Abs(iBump.Value));
 
                 // If we didn't execute immediately, need to save params to execute when done bumping.
-                if (!bExecuteImmediate) { StoreBumpParams(menother, menuItem, playerIndex, inputDeviceType); }
+                if (!bExecuteImmediate) { StoreBumpParams(handler, menuItem, playerIndex, inputDeviceType); }
                 else { ClearBumpParams(); }
             }
 
