@@ -226,13 +226,11 @@ namespace EvriVia.Menu
 				return;
 			}
 
-			AWARDDESC desc1 = awardState.Desc;
-
 			string szText;
 			Color[] colText;
 			float[] pixTextHeightActual;
 
-			if (desc1.RewardVisible)
+			if (awardState.Desc.RewardVisible)
 			{
 				// Each colour and height entry matches one line of the text below, blank lines
 				// included, so the two arrays must stay the same length as the line count.
@@ -567,8 +565,8 @@ namespace EvriVia.Menu
 
 		// Must have Spritebatch begun already
 		public void Draw3LineAwardDescription(SpriteBatch spriteBatch,
-			FloatRect m_frActual,
-			float m_fAlpha,
+			FloatRect frActual,
+			float fAlpha,
 			bool bPerkEnabled,
 			bool bIsSelected)
 		{
@@ -582,16 +580,16 @@ namespace EvriVia.Menu
 				texAwardImage = m_desc.ActiveTexture;
 			}
 
-			Color colText100 = HELPXNA.ApplyAlphaToColor(Color.White, m_fAlpha);
+			Color colText100 = HELPXNA.ApplyAlphaToColor(Color.White, fAlpha);
 			Color colText;
 
-			colText = HELPXNA.ApplyAlphaToColor(m_perkTextObtained, m_fAlpha);
-			Color colText2 = HELPXNA.ApplyAlphaToColor(m_perkTextNotObtained, m_fAlpha);
+			colText = HELPXNA.ApplyAlphaToColor(m_perkTextObtained, fAlpha);
+			Color colText2 = HELPXNA.ApplyAlphaToColor(m_perkTextNotObtained, fAlpha);
 
-			var colPass = HELPXNA.ApplyAlphaToColor(m_bObtained ? m_tintObtained : m_tintUnobtained, m_fAlpha);
+			var colPass = HELPXNA.ApplyAlphaToColor(m_bObtained ? m_tintObtained : m_tintUnobtained, fAlpha);
 
 		#region border text
-			var framePane = m_frActual;
+			var framePane = frActual;
 			var fDeflate = m_displayInfo.BorderBitmap*2;
 			var fPaneHeight = framePane.Height - fDeflate;
 
@@ -609,7 +607,7 @@ namespace EvriVia.Menu
 			Vector2 v2PosBitmap = new Vector2(framePane.Left + (framePane.Height / 2f), framePane.Center.Y);
 			v2PosBitmap.X += m_displayInfo.BitmapOffset;
 
-			float fRectV = m_frActual.Left + m_frActual.Height + m_displayInfo.BorderText.X;
+			float fRectV = frActual.Left + frActual.Height + m_displayInfo.BorderText.X;
 
 			string[] aszDesc;
 
@@ -640,10 +638,10 @@ namespace EvriVia.Menu
 			float fY = pixTextActualHt[3] + pixTextActualHt[4];
 			float fAspectReward = fY * fCheckBoxHeightFactor;
 
-			HELPSPRITE.DrawSprite(spriteBatch, m_displayInfo.TexBG, m_frActual, 0, SpriteEffects.None, colPass);
+			HELPSPRITE.DrawSprite(spriteBatch, m_displayInfo.TexBG, frActual, 0, SpriteEffects.None, colPass);
 			HELPSPRITE.DrawSpriteH(spriteBatch, texAwardImage, fPaneHeight, v2PosBitmap, 0, SpriteEffects.None, colPass);
 
-			fPosy = m_frActual.Top + m_displayInfo.BorderText.Y;
+			fPosy = frActual.Top + m_displayInfo.BorderText.Y;
 
 			Vector2[] v2_rPosTextActual = new Vector2[nRows];
 
@@ -687,21 +685,21 @@ namespace EvriVia.Menu
 			}
 
 			Vector2 v2PosBox;
-			v2PosBox = new Vector2(m_frActual.Right - fAspectReward/2, ((v2_rPosTextActual[3].Y + v2_rPosTextActual[4].Y)/2f));
+			v2PosBox = new Vector2(frActual.Right - fAspectReward/2, ((v2_rPosTextActual[3].Y + v2_rPosTextActual[4].Y)/2f));
 			v2PosBox += v2PadlockOffset;
 
 			if (m_bObtained)
 			{
-				HELPSPRITE.DrawSpriteH(spriteBatch, texCheck, fAspectReward, v2PosBox, 0, 0, colPass);
+				HELPSPRITE.DrawSpriteH(spriteBatch, texCheck, fAspectReward, v2PosBox, 0, SpriteEffects.None, colPass);
 			}
 			else
 			{
-				HELPSPRITE.DrawSpriteH(spriteBatch, m_displayInfo.Padlock, fAspectReward*0.8f, v2PosBox, 0, 0, colPass);
+				HELPSPRITE.DrawSpriteH(spriteBatch, m_displayInfo.Padlock, fAspectReward*0.8f, v2PosBox, 0, SpriteEffects.None, colPass);
 			}
 
 			if (bIsSelected)
 			{
-				HELPSPRITE.DrawSpriteH(spriteBatch, m_displayInfo.Selection, fAspectReward * 1.4f, v2PosBox, 0, 0, colText100);
+				HELPSPRITE.DrawSpriteH(spriteBatch, m_displayInfo.Selection, fAspectReward * 1.4f, v2PosBox, 0, SpriteEffects.None, colText100);
 			}
 		}
 
