@@ -229,9 +229,7 @@ namespace EvriVia.Menu
             {
                 if (IsButtonDown(i, Buttons.DPadLeft))
                 {
-                    // DPadLeft is timed with tmLastRightPress and DPadRight with tmLastLeftPress;
-                    // the two are paired consistently, so each still measures its own button.
-                    TimeSpan diff = DateTime.UtcNow - tmLastRightPress[i];
+                    TimeSpan diff = DateTime.UtcNow - tmLastLeftPress[i];
                     // The whole hold is compared, so a hold of 1.1 s counts as 1100 ms.
                     if (diff.TotalMilliseconds > m_fDelayLR)
                     {
@@ -240,13 +238,13 @@ namespace EvriVia.Menu
                 }
                 else
                 {
-                    tmLastRightPress[i] = DateTime.UtcNow;
+                    tmLastLeftPress[i] = DateTime.UtcNow;
                     bDPadLeftHeld[i] = false;
                 }
 
                 if (IsButtonDown(i, Buttons.DPadRight))
                 {
-                    TimeSpan diff = DateTime.UtcNow - tmLastLeftPress[i];
+                    TimeSpan diff = DateTime.UtcNow - tmLastRightPress[i];
                     if (diff.TotalMilliseconds > m_fDelayLR)
                     {
                         bDPadRightHeld[i] = true;
@@ -254,7 +252,7 @@ namespace EvriVia.Menu
                 }
                 else
                 {
-                    tmLastLeftPress[i] = DateTime.UtcNow;
+                    tmLastRightPress[i] = DateTime.UtcNow;
                     bDPadRightHeld[i] = false;
                 }
 
@@ -548,7 +546,7 @@ namespace EvriVia.Menu
         /// True on a new press, or on a repeat frame while the direction is held. Only D-pad and
         /// left-stick directions repeat.
         /// </summary>
-        bool MakeButtonPress(Buttons buttons, int p)
+        bool MakeButtonPress(Buttons buttons, int iPlayer)
         {
             #region Hold Check
             // A value of zero or less throws DivideByZeroException here or gives an unexpected
@@ -556,42 +554,42 @@ namespace EvriVia.Menu
             if (iProcessCounter % iAutoRepeatFrequency == 0)
             {
 
-                if (buttons == Buttons.DPadLeft && bDPadLeftHeld[p])
+                if (buttons == Buttons.DPadLeft && bDPadLeftHeld[iPlayer])
                 {
                     return true;
                 }
 
-                if (buttons == Buttons.DPadRight && bDPadRightHeld[p])
+                if (buttons == Buttons.DPadRight && bDPadRightHeld[iPlayer])
                 {
                     return true;
                 }
 
-                if (buttons == Buttons.DPadUp && bDPadUpHeld[p])
+                if (buttons == Buttons.DPadUp && bDPadUpHeld[iPlayer])
                 {
                     return true;
                 }
 
-                if (buttons == Buttons.DPadDown && bDPadDownHeld[p])
+                if (buttons == Buttons.DPadDown && bDPadDownHeld[iPlayer])
                 {
                     return true;
                 }
 
-                if (buttons == Buttons.LeftThumbstickUp && bLStickUpHeld[p])
+                if (buttons == Buttons.LeftThumbstickUp && bLStickUpHeld[iPlayer])
                 {
                     return true;
                 }
 
-                if (buttons == Buttons.LeftThumbstickDown && bLStickDownHeld[p])
+                if (buttons == Buttons.LeftThumbstickDown && bLStickDownHeld[iPlayer])
                 {
                     return true;
                 }
 
-                if (buttons == Buttons.LeftThumbstickRight && bLStickRightHeld[p])
+                if (buttons == Buttons.LeftThumbstickRight && bLStickRightHeld[iPlayer])
                 {
                     return true;
                 }
 
-                if (buttons == Buttons.LeftThumbstickLeft && bLStickLeftHeld[p])
+                if (buttons == Buttons.LeftThumbstickLeft && bLStickLeftHeld[iPlayer])
                 {
                     return true;
                 }
@@ -601,8 +599,8 @@ namespace EvriVia.Menu
 
             // Checked after the hold test, so a new press is caught on any frame, not just repeat
             // frames.
-            if (IsButtonDown(ref CurrentGamePadStates[p], buttons) &&
-                IsButtonUp(ref LastGamePadStates[p], buttons))
+            if (IsButtonDown(ref CurrentGamePadStates[iPlayer], buttons) &&
+                IsButtonUp(ref LastGamePadStates[iPlayer], buttons))
             {
                 return true;
             }
