@@ -318,8 +318,7 @@ namespace EvriVia.Menu
 			}
 			else
 			{
-				string message = szText;
-				MessageBoxScreen confirmExitMessageBox = new MessageBoxScreen(message, font, new float[] { fMessageHeight }, fMaxMessageWidth);
+				MessageBoxScreen confirmExitMessageBox = new MessageBoxScreen(szText, font, new float[] { fMessageHeight }, fMaxMessageWidth);
 
 				AddScreen(confirmExitMessageBox, playerIndex);
 			}
