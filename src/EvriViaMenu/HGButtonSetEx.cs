@@ -268,7 +268,7 @@ namespace EvriVia.Menu
             }
         }
         /// <summary>
-        /// Selection from gamepad movement: callback gets iNewSelected -1 and the target in the
+        /// Selection from gamepad movement: callback gets iNewButtonPressed -1 and the target in the
         /// second argument, then the highlight moves. The callback runs before m_iSelected changes,
         /// so it sees the old index in the third argument.
         /// </summary>
@@ -327,10 +327,10 @@ namespace EvriVia.Menu
         /// Argument order is (pressed, newly highlighted, previously selected); unused slots are
         /// -1.
         /// </summary>
-        private void DoButtonCallback(int iNewSelected, int iOldSelected, int iSelected)
+        private void DoButtonCallback(int iNewButtonPressed, int iNewButtonSelected, int iOldButtonSelected)
         {
             if (m_ButtonPressedCallback != null)
-                m_ButtonPressedCallback(iNewSelected, iOldSelected, iSelected);
+                m_ButtonPressedCallback(iNewButtonPressed, iNewButtonSelected, iOldButtonSelected);
         }
 
 
@@ -346,8 +346,8 @@ namespace EvriVia.Menu
             m_tapTranslator.ProcessInputGestures(inputState.Gestures, m_tsElapsed);
             if (m_tapTranslator.IsTapAvailable)
             {
-                Vector2 a = m_tapTranslator.GetTapPosition();
-                SetSelectedAndInvokeInternal(a);
+                Vector2 vTap = m_tapTranslator.GetTapPosition();
+                SetSelectedAndInvokeInternal(vTap);
             }
         }
         // Gamepad button input

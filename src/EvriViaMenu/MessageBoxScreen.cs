@@ -258,8 +258,7 @@ namespace EvriVia.Menu
 			m_fWidth = 0;
 			for (i = 0; i < m_szText.Length; i++)
 			{ //find the widest element (if left justified in the string[] all elements are the same width
-				string szMyText = m_szText[i];
-				string szTemp = szMyText;
+				string szTemp = m_szText[i];
 
 				//substitute 'M' for any character with broken kerning
 				if (CTextManager.textManager.CharsWithBrokenKerning != null)
@@ -295,7 +294,7 @@ namespace EvriVia.Menu
 		/// </summary>
 		public void SetYesNoInfoGlyphs(Texture2D infoGlyphYes, Texture2D infoGlyphNo, Action<bool, PlayerIndex> yesNoCallback)
 		{
-			m_bYesNoCallback = yesNoCallback;
+			m_YesNoCallback = yesNoCallback;
 			m_bIsYesNo = true;
 			m_InfoGlyphsYesNo = new INFOGLYPHS[2];
 			m_InfoGlyphsYesNo[0] = new INFOGLYPHS(InfoGlyphPresets.DefaultIGLowerRight);
@@ -310,7 +309,7 @@ namespace EvriVia.Menu
 
 		public void SetYesNoButtons(FloatRect frBottomArea, Texture2D tex, Action<bool, PlayerIndex> yesNoCallback)
 		{
-			m_bYesNoCallback = yesNoCallback;
+			m_YesNoCallback = yesNoCallback;
 			m_bIsYesNo = true;
 
 			Vector2 vInitTopLeft = new Vector2(0);
@@ -330,9 +329,9 @@ namespace EvriVia.Menu
 		/// Button 0 is Yes and button 1 is No; any other index does nothing. The result is always
 		/// reported for PlayerIndex.One.
 		/// </summary>
-		private void Handle_YesNoButtonCallback(int i, int j, int k)
+		private void Handle_YesNoButtonCallback(int iNewButtonPressed, int iNewButtonSelected, int iOldButtonSelected)
 		{
-			switch (i)
+			switch (iNewButtonPressed)
 			{
 				case 0:
 					Handle_YesNoMsgAccept(true, PlayerIndex.One);
@@ -412,8 +411,8 @@ namespace EvriVia.Menu
 		/// </summary>
 		private void Handle_YesNoMsgAccept(bool bYesSetting, PlayerIndex playerIndex)
 		{
-			if (m_bYesNoCallback != null)
-				m_bYesNoCallback(bYesSetting, playerIndex);
+			if (m_YesNoCallback != null)
+				m_YesNoCallback(bYesSetting, playerIndex);
       
 			if (FinishedCallback != null)
 				this.FinishedCallback(playerIndex);
@@ -437,15 +436,15 @@ namespace EvriVia.Menu
 			HELPSPRITE.DrawSprite(spriteBatch, m_txBorderBG, m_vTotalBoundBGStartPos, m_vTotalBoundBGCentre, 0f, SpriteEffects.None, color);
 			HELPSPRITE.DrawSprite(spriteBatch, m_txTextBG, m_vBorderBoundBGCentre, m_vBorderBoundBGTR, 0f, SpriteEffects.None, color);
 
-			Vector2 vPostion = new Vector2(0, m_vTextStartPos.Y);
+			Vector2 vPosition = new Vector2(0, m_vTextStartPos.Y);
 			for (int i = 0; i < m_szText.Length; i++)
 			{
 				Color textColor = ColorWithTransitionAlpha(m_TextColors[i]);
 
 				// Lines are drawn from their tops and stacked by their own heights, so lines of
 				// mixed sizes do not overlap.
-				CTextManager.textManager.DrawString(spriteBatch, m_eFont, m_szText[i], vPostion, textColor, m_faTextHeights[i], eAlignHoriz.Center, eAlignVert.Top, false); //Draw from Top (default Center) because the string widths can vary
-				vPostion.Y += m_faTextHeights[i];
+				CTextManager.textManager.DrawString(spriteBatch, m_eFont, m_szText[i], vPosition, textColor, m_faTextHeights[i], eAlignHoriz.Center, eAlignVert.Top, false); //Draw from Top (default Center) because the string widths can vary
+				vPosition.Y += m_faTextHeights[i];
 			}
 
 			if (m_YesNoButtons != null)
@@ -474,7 +473,7 @@ namespace EvriVia.Menu
 
 		DurationTimer m_delayTimer = null;
 
-		Action<bool, PlayerIndex> m_bYesNoCallback;
+		Action<bool, PlayerIndex> m_YesNoCallback;
 		INFOGLYPHS[] m_InfoGlyphsYesNo;
 		bool m_bIsYesNo = false;
 
