@@ -18,7 +18,7 @@ namespace EvriVia.Menu
     public abstract class GameScreen
     {
         private INFOGLYPHS[] m_InfoGlyphs;
-        private SlowScroller m_myCaptain;
+        private SlowScroller m_SlowScroller;
         private HGButton m_BackButton;
         private bool m_ShowInfoGlyphs = true;
         private bool m_IsPopup = false;
@@ -41,7 +41,7 @@ namespace EvriVia.Menu
         public GameScreen()
         {
             m_InfoGlyphs = null;
-            m_myCaptain = null;
+            m_SlowScroller = null;
         }
 
         public HGButton BackButton
@@ -58,8 +58,8 @@ namespace EvriVia.Menu
 
         public SlowScroller SlowScroller
         {
-            get { return m_myCaptain; }
-            set { m_myCaptain = value; }
+            get { return m_SlowScroller; }
+            set { m_SlowScroller = value; }
         }
 
         public INFOGLYPHS[] InfoGlyphsArray
@@ -124,7 +124,7 @@ namespace EvriVia.Menu
         {
             get
             {
-                return ((float)TransitionAlpha) / 255f;
+                return TransitionAlpha / 255f;
             }
         }
 
@@ -274,10 +274,10 @@ namespace EvriVia.Menu
             {
                 m_BackButton.Update(gameTime.ElapsedGameTime);
             }
-            if (m_myCaptain != null)
+            if (m_SlowScroller != null)
             {
-                m_myCaptain.Alpha = SpriteBackgroundAlpha;
-                m_myCaptain.Update(gameTime.ElapsedGameTime);
+                m_SlowScroller.Alpha = SpriteBackgroundAlpha;
+                m_SlowScroller.Update(gameTime.ElapsedGameTime);
             }
 
         }
@@ -358,9 +358,9 @@ namespace EvriVia.Menu
 
             // With deferred sorting, each later item draws over the earlier ones: scroller, tiled
             // background, back button, glyphs.
-            if (m_myCaptain != null)
+            if (m_SlowScroller != null)
             {
-                m_myCaptain.Draw(spriteBatch);
+                m_SlowScroller.Draw(spriteBatch);
             }
 
             if (m_tiledSpriteBackground != null)
@@ -380,9 +380,9 @@ namespace EvriVia.Menu
                 // of GetTotalAlpha.
                 float alpha = m_InfoGlyphAlpha * TransitionAlpha;
 
-                foreach (INFOGLYPHS i in m_InfoGlyphs)
+                foreach (INFOGLYPHS infoGlyphs in m_InfoGlyphs)
                 {
-                    i.Draw(spriteBatch, alpha);
+                    infoGlyphs.Draw(spriteBatch, alpha);
                 }
             }
 
