@@ -24,7 +24,7 @@ namespace EvriVia.Menu
 		/// </summary>
 		private readonly bool _bWrapAround;
 		private readonly Action<Vector2> _TapCallback;
-		private bool _bHasJustTapped;
+		private bool _bIsDragging;
 		private float _fScreenFlickVelocity;
 		private DurationTimer _transitionTimer;
 		private float _fTransitionBeginning;
@@ -271,7 +271,7 @@ namespace EvriVia.Menu
 				if (gestureSample.GestureType == GestureType.VerticalDrag)
 				{
 					// A drag moves the offset directly in logical units and cancels any flick. It
-					// also sets _bHasJustTapped, which freezes Update's motion until DragComplete.
+					// also sets _bIsDragging, which freezes Update's motion until DragComplete.
 					ScreenScroll -= VirtualScreen.Screen.ScreenToLogicalHeight(gestureSample.Delta.Y);
 					if (_bWrapAround == false)
 					{
@@ -282,12 +282,12 @@ namespace EvriVia.Menu
 						WrapScreenScroll();
 					}
 					_fScreenFlickVelocity = 0;
-					_bHasJustTapped = true;
+					_bIsDragging = true;
 				}
 				else if (gestureSample.GestureType == GestureType.Flick)
 				{
 					_fScreenFlickVelocity = -VirtualScreen.Screen.ScreenToLogicalHeight(gestureSample.Delta.Y);
-					_bHasJustTapped = false;
+					_bIsDragging = false;
 				}
 				else if (gestureSample.GestureType == GestureType.Tap)
 				{
@@ -304,16 +304,16 @@ namespace EvriVia.Menu
 				}
 				else if (gestureSample.GestureType == GestureType.DragComplete)
 				{
-					_bHasJustTapped = false;
+					_bIsDragging = false;
 				}
 			}
 		}
 
-		public void Update(TimeSpan elaspedTime)
+		public void Update(TimeSpan elapsedTime)
 		{
 			// While dragging, stick motion, flick motion and the transition timer are all paused;
 			// only the limit clamp still runs.
-			if (_bHasJustTapped)
+			if (_bIsDragging)
 			{
 				if (_bWrapAround == false)
 				{
@@ -322,7 +322,7 @@ namespace EvriVia.Menu
 				_fScreenFlickVelocity = 0;
 				return;
 			}
-			ScreenScroll += _fStickScrollVelocity * (float)elaspedTime.TotalSeconds;
+			ScreenScroll += _fStickScrollVelocity * (float)elapsedTime.TotalSeconds;
 			#region clamp the velocity off to 0 if we are outside of the maximums
 			// if we are is outside the range, clamp the velocity to zero if it is the wrong direction
 
@@ -346,11 +346,11 @@ namespace EvriVia.Menu
 
 			//reduce the velocity a bit each tick -
 			//call it friction semi-realistic but really its just a way to "weight" the screen instead of making it seem too loose like a porsche in a snowstorm
-			float fKeepPercentSpeed = 1 - 2.5f * (float)elaspedTime.TotalSeconds;
+			float fKeepPercentSpeed = 1 - 2.5f * (float)elapsedTime.TotalSeconds;
 			fKeepPercentSpeed = (MathHelper.Clamp(fKeepPercentSpeed, 0, 1));
 			_fScreenFlickVelocity *= fKeepPercentSpeed;
 
-			ScreenScroll += _fScreenFlickVelocity * (float)elaspedTime.TotalSeconds;
+			ScreenScroll += _fScreenFlickVelocity * (float)elapsedTime.TotalSeconds;
 
 			if (_bWrapAround == false)
 			{
@@ -413,7 +413,7 @@ namespace EvriVia.Menu
 
 			if (_transitionTimer != null)
 			{
-				_transitionTimer.UpdateElapsed(elaspedTime);
+				_transitionTimer.UpdateElapsed(elapsedTime);
 				// A running transition sets the offset outright each frame and cancels any flick.
 				ScreenScroll = HELPMATH.SnappyLerp(_fTransitionBeginning, _fTransitionEnd, _transitionTimer.LerpValue);
 				if (_bWrapAround)
