@@ -158,8 +158,7 @@ namespace EvriVia.Menu
 			if (_bStartAtBottomOfScreen)
 			{
 				maxScroll = fMaxTop + _fMaxHeight / 2;
-				FloatRect fr = Area;
-				minScroll = -fr.Height - _fMaxHeight / 2;
+				minScroll = -Area.Height - _fMaxHeight / 2;
 			}
 			else
 			{
