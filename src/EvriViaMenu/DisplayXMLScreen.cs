@@ -167,10 +167,10 @@ namespace EvriVia.Menu
                 // manager does.
                 myBitmapItem.tex = Content.Load<Texture2D>(myBitmapItem.szName);
 
-                string temp = (string)i.Element("dim");
+                string szDim = (string)i.Element("dim");
                 // Values other than height or width keep the default dimension; a missing element
                 // throws.
-                switch (temp.ToLower())
+                switch (szDim.ToLower())
                 {
                     case "height":
                         myBitmapItem.Dim = SizeDimension.Height;
