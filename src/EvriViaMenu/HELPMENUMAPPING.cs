@@ -164,9 +164,9 @@ namespace EvriVia.Menu
                     }
                 }
             }
-            // The out parameter must be assigned on every path; 0 is PlayerIndex.One and means
-            // nothing when the result is false.
-            playerIndex = 0;
+            // The out parameter must be assigned on every path; the value means nothing when the
+            // result is false.
+            playerIndex = PlayerIndex.One;
             return false;
         }
 
