@@ -64,9 +64,9 @@ namespace EvriVia.Menu
         /// <summary>
         /// An anchor value not listed leaves vAnchor at its default of zero, the same as Center.
         /// </summary>
-        private void AnchorToCurrent(InfoGlyphAnchor c)
+        private void AnchorToCurrent(InfoGlyphAnchor anchor)
         {
-            switch (c)
+            switch (anchor)
             {
                 case InfoGlyphAnchor.Center:
                     vAnchor = Vector2.Zero;
@@ -90,20 +90,20 @@ namespace EvriVia.Menu
             }
         }
 
-        private float ButtonLength(Texture2D c)
+        private float ButtonLength(Texture2D tex)
         {
-            return VirtualScreen.Screen.BitmapWidthFromHeight(c, settings.m_fButtonHeight);
+            return VirtualScreen.Screen.BitmapWidthFromHeight(tex, settings.m_fButtonHeight);
         }
 
         public FloatRect Extents { get { return frExtents; } }
 
-        public void Add(Texture2D tex, string m_sz)
+        public void Add(Texture2D tex, string szText)
         {
-            _lstEntries.Add(new TEXTUREANDSTRING(tex, m_sz));
+            _lstEntries.Add(new TEXTUREANDSTRING(tex, szText));
 
             // Only the widest caption so far moves the horizontal layout; a shorter one leaves X
             // and the text rectangle width as they are.
-            float fTextSize = CTextManager.textManager.StringLengthFromHeight(m_sz, settings.m_font, settings.m_fTextHeight);
+            float fTextSize = CTextManager.textManager.StringLengthFromHeight(szText, settings.m_font, settings.m_fTextHeight);
             if (fTextSize > fMaxLength)
             {
                 fMaxLength = fTextSize;
@@ -123,15 +123,15 @@ namespace EvriVia.Menu
             }
 
             // Offset to the centre of the first row measured from the last: with HEIGHT 40,
-            // spacing 10 and three entries, f = 50 * 2.5 = 125.
-            float f = ((HEIGHT + settings.m_fExtraLineSpacing) * ((0.5f + (_lstEntries.Count - 1))));
+            // spacing 10 and three entries, fFirstRowOffset = 50 * 2.5 = 125.
+            float fFirstRowOffset = ((HEIGHT + settings.m_fExtraLineSpacing) * ((0.5f + (_lstEntries.Count - 1))));
 
             float fTop, fBottom;
             // Bottom anchoring grows the block upward from the anchor; top anchoring grows it
             // downward.
             if (settings.m_anchorVert == eAlignVert.Bottom)
             {
-                vTextStart.Y = vAnchor.Y - f;
+                vTextStart.Y = vAnchor.Y - fFirstRowOffset;
                 fBottom = vAnchor.Y;
                 fTop = fBottom - (HEIGHT + settings.m_fExtraLineSpacing) * (_lstEntries.Count);
                 // The spacing after the last row is not part of the block: three rows of 40 with
@@ -140,7 +140,7 @@ namespace EvriVia.Menu
             }
             else
             {
-                vTextStart.Y = vAnchor.Y + f;
+                vTextStart.Y = vAnchor.Y + fFirstRowOffset;
                 fTop = vAnchor.Y;
                 fBottom = fTop + (HEIGHT + settings.m_fExtraLineSpacing) * (_lstEntries.Count);
                 fBottom -= settings.m_fExtraLineSpacing;
