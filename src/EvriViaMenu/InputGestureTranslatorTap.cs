@@ -92,8 +92,7 @@ namespace EvriVia.Menu
             set
             {
                 // Fractional milliseconds are kept down to one tick: 1.5 ms becomes 15000 ticks.
-                long l = (long)(value * (double)TimeSpan.TicksPerMillisecond);
-                _tsTimeBetweenTaps = new TimeSpan(l);
+                _tsTimeBetweenTaps = new TimeSpan((long)(value * TimeSpan.TicksPerMillisecond));
             }
         }
 
