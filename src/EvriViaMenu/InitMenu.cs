@@ -3,11 +3,11 @@ namespace EvriVia.Menu
     public static class InitMenu
     {
         /// <summary>
-        /// Replaces the shared logger on h used by the framework helpers.
+        /// Replaces the shared logger on MenuLog used by the framework helpers.
         /// </summary>
         public static void SetLogging(PureHelpers.ILogging log)
         {
-            h.log = log;
+            MenuLog.log = log;
         }
     }
 }

@@ -95,10 +95,10 @@ namespace EvriVia.Menu
 
             SpriteFont SFont;
             Color color;
-            float totalAlpha;
+            float fCurrentTextHeight;
             eAlignHoriz Just;
             GetTextProperties(ref position, ref p_color, fTotalAlpha, p_just, isSelected,
-                              bEnlargeSelected, out color, out totalAlpha, out Just);
+                              bEnlargeSelected, out color, out fCurrentTextHeight, out Just);
             SFont = CTextManager.textManager.GetSpritefontFromEnum(FontMenuEntryTextForAllEntries);
             for (int i = 0; i < mszText.Length; ++i)
             {
@@ -112,8 +112,8 @@ namespace EvriVia.Menu
                 // This writes the cleaned part back into mszText, so the cached parts stay cleaned
                 // until the text changes and is split again.
                 CleanText(ref mszText[i], SFont); // strip "unwanted" characters
-                CTextManager.textManager.DrawString(spriteBatch, FontMenuEntryTextForAllEntries, mszText[i], position, color, totalAlpha,
-                                        positions[i].rMaxX, eAlignVert.Center, false);
+                CTextManager.textManager.DrawString(spriteBatch, FontMenuEntryTextForAllEntries, mszText[i], position, color, fCurrentTextHeight,
+                                        positions[i].Align, eAlignVert.Center, false);
             }
             if (isSelected)
             {

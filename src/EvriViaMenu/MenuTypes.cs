@@ -26,19 +26,19 @@ namespace EvriVia.Menu
 	public class CPositonInfo
 	{
 		public readonly float MinX;
-		public readonly eAlignHoriz rMaxX;
+		public readonly eAlignHoriz Align;
 
 		public CPositonInfo(float fXCoordinate, eAlignHoriz align)
 		{
 			MinX = fXCoordinate;
-			rMaxX = align;
+			Align = align;
 		}
 	}
 
 	/// <summary>
 	/// The part's logger, set by InitMenu.SetLogging.
 	/// </summary>
-	public static class h
+	public static class MenuLog
 	{
 		public static PureHelpers.ILogging log;
 	}
