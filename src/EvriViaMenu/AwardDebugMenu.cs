@@ -16,15 +16,15 @@ namespace EvriVia.Menu
 
 		private MenuEntry m_EntryClearAwards;
 
-		private AwardComponent m_AwardCompoent;
+		private AwardComponent m_AwardComponent;
 
 		private Action m_ClearPerksCallback;
 
 		public AwardDebugMenu(AwardComponent awardComponent, float fDefaultMenuTitleHeight, float fDefaultMenuEntryHeight, string szAwardTermPlural, Action clearPerksCallback) : base("$(VELMELIA,VELMELIA_AWARDSDEBUG_TITLE)", fDefaultMenuTitleHeight, fDefaultMenuEntryHeight, eAlignHoriz.Left, MenuVerticalAlignment.Center, null)
 		{
-			this.m_AwardCompoent = awardComponent;
+			this.m_AwardComponent = awardComponent;
 			this.m_ClearPerksCallback = clearPerksCallback;
-			AWARDDESCSTATE[] awardDescStates = this.m_AwardCompoent.GetAwardDescStates();
+			AWARDDESCSTATE[] awardDescStates = this.m_AwardComponent.GetAwardDescStates();
 			// Entries are sized to the award count read here; later refreshes index this array by
 			// the current count, so that count must not grow while the screen exists.
 			this.m_arrAwardDescs = new MenuEntry[awardDescStates.Length];
@@ -41,7 +41,7 @@ namespace EvriVia.Menu
 
 		private void RefreshMenuEntries()
 		{
-			AWARDDESCSTATE[] awardDescStates = this.m_AwardCompoent.GetAwardDescStates();
+			AWARDDESCSTATE[] awardDescStates = this.m_AwardComponent.GetAwardDescStates();
 			for (int i = 0; i < awardDescStates.Length; i++)
 			{
 				// Rebuilds each label from the name, adding " #" when obtained and " $" when not.
@@ -51,7 +51,7 @@ namespace EvriVia.Menu
 
 		private void ClearAllEntrySelected(object sender, MenuActionEventArgs<NO_TAG> e)
 		{
-			this.m_AwardCompoent.ClearAwards();
+			this.m_AwardComponent.ClearAwards();
 			// Perks are reset after awards are cleared, and the list is refreshed last so the
 			// markers show the cleared state.
 			this.m_ClearPerksCallback();
@@ -61,10 +61,10 @@ namespace EvriVia.Menu
 		private void AwardDescEntrySelected(object sender, MenuActionEventArgs<NO_TAG> e)
 		{
 			int menuSelection = e.MenuSelection;
-			this.m_AwardCompoent.GetAwardDescStates();
+			this.m_AwardComponent.GetAwardDescStates();
 			// The selection index is passed as the award index, which holds only while the award
 			// entries are the first entries on the menu.
-			this.m_AwardCompoent.SetAward(menuSelection);
+			this.m_AwardComponent.SetAward(menuSelection);
 			this.RefreshMenuEntries();
 		}
 
