@@ -635,8 +635,8 @@ namespace EvriVia.Menu
 
 			// The checkbox or padlock is as tall as the two reward rows together and centred
 			// between their top edges, inset from the right edge.
-			float fY = pixTextActualHt[3] + pixTextActualHt[4];
-			float fAspectReward = fY * fCheckBoxHeightFactor;
+			float fRewardRowsHeight = pixTextActualHt[3] + pixTextActualHt[4];
+			float fAspectReward = fRewardRowsHeight * fCheckBoxHeightFactor;
 
 			HELPSPRITE.DrawSprite(spriteBatch, m_displayInfo.TexBG, frActual, 0, SpriteEffects.None, colPass);
 			HELPSPRITE.DrawSpriteH(spriteBatch, texAwardImage, fPaneHeight, v2PosBitmap, 0, SpriteEffects.None, colPass);

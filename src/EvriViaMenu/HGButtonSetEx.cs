@@ -164,11 +164,11 @@ namespace EvriVia.Menu
                 t = new T[iNumElements];
             else if (t.Length == 1)
             {
-                T temp = t[0];
+                T first = t[0];
                 t = new T[iNumElements];
                 for (int i = 0; i < t.Length; i++)
                 {
-                    t[i] = temp;
+                    t[i] = first;
                 }
             }
             return t;

@@ -258,18 +258,18 @@ namespace EvriVia.Menu
 			m_fWidth = 0;
 			for (i = 0; i < m_szText.Length; i++)
 			{ //find the widest element (if left justified in the string[] all elements are the same width
-				string szTemp = m_szText[i];
+				string szForMeasuring = m_szText[i];
 
 				//substitute 'M' for any character with broken kerning
 				if (CTextManager.textManager.CharsWithBrokenKerning != null)
 				{
 					foreach (char c in CTextManager.textManager.CharsWithBrokenKerning)
 					{
-						szTemp = szTemp.Replace(c, 'M');
+						szForMeasuring = szForMeasuring.Replace(c, 'M');
 					}
 				}
 
-				float fMyWidth = CTextManager.textManager.StringLengthFromHeight(szTemp, m_eFont, m_faTextHeights[i]);
+				float fMyWidth = CTextManager.textManager.StringLengthFromHeight(szForMeasuring, m_eFont, m_faTextHeights[i]);
 				if (fMyWidth > m_fWidth)
 					m_fWidth = fMyWidth;
 
